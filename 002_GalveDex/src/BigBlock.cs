@@ -1,0 +1,14 @@
+namespace GalveDex
+{
+    /// <summary>
+    /// Adds no members; all behaviour comes from DEcu.
+    /// </summary>
+    public class BigBlock : DEcu
+    {
+        public BigBlock()
+        {
+
+        }
+
+    }
+}
