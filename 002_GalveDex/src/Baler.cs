@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
-using BSL430.NET;
 using ZedGraph;
 
 

@@ -276,12 +276,11 @@ namespace GalveDex
                 case DDevices.Icon:
                     Icon icon = new Icon();
                     ddevRis = icon;
-                    // The Spreader built here is never stored, so the result is the plain Icon
-                    // whether or not the system type contains "Muck".
                     if (deviceIn.SysTypeStr.Contains("Muck"))
                     {
                         Spreader sprMuck = new Spreader(deviceIn);
                         sprMuck.isMuck = true;
+                        icon.Spreader = sprMuck;
 
                     }
                     else
@@ -1663,7 +1662,7 @@ namespace GalveDex
 
             if (par.UnitaMisura == "Text")
             {
-                ss = fontConverter.UnicodeToBeltador(par.ValoreStringa,
+                ss = fontConverter.UnicodeToDigidevice(par.ValoreStringa,
                 SubSetLingua);
             }
             else
@@ -1738,8 +1737,8 @@ namespace GalveDex
                     DatiPar = Str.Split(new char[] { ';' });
                     if (DatiPar.GetLength(0) >= 8)
                     {
-                        par.Nome = fontConverter.BeltadorToUnicode(DatiPar[0], SubSetLingua);
-                        par.UnitaMisura = fontConverter.BeltadorToUnicode(DatiPar[1].Trim(), SubSetLingua);
+                        par.Nome = fontConverter.DigideviceToUnicode(DatiPar[0], SubSetLingua);
+                        par.UnitaMisura = fontConverter.DigideviceToUnicode(DatiPar[1].Trim(), SubSetLingua);
                         par.Minimo = StrToDouble(DatiPar[3]);
                         par.Massimo = StrToDouble(DatiPar[4]);
                         par.Default = StrToDouble(DatiPar[5]);
@@ -1775,14 +1774,14 @@ namespace GalveDex
                             }
                             Str = InviaRicevi(s, (int)par.Massimo+1);
                             Str = Str.Trim();
-                            Str= fontConverter.BeltadorToUnicode(Str, SubSetLingua);
+                            Str= fontConverter.DigideviceToUnicode(Str, SubSetLingua);
                             par.ListaValori = Str.Split(new char[] { '\r', '\n' },
                                 StringSplitOptions.RemoveEmptyEntries);
                         }
                         if (par.UnitaMisura == "Text")
                         {
                             par.Valore = 0;
-                            par.ValoreStringa = fontConverter.BeltadorToUnicode(DatiPar[2], SubSetLingua);
+                            par.ValoreStringa = fontConverter.DigideviceToUnicode(DatiPar[2], SubSetLingua);
                         }
                         if (par.UnitaMisura == "Date")
                         {
@@ -1877,7 +1876,7 @@ namespace GalveDex
                 {
                     break;
                 }
-                NomiIn = NomiIn + this.fontConverter.BeltadorToUnicode(s, SubSetLingua) + "\r\n";
+                NomiIn = NomiIn + this.fontConverter.DigideviceToUnicode(s, SubSetLingua) + "\r\n";
             }
 
             NomiGruppi = NomiIn.Split(new char[] { '\r', '\n' },
@@ -1895,7 +1894,7 @@ namespace GalveDex
 
             if (par.UnitaMisura == "Text")
             {
-                ss = this.fontConverter.UnicodeToBeltador(par.ValoreStringa,
+                ss = this.fontConverter.UnicodeToDigidevice(par.ValoreStringa,
                 SubSetLingua);
             }
             else

@@ -4,9 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using ZedGraph;
-using DDEmulator.Classes;
-using DDEmulator.StatesWeight;
-using DDEmulator.ManualPilot;
 
 namespace GalveDex
 {

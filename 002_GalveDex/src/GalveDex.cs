@@ -4,10 +4,7 @@ using System.Management;
 using System.Drawing.Printing;
 using System.Drawing;
 
-using BSL430.NET;
 
-using CalvoVia.cls;
-using CalvoVia.src.ao2_analizer;
 
 
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BSL430.NET.FirmwareTools;
 using System.Windows.Forms;
 using CalvoVia;
 

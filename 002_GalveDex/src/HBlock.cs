@@ -2,11 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Net.Sockets;
-using DDEmulator.StatesWeight;
-using DDEmulator.Classes;
-using DDEmulator.XMLParameters;
-using DDEmulator.Enums;
-using DDEmulator.StatesCommon;
 
 #pragma warning disable 1591
 namespace GalveDex

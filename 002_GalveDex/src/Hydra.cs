@@ -3,13 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Net.Sockets;
-using DDEmulator.StatesWeight;
-using DDEmulator.Classes;
-using DDEmulator.XMLParameters;
-using DDEmulator.Enums;
-using DDEmulator.StatesCommon;
-using DDEmulator.Forms;
-using BSL430.NET.FirmwareTools;
 
 #pragma warning disable 1591
 namespace GalveDex

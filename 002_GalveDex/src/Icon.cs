@@ -2,9 +2,6 @@ using System;
 using System.Drawing;
 using System.Net.Sockets;
 using System.Threading;
-using DDEmulator.Classes;
-using DDEmulator.ManualPilot;
-using DDEmulator.StatesWeight;
 
 namespace GalveDex
 {

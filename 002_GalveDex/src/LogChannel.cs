@@ -1,8 +1,6 @@
 using ZedGraph;
 using System.Drawing.Drawing2D;
 using System.Net.Sockets;
-using DIGILIB;
-using DDEmulator.Forms;
 
 #pragma warning disable 1591
 namespace GalveDex

@@ -71,7 +71,7 @@ namespace GalveDex
             {
                 Valore = this.InviaRicevi(string.Format("DD.SYS=FN.S {0:d2} {1}\r", NumForm, Nome), 1);
                 if (Valore.Trim() != "OK")
-                    throw (new DD.Exceptions.DDException("Formula Name: Error/no answer"));
+                    throw (new DDException("Formula Name: Error/no answer"));
             }
 
             // DO.A starts with automatic loading and DO.M with manual loading; unlike the other
@@ -83,7 +83,7 @@ namespace GalveDex
 
             Valore= this.InviaRicevi(Comando, 1);
             if (Valore.Trim() != "OK")
-                throw (new DD.Exceptions.DDException("Start formula: Error/no answer"));
+                throw (new DDException("Start formula: Error/no answer"));
             return true;
         }
 
@@ -135,7 +135,7 @@ namespace GalveDex
             Valore = Valore.Trim();
             if (Valore == "" || Valore == "ERROR")
             {
-                throw (new DD.Exceptions.DDException("STATUS Read: Error/no answer"));
+                throw (new DDException("STATUS Read: Error/no answer"));
             }
             string Lettura;
             int posizione;

@@ -1,4 +1,3 @@
-using BSL430.NET;
 
 namespace GalveDex
 {

@@ -1,5 +1,4 @@
 using System;
-using BSL430.NET;
 
 namespace GalveDex
 {

@@ -41,9 +41,9 @@ namespace GalveDex
 				fromC++;
 			}
 
-			if (pesa.LivelloDiAccesso < ETipoAccesso.BSL430_ADMIN)
+			if (pesa.LivelloDiAccesso < DDevice.LivelliDiAccesso.SUPERVISOR)
 			{
-				// Only access levels at or above BSL430_ADMIN keep the system calibration page.
+				// Only access levels at or above SUPERVISOR keep the system calibration page.
 				tabControl2.TabPages.Remove(tabPageSysCal);
 			}
 		}

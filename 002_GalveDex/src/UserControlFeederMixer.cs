@@ -51,7 +51,7 @@ namespace GalveDex
             btnDefBox.Text = _locRM.GetString("strNomiBoxDefault");
             // Below technician level, the default-name and save-to-file buttons are hidden.
             // Sending and clearing names stay available.
-            if (_dDevice.LivelloDiAccesso < LivelliAccesso.Tecnico)
+            if (_dDevice.LivelloDiAccesso < DDevice.LivelliDiAccesso.INSTALLER)
             {
                 btnDefCompo.Visible = false;
                 buttonSalvaNomiC.Visible = false;

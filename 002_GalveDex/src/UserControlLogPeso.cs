@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Resources;
 using ZedGraph;
 using Timer = System.Threading.Timer;
+using Label = System.Windows.Forms.Label;
 
 namespace GalveDex
 {
@@ -306,6 +307,25 @@ namespace GalveDex
                 Ch.Serie.Clear();
             }
             zGraph1.RestoreScale(zGraph1.GraphPane);
+        }
+
+        /// <summary>
+        /// Writes the logged series as text, one line per reading: the time in ms, then the
+        /// weight of each channel, separated by ';'.
+        /// </summary>
+        private void exportDataToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (saveFileDialog1.ShowDialog() != DialogResult.OK) return;
+            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(saveFileDialog1.FileName))
+            {
+                for (int j = 0; pesa.NumeroChPeso > 0 && j < Channel[0].Serie.Count; j++)
+                {
+                    StringBuilder sb = new StringBuilder(Channel[0].Serie[j].X.ToString());
+                    for (int i = 0; i < pesa.NumeroChPeso; i++)
+                        sb.Append(";" + (j < Channel[i].Serie.Count ? Channel[i].Serie[j].Y.ToString() : ""));
+                    sw.WriteLine(sb.ToString());
+                }
+            }
         }
 
         private void loadSimulatedWeightFileToolStripMenuItem_Click(object sender, EventArgs e)

@@ -31,8 +31,8 @@ namespace GalveDex
 
             BaseNomeFile = icon.DeviceType + "-" + icon.NumeroSeriale;
 
-            // Load and Send stay visible only from RemoteExpertLevel up.
-            if (icon.LivelloDiAccesso < DispWin.EAccessLevel.RemoteExpertLevel)
+            // Load and Send stay visible only from INSTALLER up.
+            if (icon.LivelloDiAccesso < DDevice.LivelliDiAccesso.INSTALLER)
             {
                 buttonLoadBmpIcon.Visible = false;
                 btnSendScreen.Visible = false;

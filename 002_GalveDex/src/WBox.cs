@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using BSL430.NET;
 
 namespace GalveDex
 {

@@ -59,7 +59,7 @@ namespace GalveDex
     /// <summary>
     /// Delegates of this type are used to format a ListViewItem
     /// </summary>
-    public delegate void RowFormatterDelegate(OLVListItem olvItem);
+    public delegate void RowFormatterDelegate(ListViewItem olvItem);
 
     /// <summary>
     /// Delegates of this type are used to fetch a model given its index
@@ -69,7 +69,7 @@ namespace GalveDex
     /// <summary>
     /// Delegates of this type are used to sort a ListView by a given column in a given order
     /// </summary>
-    public delegate void SortDelegate(OLVColumn column, SortOrder sortOrder);
+    public delegate void SortDelegate(ColumnHeader column, SortOrder sortOrder);
     #endregion
 
 }
