@@ -562,7 +562,7 @@ namespace GalveDex
             Semaforo = 1;
             if (StrIn != "")
             {
-                data = Encoding.ASCII.GetBytes(StrIn);
+                data = Encoding.GetEncoding(1252).GetBytes(StrIn);
                 ddStream.Write(data, 0, data.Length);
             }
             Semaforo = 0;
@@ -602,7 +602,7 @@ namespace GalveDex
                     }
                     else
                         StrAdd = "";
-                    data = Encoding.ASCII.GetBytes(StrAdd + StrIn);
+                    data = Encoding.GetEncoding(1252).GetBytes(StrAdd + StrIn);
                     ddStream.Write(data, 0, data.Length);
                 }
                 catch
@@ -636,7 +636,7 @@ namespace GalveDex
                             lzi++;
                         }
                         else
-                            sb.Append(Encoding.ASCII.GetString(data, 0, 1));
+                            sb.Append(Encoding.GetEncoding(1252).GetString(data, 0, 1));
 
                         if (data[0] == 0x0A) // Terminatore '\n'
                         {
@@ -681,7 +681,7 @@ namespace GalveDex
                     }
                     else
                         StrAdd = "";
-                    data = Encoding.ASCII.GetBytes(StrAdd + StrIn);
+                    data = Encoding.GetEncoding(1252).GetBytes(StrAdd + StrIn);
                     ddStream.Write(data, 0, data.Length);
                 }
                 catch
@@ -709,7 +709,7 @@ namespace GalveDex
                             break;
                         }
                         NumCharLetti++;
-                        sb.Append(System.Text.Encoding.ASCII.GetString(data, 0, 1));
+                        sb.Append(System.Text.Encoding.GetEncoding(1252).GetString(data, 0, 1));
                         if (data[0] == 0x0A) 
                         {
                             if (NumCharLetti > 2) 

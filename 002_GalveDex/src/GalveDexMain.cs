@@ -253,10 +253,7 @@ namespace GalveDex {
             string r = "";
             r = InviaRicevi("DD.STAT=9\r", 1);
             r = r.Trim();
-            // The reply has already been trimmed, so a value with a trailing CR/LF can no longer
-            // equal "ERROR\r\n". An ERROR reply therefore gets past this test and goes on to
-            // parsing.
-            if ((r != "") && (r != "ERROR\r\n") && (r!="EOF")) {
+            if ((r != "") && (r != "ERROR") && (r!="EOF")) {
                 // The field order is outputs;inputs;motors. A reply with fewer than three fields
                 // makes the indexing below throw IndexOutOfRangeException.
                 string[] rArray = r.Split(';');

@@ -276,6 +276,8 @@ namespace GalveDex
 		{
 			StatiTerminal StatoTerminal = StatiTerminal.IDLE;
 			int StatoDosaggio = 0;
+			// Each wait starts afresh: an abort ends only the wait that is running.
+			IsOperazioneTerminata = false;
 
 			try
 			{

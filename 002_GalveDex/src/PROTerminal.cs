@@ -164,6 +164,8 @@ namespace GalveDex
             // IsOperazioneTerminata is set from outside.
             PROTerminal.StatiTerminal StatoTerminal = PROTerminal.StatiTerminal.IDLE;
             int StatoDosaggio = 0;
+            // Each wait starts afresh: an abort ends only the wait that is running.
+            IsOperazioneTerminata = false;
             try
             {
                 do

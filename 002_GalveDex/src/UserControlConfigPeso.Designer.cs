@@ -256,6 +256,7 @@ namespace GalveDex
 			this.tabControl2.SelectedIndex = 0;
 			this.tabControl2.Size = new System.Drawing.Size(287, 266);
 			this.tabControl2.TabIndex = 3;
+			this.tabControl2.Selected += new System.Windows.Forms.TabControlEventHandler(this.tabControl2_Selected);
 			// 
 			// tabPageListaCal
 			// 

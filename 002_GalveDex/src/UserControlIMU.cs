@@ -114,18 +114,18 @@ namespace GalveDex
                     imuCmd = IMUCmd.CmdGx;
 
                     ss = wm.InviaRicevi("G1\r", 1).Trim();
-                    this.BeginInvoke(listRefresh, 1, 0, ss);
+                    this.BeginInvoke(listRefresh, 4, 0, ss);
 
                     ss = wm.InviaRicevi("G2\r", 1).Trim();
-                    this.BeginInvoke(listRefresh, 2, 0, ss);
+                    this.BeginInvoke(listRefresh, 3, 0, ss);
 
                     ss = wm.InviaRicevi("G3\r", 1).Trim();
-                    this.BeginInvoke(listRefresh, 3, 0, ss);
+                    this.BeginInvoke(listRefresh, 2, 0, ss);
 
                     // The channel number (0 to 4) is appended to the command, e.g. channel 2 sends
                     // "G52\r".
                     ss = wm.InviaRicevi(string.Format("G5{0}\r", numericUpDown1.Value), 1).Trim();
-                    this.BeginInvoke(listRefresh, 4, 0, ss);
+                    this.BeginInvoke(listRefresh, 1, 0, ss);
 
                     break;
 

@@ -136,7 +136,15 @@ namespace GalveDex
 
         private void btnSalvaVideo_Click(object sender, EventArgs e)
         {
-
+            // Saves what the panel shows now, like the copy button.
+            using (SaveFileDialog saveFileDialog1 = new SaveFileDialog())
+            {
+                saveFileDialog1.DefaultExt = "bmp";
+                saveFileDialog1.Filter = "Bitmap File|*.bmp";
+                saveFileDialog1.FileName = BaseNomeFile + "-" + "Screen Snapshot";
+                if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+                    CatturaSchermo().Save(saveFileDialog1.FileName);
+            }
         }
 
 
@@ -338,6 +346,7 @@ namespace GalveDex
             this.button4.Text = "Save";
             this.button4.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.button4.UseVisualStyleBackColor = true;
+            this.button4.Click += new System.EventHandler(this.btnSalvaVideo_Click);
             // 
             // button5
             // 

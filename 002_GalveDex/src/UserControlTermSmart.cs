@@ -83,22 +83,33 @@ namespace GalveDex
 
         private void btnUp_Click(object sender, EventArgs e)
         {
+            // As on the WBox panel, the display is read again only when the device accepted the key.
+            if (smart.PremiTasto((int)Smart.Tasti.UP))
+                AggiornaDisplaySmart(500);	// attende 0.5s per consentire all'evento di essere eseguito
         }
 
         private void btnDown_Click(object sender, EventArgs e)
         {
+            if (smart.PremiTasto((int)Smart.Tasti.DOWN))
+                AggiornaDisplaySmart(500);
         }
 
         private void btnPlay_Click(object sender, EventArgs e)
         {
+            if (smart.PremiTasto((int)Smart.Tasti.PLAY))
+                AggiornaDisplaySmart(500);
         }
 
         private void btnOk_Click(object sender, EventArgs e)
         {
+            if (smart.PremiTasto((int)Smart.Tasti.OK))
+                AggiornaDisplaySmart(500);
         }
 
         private void btnMenu_Click(object sender, EventArgs e)
         {
+            if (smart.PremiTasto((int)Smart.Tasti.MENU))
+                AggiornaDisplaySmart(500);
         }
 
         private Bitmap CatturaSchermo()
@@ -124,7 +135,12 @@ namespace GalveDex
 
         private void btnSalvaVideo_Click(object sender, EventArgs e)
         {
-
+            // Saves what the panel shows now, like the copy button.
+            saveFileDialog1.DefaultExt = "bmp";
+            saveFileDialog1.Filter = "Bitmap File|*.bmp";
+            saveFileDialog1.FileName = BaseNomeFile + "-" + "Screen Snapshot";
+            if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+                CatturaSchermo().Save(saveFileDialog1.FileName);
         }
 
 
