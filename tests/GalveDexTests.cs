@@ -1,0 +1,217 @@
+using System;
+using System.Linq;
+using System.Resources;
+using System.Windows.Forms;
+using GalveDex;
+using Xunit;
+using ZedGraph;
+
+/// <summary>The unit's screens and the slips mended in 002_GalveDex.</summary>
+public class GalveDexTests
+{
+    static readonly ResourceManager rm = new ResourceManager("GalveDex.GalveDex_Strings", typeof(DDevice).Assembly);
+
+    static DDevice Connetti(UnitProcess u)
+    {
+        DDevice dev = new DDevice();
+        dev.IndirizzoIP = "127.0.0.1";
+        dev.Porta = u.TcpPort;
+        dev.TCPconnect();
+        return DDevice.CreateActualDDevice(ref dev);
+    }
+
+    /// <summary>Shows the screen in a window, as the main form's tabs do, and pumps messages for ms.</summary>
+    static Form Mostra(Control c, int ms = 0)
+    {
+        Form f = new Form();
+        f.Controls.Add(c);
+        f.Show();
+        DateTime fine = DateTime.Now.AddMilliseconds(ms);
+        do Application.DoEvents(); while (DateTime.Now < fine);
+        Assert.True(c.Created);
+        return f;
+    }
+
+    static T Trova<T>(Control c, string nome) where T : Control
+    {
+        return (T)c.Controls.Find(nome, true)[0];
+    }
+
+    [Fact]
+    public void TermWboxShows()
+    {
+        using (Mostra(new UserControlTermWbox(rm, new WBox()))) { }
+    }
+
+    [Fact]
+    public void TermSmartShows()
+    {
+        using (Mostra(new UserControlTermSmart(rm, new Smart()))) { }
+    }
+
+    [Fact]
+    public void TermNextShows()
+    {
+        using (Mostra(new UserControlTermNext(rm, new Next()))) { }
+    }
+
+    [Fact]
+    public void TermIconHidesSendBelowInstaller()
+    {
+        using (Form f1 = Mostra(new UserControlTermIcon(rm, new Icon())))
+        using (Form f2 = Mostra(new UserControlTermIcon(rm, new Icon { LivelloDiAccesso = DDevice.LivelliDiAccesso.INSTALLER })))
+        {
+            Assert.False(Trova<Button>(f1, "btnSendScreen").Visible);
+            Assert.True(Trova<Button>(f2, "btnSendScreen").Visible);
+        }
+    }
+
+    [Fact]
+    public void ConfigPesoKeepsSystemCalibrationOnlyForSupervisor()
+    {
+        using (Form f1 = Mostra(new UserControlConfigPeso(rm, new WBox())))
+        using (Form f2 = Mostra(new UserControlConfigPeso(rm, new WBox { LivelloDiAccesso = DDevice.LivelliDiAccesso.SUPERVISOR })))
+        {
+            Assert.Equal(3, Trova<TabControl>(f1, "tabControl2").TabPages.Count);
+            Assert.Equal(4, Trova<TabControl>(f2, "tabControl2").TabPages.Count);
+        }
+    }
+
+    [Fact]
+    public void FeederMixerHidesDefaultsBelowInstaller()
+    {
+        using (Form f = Mostra(new UserControlFeederMixer(rm, new Next().GetFeederMixer())))
+        {
+            Assert.False(Trova<Button>(f, "btnDefCompo").Visible);
+        }
+    }
+
+    [Fact]
+    public void ImuShows()
+    {
+        using (Mostra(new UserControlIMU(rm, new WeightModule()))) { }
+    }
+
+    [Fact]
+    public void GraphWindowShowsFiveChannelBoxes()
+    {
+        using (FormGraph f = new FormGraph(rm))
+        {
+            f.Show();
+            Application.DoEvents();
+            Assert.Equal(5, f.Controls.Find("flowLayoutPanel1", true)[0].Controls.OfType<UserControlLogPesoBox>().Count());
+        }
+    }
+
+    [Fact]
+    public void MuckScreenGetsTheIconsSpreader()
+    {
+        using (var u = new UnitProcess("ICON", "Muck Spreader"))
+        {
+            Icon icon = (Icon)Connetti(u);
+            Assert.True(icon.Spreader.isMuck);
+            using (Mostra(new UserControlMuck(rm, icon.Spreader))) { }
+        }
+    }
+
+    [Fact]
+    public void LogPlotsEveryChannel()
+    {
+        using (var u = new UnitProcess("WBOX"))
+        {
+            DPesa pesa = (DPesa)Connetti(u);
+            pesa.NumeroChPeso = 2;
+            UserControlLogPeso log = new UserControlLogPeso(rm, pesa);
+            using (Form f = Mostra(log))
+            {
+                MenuStrip menu = log.Controls.OfType<MenuStrip>().First();
+                menu.Items[0].PerformClick();
+                DateTime fine = DateTime.Now.AddSeconds(2);
+                do Application.DoEvents(); while (DateTime.Now < fine);
+                menu.Items[1].PerformClick();
+                CurveList curve = log.Controls.OfType<ZedGraphControl>().First().GraphPane.CurveList;
+                Assert.All(curve, c => Assert.True(c.Points.Count > 0));
+            }
+        }
+    }
+
+    [Fact]
+    public void DebugIOPollsThePickedItems()
+    {
+        using (var u = new UnitProcess("XBLK"))
+        {
+            DEcu ecu = (DEcu)Connetti(u);
+            UserControlDebugIO c = (UserControlDebugIO)ecu.CreaControllo();
+            using (Form f = Mostra(c))
+            {
+                CheckedListBox lista = Trova<CheckedListBox>(f, "checkedListBoxIO");
+                Assert.Equal(ecu.ListIOBase.Count, lista.Items.Count);
+                DEcu.Motor mot = ecu.ListMotor[0];
+                mot.I2T_Limit = -1;
+                lista.SetItemChecked(lista.Items.IndexOf(mot), true);
+                Assert.Same(mot.control, Trova<FlowLayoutPanel>(f, "flowLayoutPanelIO").Controls[0]);
+                DateTime fine = DateTime.Now.AddSeconds(1.5);
+                do Application.DoEvents(); while (DateTime.Now < fine);
+                Assert.NotEqual(-1, mot.I2T_Limit);
+            }
+        }
+    }
+
+    // ---- slips ----
+
+    [Fact]
+    public void EcuQueryAnsweredWithErrorGivesNoPanel()
+    {
+        using (var u = new UnitProcess("WBOX"))
+        {
+            XBlock ecu = new XBlock();
+            DDevice.CopyCommunicationSettings(ecu, Connetti(u));
+            Assert.Null(ecu.CreaControllo());
+        }
+    }
+
+    [Fact]
+    public void DeviceCharactersAbove127SurviveTheStream()
+    {
+        using (var u = new UnitProcess("WBOX"))
+        {
+            DDevice dev = Connetti(u);
+            string nome = dev.fontConverter.UnicodeToDigidevice("Łódź Ąć", 0);
+            Assert.True(dev.ScriviNomeImpianto(1, nome));
+            Assert.Equal("Łódź Ąć", dev.fontConverter.DigideviceToUnicode(dev.LeggiNomeImpianto(1), 0));
+        }
+    }
+
+    [Fact]
+    public void AbortEndsOnlyTheWaitThatRuns()
+    {
+        using (var u = new UnitProcess("FIVE"))
+        {
+            Five five = (Five)Connetti(u);
+            double peso = 0;
+            five.TerminaOperazione();
+            Assert.True(five.ProTerminalAttendiStatus(StatiTerminal.IDLE, ref peso));
+        }
+    }
+
+    [Fact]
+    public void ImuRowsHoldTheirOwnCommandsReply()
+    {
+        using (var u = new UnitProcess("WM1"))
+        {
+            WeightModule wm = (WeightModule)Connetti(u);
+            UserControlIMU imu = new UserControlIMU(rm, wm);
+            using (Form f = Mostra(imu))
+            {
+                Trova<Button>(f, "buttonStartIMU").PerformClick();
+                DateTime fine = DateTime.Now.AddSeconds(3);
+                do Application.DoEvents(); while (DateTime.Now < fine);
+                Trova<Button>(f, "buttonStopIMU").PerformClick();
+                ListView lista = imu.Controls.OfType<ListView>().First();
+                string[] comandi = { "G6", "G50", "G3", "G2", "G1" };
+                for (int i = 1; i < 5; i++)
+                    Assert.Equal(wm.InviaRicevi(comandi[i] + "\r", 1).Trim(), lista.Items[i].Text);
+            }
+        }
+    }
+}
