@@ -62,8 +62,8 @@ namespace CalvoVia
         public uint OutNames_Mapping_Style;
         public uint InNames_Mapping_Style;
 
-        protected SortedList<int, DDCanProtocol.MwIO_Name> InNameList;
-        protected SortedList<int, DDCanProtocol.MwIO_Name> OutNameList;
+        protected SortedList<int, MwIO_Name> InNameList;
+        protected SortedList<int, MwIO_Name> OutNameList;
 
         public string GetBoardOutName(int noOut)
         {

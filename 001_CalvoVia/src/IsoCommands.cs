@@ -1,4 +1,3 @@
-using CodeArtEng.Gauge;
 using Peak.Can.Basic;
 using System;
 

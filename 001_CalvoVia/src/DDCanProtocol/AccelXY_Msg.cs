@@ -2,6 +2,7 @@ namespace CalvoVia.DDCanProtocol
 {
  public class AccelXY_Msg:WeightModuleMsg
     {
+        public const byte ID = (byte)ResponseId.Accel_XY;
         // ---- Weight message costructor ----
        public AccelXY_Msg()
         {

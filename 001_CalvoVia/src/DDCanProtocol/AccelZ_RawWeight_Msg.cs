@@ -2,6 +2,7 @@ namespace CalvoVia.DDCanProtocol
 {
  public class AccelZ_RawWeight_Msg:WeightModuleMsg
     {
+        public const byte ID = (byte)ResponseId.Accel_Z_and_RawWeight;
         // ---- Weight message costructor ----
        public AccelZ_RawWeight_Msg()
         {

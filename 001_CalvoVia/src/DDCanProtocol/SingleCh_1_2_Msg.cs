@@ -2,6 +2,7 @@ namespace CalvoVia.DDCanProtocol
 {
  public class SingleCh_1_2_Msg:WeightModuleMsg
     {
+        public const byte ID = (byte)ResponseId.SingleChRead_1_2;
         // ---- Weight message costructor ----
        public SingleCh_1_2_Msg()
         {

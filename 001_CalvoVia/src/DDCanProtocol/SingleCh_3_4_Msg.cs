@@ -2,6 +2,7 @@ namespace CalvoVia.DDCanProtocol
 {
  public class SingleCh_3_4_Msg:WeightModuleMsg
     {
+        public const byte ID = (byte)ResponseId.SingleChRead_3_4;
         // ---- Weight message costructor ----
        public SingleCh_3_4_Msg()
         {

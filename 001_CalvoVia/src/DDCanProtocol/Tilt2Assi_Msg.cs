@@ -2,6 +2,7 @@ namespace CalvoVia.DDCanProtocol
 {
     public class Tilt2Assi_Msg:WeightModuleMsg
     {
+        public const byte ID = (byte)ResponseId.Tilt_2_assi;
         // ---- Weight message costructor ----
        public Tilt2Assi_Msg()
         {

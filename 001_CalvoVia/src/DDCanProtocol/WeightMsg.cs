@@ -2,6 +2,7 @@ namespace CalvoVia.DDCanProtocol
 {
     public class WeightMsg : WeightModuleMsg
     {
+        public const byte ID = (byte)ResponseId.Weight;
         // ---- Weight message costructor ----
         public WeightMsg()
         {
