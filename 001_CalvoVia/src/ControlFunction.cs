@@ -239,14 +239,15 @@ namespace CalvoVia
                         oldProgress = ETP_Progress;
                         myControl.UpdateProgress((int)ETP_Size, (int)ETP_Progress);
                     }
-                    // Rearmed so that the bar is reset to zero once, on the first idle tick after
-                    // a transfer.
+                    // Rearmed so that the bar and the progress are reset to zero once, on the
+                    // first idle tick after a transfer.
                     firstTime = true;
                 }
                 else
                 {
                     if(firstTime)
                     {
+                        oldProgress = 0;
                         myControl.UpdateProgress((int)ETP_Size, 0);
                         firstTime = false;
                     }

@@ -114,12 +114,12 @@ namespace CalvoVia
                 break;
             
 		
-            case 201: /* Response / Extended TP CM */
+            case 200: /* Extended TP CM */
 			  ISOBUS_ETP_RxCallback(msg);
                 break;
             
 		
-            case 200: /* Data Transfer / Extended TP DT */
+            case 199: /* Extended TP DT */
 			    ISOBUS_ETP_RxCallback(msg);
                 break;
 

@@ -143,8 +143,6 @@ namespace CalvoVia {
             dblTimeStamp = (m_TimeStamp / 1000.0);
             if (m_bShowPeriod)
                 dblTimeStamp = dblTimeStamp - (m_oldTimeStamp / 1000.0);
-            else
-                dblTimeStamp =dblTimeStamp - (m_oldTimeStamp / 1000.0);
             // "F1" rounds to one decimal using the current culture, so the decimal separator can
             // be a comma on some systems.
             return dblTimeStamp.ToString("F1");
