@@ -802,6 +802,8 @@ namespace GalveDex
             try
             {
                 client = new TcpClient(IPaddress, porta);
+                ddStream = stream = client.GetStream();
+                DefaultTimeoutRicevi();
             }
             catch
             {
