@@ -10,9 +10,13 @@ using Xunit;
 /// <summary>The main form: connect, the unit's screens in tabs and their jobs, the menus.</summary>
 public class FormMainTests
 {
-    /// <summary>The main form connected over TCP to the unit stand-in.</summary>
+    /// <summary>
+    /// The main form connected over TCP to the unit stand-in. Awaits in the screens resume on
+    /// this thread, as under Application.Run.
+    /// </summary>
     static FormMain Connetti(UnitProcess u)
     {
+        System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
         FormMain f = new FormMain();
         f.Show();
         Trova<TextBox>(f, "textBoxIP").Text = "127.0.0.1";
@@ -48,7 +52,17 @@ public class FormMainTests
 
     static void Menu(Form f, string nome)
     {
-        f.MainMenuStrip.Items.Find(nome, true)[0].PerformClick();
+        Voce(f.MainMenuStrip.Items, nome).PerformClick();
+    }
+
+    static ToolStripItem Voce(ToolStripItemCollection voci, string nome)
+    {
+        foreach (ToolStripItem v in voci)
+        {
+            ToolStripItem t = v.Name == nome ? v : v is ToolStripMenuItem ? Voce(((ToolStripMenuItem)v).DropDownItems, nome) : null;
+            if (t != null) return t;
+        }
+        return null;
     }
 
     /// <summary>Pumps messages until done() or 15 s.</summary>
@@ -378,5 +392,118 @@ public class FormMainTests
             Mostra(Trova<TabPage>(f, "tabPageCampione"));
             Assert.Equal("0 Kg", Trova<Label>(f, "labelPesoAttuale").Text);
         }
+    }
+
+    static void MenuLog(Control log, string nome)
+    {
+        Mostra(log);
+        Voce(Trova<MenuStrip>(log, "menuStrip1").Items, nome).PerformClick();
+    }
+
+    [Fact]
+    public void LogPesoLogsEveryChannelThenExportsAndClears()
+    {
+        string file = FileTemp(".txt"), vuoto = FileTemp(".txt");
+        using (var u = new UnitProcess("WBOX"))
+        using (FormMain f = Connetti(u))
+        using (new Utente(file, vuoto))
+        {
+            var log = Trova<UserControlLogPeso>(f, "UserControlLogPeso");
+            MenuLog(log, "startToolStripMenuItem");
+            Label box3 = log.Controls.Find("labelPeso", true)[3] as Label;
+            Attendi(() => box3.Text == "3125.5");
+            MenuLog(log, "stopToolStripMenuItem");
+            Attendi(() => Trova<GroupBox>(log, "groupBoxOpzioniLog").Enabled);
+            MenuLog(log, "exportDataToolStripMenuItem");
+            MenuLog(log, "cancellaDatiToolStripMenuItem");
+            MenuLog(log, "exportDataToolStripMenuItem");
+        }
+        string[] righe = File.ReadAllLines(file);
+        Assert.NotEmpty(righe);
+        Assert.All(righe, r => Assert.EndsWith(";125.5;1125.5;2125.5;3125.5", r));
+        Assert.Empty(File.ReadAllLines(vuoto));
+        File.Delete(file);
+        File.Delete(vuoto);
+    }
+
+    [Fact]
+    public void LogPesoLoadsAGraphFromALogFile()
+    {
+        string file = FileTemp(".log");
+        File.WriteAllLines(file, new[] { "01:LOG:0000;10.5;20", "02:LOG:01F4;11;21", "03:ERR:x", "04:LOG:03E8;12;22" });
+        using (var u = new UnitProcess("WBOX"))
+        using (FormMain f = Connetti(u))
+        using (new Utente(file))
+        {
+            MenuLog(Trova<UserControlLogPeso>(f, "UserControlLogPeso"), "loadGraphToolStripMenuItem");
+            using (Form grafico = Application.OpenForms.OfType<FormGraph>().Single())
+            {
+                Clicca(grafico, "buttonOpen");
+                var panes = Trova<ZedGraph.ZedGraphControl>(grafico, "zGraph1").MasterPane.PaneList;
+                Assert.Equal(2, panes.Count);
+                Assert.Equal(1.0, panes[1].CurveList[0].Points[2].X);
+                Assert.Equal(22, panes[1].CurveList[0].Points[2].Y);
+            }
+        }
+        File.Delete(file);
+    }
+
+    [Fact]
+    public void ImuPollsTheTiltSensorAndSetsTheVertical()
+    {
+        using (var u = new UnitProcess("WM1"))
+        using (FormMain f = Connetti(u))
+        {
+            Assert.Equal(new[] { "UserControlConfigPeso", "UserControlLogPeso", "UserControlIMU", "UserControlFeederMixer" }, Schede(f));
+            var imu = Trova<UserControlIMU>(f, "UserControlIMU");
+            ListView righe = Trova<ListView>(imu, "listView1");
+            Clicca(imu, "buttonStartIMU");
+            Attendi(() => righe.Items[4].Text == "12\t-35\t998" && righe.Items[1].Text == "6275");
+            Assert.StartsWith("IMU", righe.Items[0].Text);
+            Assert.Equal("0.7\t-2.0", righe.Items[3].Text);
+            Clicca(imu, "buttonVerticalSettings");
+            Attendi(() => righe.Items[3].Text == "0.0\t0.0");
+            Clicca(imu, "buttonStopIMU");
+        }
+    }
+
+    /// <summary>Runs azione from the message loop once pronto() holds (a job whose click runs its own loop).</summary>
+    static Timer Quando(Func<bool> pronto, Action azione)
+    {
+        var t = new Timer { Interval = 100 };
+        t.Tick += delegate
+        {
+            if (!pronto()) return;
+            t.Stop();
+            azione();
+        };
+        t.Start();
+        return t;
+    }
+
+    [Fact]
+    public void MuckLogsTheSpreaderWorkUntilDisconnect()
+    {
+        string cartella = FileTemp("");
+        Directory.CreateDirectory(cartella);
+        using (var u = new UnitProcess("ICON", "Muck spreader"))
+        using (FormMain f = Connetti(u))
+        {
+            Assert.Equal(new[] { "UserControlTermIcon", "UserControlFeederMixer", "UserControlMuck" }, Schede(f));
+            var muck = Trova<UserControlMuck>(f, "UserControlMuck");
+            // the folder the path label's dialog picks
+            typeof(UserControlMuck).GetField("BaseNomeFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(muck, cartella);
+            Trova<TextBox>(muck, "textBox1").Text = "prova";
+            Clicca(muck, "buttonAggiorna");
+            Label ok = Trova<Label>(muck, "labelOk");
+            ok.Text = "";
+            using (Quando(() => ok.Text.Length > 1, () => Clicca(f, "buttonDisconnetti")))
+                Clicca(muck, "buttonStart");
+            Assert.Empty(Schede(f));
+        }
+        string[] righe = File.ReadAllLines(Directory.GetFiles(cartella, "* Muck prova.txt").Single());
+        Directory.Delete(cartella, true);
+        Assert.Equal("PAR\t064\tSpread width\t8.0\tm", righe[0]);
+        Assert.True(righe.Count(r => r.Split(';').Length == 17) >= 3);
     }
 }
