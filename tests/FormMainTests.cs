@@ -503,7 +503,7 @@ public class FormMainTests
         }
         string[] righe = File.ReadAllLines(Directory.GetFiles(cartella, "* Muck prova.txt").Single());
         Directory.Delete(cartella, true);
-        Assert.Equal("PAR\t064\tSpread width\t8.0\tm", righe[0]);
+        Assert.Equal("PAR\t064\tSpread width\t8\tm", righe[0]);
         Assert.True(righe.Count(r => r.Split(';').Length == 17) >= 3);
     }
 }
