@@ -506,4 +506,79 @@ public class FormMainTests
         Assert.Equal("PAR\t064\tSpread width\t8\tm", righe[0]);
         Assert.True(righe.Count(r => r.Split(';').Length == 17) >= 3);
     }
+
+    [Fact]
+    public void FeederMixerWritesAndReadsAFormulaWithItsLoadsAndUnloads()
+    {
+        using (var u = new UnitProcess("NEXT"))
+        using (FormMain f = Connetti(u))
+        {
+            var mixer = Trova<UserControlFeederMixer>(f, "UserControlFeederMixer");
+            Clicca(mixer, "buttonAggiornaFormule");
+            DataGridView carichi = Trova<DataGridView>(mixer, "dataGridViewCarico"), scarichi = Trova<DataGridView>(mixer, "dataGridViewScarico");
+            Assert.Equal(20, carichi.Rows.Count);
+            Trova<TextBox>(mixer, "textBoxNomeFormula").Text = "UNIFEED";
+            Trova<NumericUpDown>(mixer, "numericUpDownAnimali").Value = 30;
+            Trova<NumericUpDown>(mixer, "numericUpDownTMix").Value = 12.5m;
+            carichi.Rows[0].Cells[1].Value = 2;
+            scarichi.Rows[0].Cells[1].Value = 3;
+            scarichi.Rows[0].Cells[2].Value = 50;
+            Clicca(mixer, "buttonInviaRicetta");
+            NumericUpDown formula = Trova<NumericUpDown>(mixer, "numericUpDownFormula");
+            formula.Value = 2;
+            Assert.Equal("FORMULA 02", Trova<TextBox>(mixer, "textBoxNomeFormula").Text);
+            formula.Value = 1;
+            Assert.Equal("UNIFEED", Trova<TextBox>(mixer, "textBoxNomeFormula").Text);
+            Assert.Equal(30, Trova<NumericUpDown>(mixer, "numericUpDownAnimali").Value);
+            Assert.Equal(12.5m, Trova<NumericUpDown>(mixer, "numericUpDownTMix").Value);
+            Assert.Equal(2, carichi.Rows[0].Cells[1].Value);
+            Assert.Equal(3, scarichi.Rows[0].Cells[1].Value);
+            Assert.Equal(50, scarichi.Rows[0].Cells[2].Value);
+        }
+    }
+
+    [Fact]
+    public void FeederMixerWritesComponentAndBoxNames()
+    {
+        using (var u = new UnitProcess("FIVE"))
+        using (FormMain f = Connetti(u))
+        {
+            Assert.Equal(new[] { "UserControlConfigPeso", "UserControlLogPeso", "UserControlFeederMixer" }, Schede(f));
+            var mixer = Trova<UserControlFeederMixer>(f, "UserControlFeederMixer");
+            Clicca(mixer, "buttonAggiornaFormule");
+            DataGridView compo = Trova<DataGridView>(mixer, "dataGridViewCompo"), box = Trova<DataGridView>(mixer, "dataGridViewBox");
+            Assert.Equal("COMPONENT 01", compo.Rows[0].Cells[1].Value);
+            compo.Rows[0].Cells[1].Value = "MAIS";
+            box.Rows[1].Cells[1].Value = "STALLA 2";
+            Clicca(mixer, "buttonScriviNomiCompo");
+            Clicca(mixer, "buttonScriviNomiBox");
+            Clicca(mixer, "btnCancellaCompo");
+            Assert.Equal("", compo.Rows[0].Cells[1].Value);
+            Clicca(mixer, "buttonAggiornaFormule");
+            Assert.Equal("MAIS", compo.Rows[0].Cells[1].Value);
+            Assert.Equal("STALLA 2", box.Rows[1].Cells[1].Value);
+        }
+    }
+
+    [Fact]
+    public void FeederMixerDefaultNamesSavedToFileAtInstallerLevel()
+    {
+        string componenti = FileTemp(".txt"), box = FileTemp(".txt");
+        using (var u = new UnitProcess("WMB"))
+        using (FormMain f = Connetti(u))
+        using (new Utente("25010", componenti, box))
+        {
+            Menu(f, "passwordToolStripMenuItem");
+            var mixer = Trova<UserControlFeederMixer>(f, "UserControlFeederMixer");
+            Clicca(mixer, "buttonAggiornaFormule");
+            Clicca(mixer, "btnDefCompo");
+            Clicca(mixer, "buttonSalvaNomiC");
+            Clicca(mixer, "btnDefBox");
+            Clicca(mixer, "buttonSalvaNomiB");
+        }
+        Assert.Equal("01;COMP-1         ", File.ReadAllLines(componenti)[0]);
+        Assert.Equal(40, File.ReadAllLines(box).Length);
+        File.Delete(componenti);
+        File.Delete(box);
+    }
 }
