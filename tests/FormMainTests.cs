@@ -581,4 +581,74 @@ public class FormMainTests
         File.Delete(componenti);
         File.Delete(box);
     }
+
+    [Fact]
+    public void EcuPollsThePickedInputsOutputsAndMotors()
+    {
+        using (var u = new UnitProcess("CTVL"))
+        using (FormMain f = Connetti(u))
+        {
+            Assert.Equal(new[] { "UserControlDebugIO" }, Schede(f));
+            CheckedListBox lista = Trova<CheckedListBox>(f, "checkedListBoxIO");
+            Assert.Equal(18, lista.Items.Count);
+            var ingresso = (DEcu.Input)lista.Items[2];
+            var motore = (DEcu.Motor)lista.Items[16];
+            lista.SetItemChecked(2, true);
+            lista.SetItemChecked(16, true);
+            Assert.Equal(2, Trova<FlowLayoutPanel>(f, "flowLayoutPanelIO").Controls.Count);
+            Attendi(() => ingresso.ValFrequenza == 120 && motore.I2T_Limit == 5000);
+            Assert.Equal(474, ingresso.ValAnalogico);
+            Assert.True(motore.IsPositionOk);
+            Assert.Equal(0, ((DEcu.Input)lista.Items[0]).ValAnalogico);
+        }
+    }
+
+    [Fact]
+    public void VariableMonitorReadsPollsWritesAndSavesTheWatchList()
+    {
+        string map = FileTemp(".map"), xml = FileTemp(".xml");
+        File.WriteAllLines(map, new[] { "   001234(ABS)".PadRight(35) + "contatore", "   001300(ABS)".PadRight(35) + "_interno", "   F80000(ABS)".PadRight(35) + "versione" });
+        var lista = new List<MonitorDebugger.Variabile> { new MonitorDebugger.Variabile { Simbolo = "contatore", Tipo = MonitorDebugger.Variabile.TypeVar.Int } };
+        using (var w = new StreamWriter(xml)) new System.Xml.Serialization.XmlSerializer(lista.GetType()).Serialize(w, lista);
+        using (var u = new UnitProcess("WBOX"))
+        using (FormMain f = Connetti(u))
+        using (new Utente(map, xml))
+        {
+            DDevice altro = new DDevice { IndirizzoIP = "127.0.0.1", Porta = u.TcpPort };
+            altro.TCPconnect();
+            altro.Set("3412", "001234");
+            Menu(f, "apriMonitorToolStripMenuItem");
+            var riga = (UserControlVarDbg)Trova<FlowLayoutPanel>(f, "flowLayoutPanelMonitor").Controls.Cast<Control>().Single();
+            TextBox valore = Trova<TextBox>(riga, "textBox1");
+            Assert.Equal("4660", valore.Text);
+            altro.Set("0100", "001234");
+            Attendi(() => valore.Text == "1");
+            valore.Text = "1000";
+            riga.Write();
+            Assert.Equal("E803", altro.Get("001234", 2));
+            Menu(f, "salvaListaToolStripMenuItem");
+            altro.TCPdisconnect();
+        }
+        Assert.Contains("<IndirizzoStr>001234</IndirizzoStr>", File.ReadAllText(xml));
+        File.Delete(map);
+        File.Delete(xml);
+    }
+
+    [Fact]
+    public void FirmwareUpdateSendsTheFileByXModem()
+    {
+        string file = FileTemp(".bin");
+        File.WriteAllBytes(file, Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray());
+        using (var u = new UnitProcess("SMRT"))
+        using (FormMain f = Connetti(u))
+        using (new Utente(file))
+        {
+            Menu(f, "firmwareToolStripMenuItem");
+            DDevice altro = new DDevice { IndirizzoIP = "127.0.0.1", Porta = u.TcpPort };
+            altro.TCPconnect();
+            Assert.Contains("8;Firmware;1;1", altro.InviaRicevi("DD.EVNT=4\r", 9));
+            altro.TCPdisconnect();
+        }
+        File.Delete(file);
+    }
 }
