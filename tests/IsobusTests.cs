@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Diagnostics;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using CalvoVia;
 using Peak.Can.Basic;
@@ -117,5 +119,59 @@ public class IsobusTests
         Assert.Equal((3.0).ToString("F1"), status.TimeString);
         status.ShowingPeriod = false;
         Assert.Equal((5.0).ToString("F1"), status.TimeString);
+    }
+
+    static IEnumerable<T> Find<T>(Control c) where T : Control
+    {
+        foreach (Control x in c.Controls)
+        {
+            if (x is T) yield return (T)x;
+            foreach (T y in Find<T>(x)) yield return y;
+        }
+    }
+
+    static void Pump(Func<bool> done)
+    {
+        for (var sw = Stopwatch.StartNew(); !done() && sw.ElapsedMilliseconds < 15000; System.Threading.Thread.Sleep(10))
+            Application.DoEvents();
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void AnalyserFindsPicksAndTalksToUnit()
+    {
+        using (var unit = new UnitProcess("WBOX"))
+        {
+            Environment.SetEnvironmentVariable("PCAN_LOOPBACK", "127.0.0.1:" + unit.CanPort);
+            var analyser = new UserControl_IsobusAnalyser(null, false);
+            Assert.Contains("PCAN", analyser.GetPcanName());
+            var form = new FormAvanzateCan();
+            form.AlanveTixUserControl(analyser);
+            form.Show();
+            var list = Find<FlowLayoutPanel>(form).Single();
+            int installs = 0;
+            // the first list shown is rescanned; the unit is picked from the second
+            list.ControlAdded += (o, e) => list.BeginInvoke(new MethodInvoker(() =>
+                Find<Button>(++installs == 1 ? (Control)form : list).First(b => b.Text == (installs == 1 ? "Address Claim" : "Select")).PerformClick()));
+            analyser.SetMinimalSelectInterface();
+            Pump(() => form.Tag != null);
+            var cf = (ControlFunction)form.Tag;
+            Assert.Equal(2, installs);
+            Assert.Single(list.Controls);
+
+            Stream s = cf.GetStream();
+            s.Write(Encoding.ASCII.GetBytes("DD.VER\r"), 0, 7);
+            s.ReadTimeout = 500;
+            byte[] buf = new byte[100];
+            int n = s.Read(buf, 0, 100);
+            Assert.StartsWith("Sw050-WBOX", Encoding.ASCII.GetString(buf, 0, n));
+
+            Pump(() => cf.ddEcu != null && cf.ddEcu.OutList.Count == 4 && cf.ddEcu.WeightMsg != null);
+            Find<Button>(list).First(b => b.Text == "I/O").PerformClick();
+            var view = Application.OpenForms.Cast<Form>().SelectMany(f => Find<UserControl_Mw_Out>(f)).First();
+            Pump(() => Find<Label>(view).First(l => l.Name == "labelValue1").Text != "Off");
+            analyser.Stop();
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Dispose();
+        }
     }
 }

@@ -34,11 +34,11 @@ namespace CalvoVia
             return PCANBasic.GetChannelName();
         }
 
-        // Starts the bus and shows only the control functions, to pick one
+        // Starts the bus and shows only the control functions, to pick one, and the rescan
         public void SetMinimalSelectInterface()
         {
             minimal = true;
-            panelComandi.Visible = false;
+            buttonAvvia.Visible = buttonStop.Visible = buttonPulisci.Visible = false;
             splitContainer1.Panel2Collapsed = true;
             Avvia();
         }
