@@ -21,15 +21,21 @@ public class GalveDexTests
     }
 
     /// <summary>Shows the screen in a window, as the main form's tabs do, and pumps messages for ms.</summary>
-    static Form Mostra(Control c, int ms = 0)
+    static Form Mostra(Control c)
     {
         Form f = new Form();
         f.Controls.Add(c);
         f.Show();
-        DateTime fine = DateTime.Now.AddMilliseconds(ms);
-        do Application.DoEvents(); while (DateTime.Now < fine);
+        Application.DoEvents();
         Assert.True(c.Created);
         return f;
+    }
+
+    /// <summary>Pumps messages until the condition holds, for at most 5 s.</summary>
+    static void Attendi(Func<bool> condizione)
+    {
+        DateTime fine = DateTime.Now.AddSeconds(5);
+        while (!condizione() && DateTime.Now < fine) Application.DoEvents();
     }
 
     static T Trova<T>(Control c, string nome) where T : Control
@@ -100,6 +106,114 @@ public class GalveDexTests
             f.Show();
             Application.DoEvents();
             Assert.Equal(5, f.Controls.Find("flowLayoutPanel1", true)[0].Controls.OfType<UserControlLogPesoBox>().Count());
+        }
+    }
+
+    [Fact]
+    public void MuckScreenGetsTheIconsSpreader()
+    {
+        using (var u = new UnitProcess("ICON", "Muck Spreader"))
+        {
+            Icon icon = (Icon)Connetti(u);
+            Assert.True(icon.Spreader.isMuck);
+            using (Mostra(new UserControlMuck(rm, icon.Spreader))) { }
+        }
+    }
+
+    [Fact]
+    public void LogPlotsEveryChannel()
+    {
+        using (var u = new UnitProcess("WBOX"))
+        {
+            DPesa pesa = (DPesa)Connetti(u);
+            pesa.NumeroChPeso = 2;
+            UserControlLogPeso log = new UserControlLogPeso(rm, pesa);
+            using (Form f = Mostra(log))
+            {
+                MenuStrip menu = log.Controls.OfType<MenuStrip>().First();
+                CurveList curve = log.Controls.OfType<ZedGraphControl>().First().GraphPane.CurveList;
+                menu.Items[0].PerformClick();
+                Attendi(() => curve[0].Points.Count > 1);
+                menu.Items[1].PerformClick();
+                Assert.All(curve, c => Assert.True(c.Points.Count > 0));
+            }
+        }
+    }
+
+    [Fact]
+    public void DebugIOPollsThePickedItems()
+    {
+        using (var u = new UnitProcess("XBLK"))
+        {
+            DEcu ecu = (DEcu)Connetti(u);
+            UserControlDebugIO c = (UserControlDebugIO)ecu.CreaControllo();
+            using (Form f = Mostra(c))
+            {
+                CheckedListBox lista = Trova<CheckedListBox>(f, "checkedListBoxIO");
+                Assert.Equal(ecu.ListIOBase.Count, lista.Items.Count);
+                DEcu.Motor mot = ecu.ListMotor[0];
+                mot.I2T_Limit = -1;
+                lista.SetItemChecked(lista.Items.IndexOf(mot), true);
+                Assert.Same(mot.control, Trova<FlowLayoutPanel>(f, "flowLayoutPanelIO").Controls[0]);
+                Attendi(() => mot.I2T_Limit != -1);
+                Assert.NotEqual(-1, mot.I2T_Limit);
+            }
+        }
+    }
+
+    // ---- slips ----
+
+    [Fact]
+    public void EcuQueryAnsweredWithErrorGivesNoPanel()
+    {
+        using (var u = new UnitProcess("WBOX"))
+        {
+            XBlock ecu = new XBlock();
+            DDevice.CopyCommunicationSettings(ecu, Connetti(u));
+            Assert.Null(ecu.CreaControllo());
+        }
+    }
+
+    [Fact]
+    public void DeviceCharactersAbove127SurviveTheStream()
+    {
+        using (var u = new UnitProcess("WBOX"))
+        {
+            DDevice dev = Connetti(u);
+            string nome = dev.fontConverter.UnicodeToDigidevice("Łódź Ąć", 0);
+            Assert.True(dev.ScriviNomeImpianto(1, nome));
+            Assert.Equal("Łódź Ąć", dev.fontConverter.DigideviceToUnicode(dev.LeggiNomeImpianto(1), 0));
+        }
+    }
+
+    [Fact]
+    public void AbortEndsOnlyTheWaitThatRuns()
+    {
+        using (var u = new UnitProcess("FIVE"))
+        {
+            Five five = (Five)Connetti(u);
+            double peso = 0;
+            five.TerminaOperazione();
+            Assert.True(five.ProTerminalAttendiStatus(StatiTerminal.IDLE, ref peso));
+        }
+    }
+
+    [Fact]
+    public void ImuRowsHoldTheirOwnCommandsReply()
+    {
+        using (var u = new UnitProcess("WM1"))
+        {
+            WeightModule wm = (WeightModule)Connetti(u);
+            UserControlIMU imu = new UserControlIMU(rm, wm);
+            using (Form f = Mostra(imu))
+            {
+                ListView lista = imu.Controls.OfType<ListView>().First();
+                string[] risposte = new[] { "G6", "G50", "G3", "G2", "G1" }.Select(c => wm.InviaRicevi(c + "\r", 1).Trim()).ToArray();
+                Trova<Button>(f, "buttonStartIMU").PerformClick();
+                Attendi(() => Enumerable.Range(1, 4).All(i => lista.Items[i].Text == risposte[i]));
+                Trova<Button>(f, "buttonStopIMU").PerformClick();
+                Assert.Equal(risposte.Skip(1), lista.Items.Cast<ListViewItem>().Skip(1).Select(r => r.Text));
+            }
         }
     }
 }

@@ -131,7 +131,7 @@ namespace UnitStandIn
                     string.Format(CultureInfo.InvariantCulture, "{0} x {1} kg {2:F3} mV/V", Tabelle[t, 0], Tabelle[t, 1], Tabelle[t, 2])));
                 case "8": return R(NumeroCanali + ";" + (Parametri.Count - piatti) + ";" + Parametri.Count + ";" + (Strutture.Count + 1));
                 case "9": return Centralina ? R(Uscite.Count + ";" + Ingressi.Count + ";" + Motori.Count)
-                    : LimitiMixer != null ? R(string.Join(";", LimitiMixer)) : Fine;
+                    : LimitiMixer != null ? R(string.Join(";", LimitiMixer)) : Errore;
             }
             return Errore;
         }
