@@ -865,7 +865,7 @@ namespace GardaLia
         public void CreaVersioneIconCustom(string nomefile, string path, Bitmap logo, Bitmap listaicone)
         {
             ProjectFileIn_Bin = path + "\\" + nomefile + ".bin";
-            string ProjectFileTmp = path + "\\TEMPFILE.bin";
+            string ProjectFileTmp = path + "\\TEMPFILE.BIN";
             MAX_LUNGH_FILE = 512 * 1024;
             BASE_SWVER = 0X00100;
             BASE_SWINFOAUX = 0X00010;
