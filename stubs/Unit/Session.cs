@@ -56,8 +56,7 @@ namespace UnitStandIn
                 while ((n = stream.Read(buf, 0, buf.Length)) > 0)
                     for (int i = 0; i < n; i++) ingresso.Add(buf[i]);
             }
-            catch (IOException) { }
-            catch (ObjectDisposedException) { }
+            catch (Exception) { }
             ingresso.Add(Chiuso);
         }
 
