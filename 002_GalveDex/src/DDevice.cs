@@ -276,12 +276,11 @@ namespace GalveDex
                 case DDevices.Icon:
                     Icon icon = new Icon();
                     ddevRis = icon;
-                    // The Spreader built here is never stored, so the result is the plain Icon
-                    // whether or not the system type contains "Muck".
                     if (deviceIn.SysTypeStr.Contains("Muck"))
                     {
                         Spreader sprMuck = new Spreader(deviceIn);
                         sprMuck.isMuck = true;
+                        icon.Spreader = sprMuck;
 
                     }
                     else
@@ -563,7 +562,7 @@ namespace GalveDex
             Semaforo = 1;
             if (StrIn != "")
             {
-                data = Encoding.ASCII.GetBytes(StrIn);
+                data = Encoding.GetEncoding(1252).GetBytes(StrIn);
                 ddStream.Write(data, 0, data.Length);
             }
             Semaforo = 0;
@@ -603,7 +602,7 @@ namespace GalveDex
                     }
                     else
                         StrAdd = "";
-                    data = Encoding.ASCII.GetBytes(StrAdd + StrIn);
+                    data = Encoding.GetEncoding(1252).GetBytes(StrAdd + StrIn);
                     ddStream.Write(data, 0, data.Length);
                 }
                 catch
@@ -637,7 +636,7 @@ namespace GalveDex
                             lzi++;
                         }
                         else
-                            sb.Append(Encoding.ASCII.GetString(data, 0, 1));
+                            sb.Append(Encoding.GetEncoding(1252).GetString(data, 0, 1));
 
                         if (data[0] == 0x0A) // Terminatore '\n'
                         {
@@ -682,7 +681,7 @@ namespace GalveDex
                     }
                     else
                         StrAdd = "";
-                    data = Encoding.ASCII.GetBytes(StrAdd + StrIn);
+                    data = Encoding.GetEncoding(1252).GetBytes(StrAdd + StrIn);
                     ddStream.Write(data, 0, data.Length);
                 }
                 catch
@@ -710,7 +709,7 @@ namespace GalveDex
                             break;
                         }
                         NumCharLetti++;
-                        sb.Append(System.Text.Encoding.ASCII.GetString(data, 0, 1));
+                        sb.Append(System.Text.Encoding.GetEncoding(1252).GetString(data, 0, 1));
                         if (data[0] == 0x0A) 
                         {
                             if (NumCharLetti > 2) 
@@ -1665,7 +1664,7 @@ namespace GalveDex
 
             if (par.UnitaMisura == "Text")
             {
-                ss = fontConverter.UnicodeToBeltador(par.ValoreStringa,
+                ss = fontConverter.UnicodeToDigidevice(par.ValoreStringa,
                 SubSetLingua);
             }
             else
@@ -1740,8 +1739,8 @@ namespace GalveDex
                     DatiPar = Str.Split(new char[] { ';' });
                     if (DatiPar.GetLength(0) >= 8)
                     {
-                        par.Nome = fontConverter.BeltadorToUnicode(DatiPar[0], SubSetLingua);
-                        par.UnitaMisura = fontConverter.BeltadorToUnicode(DatiPar[1].Trim(), SubSetLingua);
+                        par.Nome = fontConverter.DigideviceToUnicode(DatiPar[0], SubSetLingua);
+                        par.UnitaMisura = fontConverter.DigideviceToUnicode(DatiPar[1].Trim(), SubSetLingua);
                         par.Minimo = StrToDouble(DatiPar[3]);
                         par.Massimo = StrToDouble(DatiPar[4]);
                         par.Default = StrToDouble(DatiPar[5]);
@@ -1777,14 +1776,14 @@ namespace GalveDex
                             }
                             Str = InviaRicevi(s, (int)par.Massimo+1);
                             Str = Str.Trim();
-                            Str= fontConverter.BeltadorToUnicode(Str, SubSetLingua);
+                            Str= fontConverter.DigideviceToUnicode(Str, SubSetLingua);
                             par.ListaValori = Str.Split(new char[] { '\r', '\n' },
                                 StringSplitOptions.RemoveEmptyEntries);
                         }
                         if (par.UnitaMisura == "Text")
                         {
                             par.Valore = 0;
-                            par.ValoreStringa = fontConverter.BeltadorToUnicode(DatiPar[2], SubSetLingua);
+                            par.ValoreStringa = fontConverter.DigideviceToUnicode(DatiPar[2], SubSetLingua);
                         }
                         if (par.UnitaMisura == "Date")
                         {
@@ -1879,7 +1878,7 @@ namespace GalveDex
                 {
                     break;
                 }
-                NomiIn = NomiIn + this.fontConverter.BeltadorToUnicode(s, SubSetLingua) + "\r\n";
+                NomiIn = NomiIn + this.fontConverter.DigideviceToUnicode(s, SubSetLingua) + "\r\n";
             }
 
             NomiGruppi = NomiIn.Split(new char[] { '\r', '\n' },
@@ -1897,7 +1896,7 @@ namespace GalveDex
 
             if (par.UnitaMisura == "Text")
             {
-                ss = this.fontConverter.UnicodeToBeltador(par.ValoreStringa,
+                ss = this.fontConverter.UnicodeToDigidevice(par.ValoreStringa,
                 SubSetLingua);
             }
             else

@@ -4,9 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using ZedGraph;
-using DDEmulator.Classes;
-using DDEmulator.StatesWeight;
-using DDEmulator.ManualPilot;
 
 namespace GalveDex
 {
@@ -92,6 +89,8 @@ namespace GalveDex
 		{
 			StatiTerminal StatoTerminal = StatiTerminal.IDLE;
 			int StatoDosaggio = 0;
+			// Each wait starts afresh: an abort ends only the wait that is running.
+			IsOperazioneTerminata = false;
 
 			try
 			{
