@@ -6,6 +6,9 @@ using GalveDex;
 using Xunit;
 using ZedGraph;
 
+// WinForms under Mono (libgdiplus, pango) is not safe from several test threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>The unit's screens and the slips mended in 002_GalveDex.</summary>
 public class GalveDexTests
 {
