@@ -59,6 +59,23 @@ public class GalveDexTests
     }
 
     [Fact]
+    public void SmartKeyGoesToTheUnitAndTheDisplayFollows()
+    {
+        using (var u = new UnitProcess("SMRT"))
+        {
+            Smart smart = (Smart)Connetti(u);
+            using (Form f = Mostra(new UserControlTermSmart(rm, smart)))
+            {
+                Trova<Button>(f, "btnUp").PerformClick();
+                Smart.SmartDisplay d = new Smart.SmartDisplay();
+                smart.ScreenSnapshot(ref d);
+                Assert.Equal("20-20-50-31", d.Testo);   // "  P1": the key turned the page
+                Assert.Equal(d.Segmenti[3], Trova<Display16Segmenti>(f, "display16Segmenti4").Segments);
+            }
+        }
+    }
+
+    [Fact]
     public void TermNextShows()
     {
         using (Mostra(new UserControlTermNext(rm, new Next()))) { }
@@ -83,6 +100,25 @@ public class GalveDexTests
         {
             Assert.Equal(3, Trova<TabControl>(f1, "tabControl2").TabPages.Count);
             Assert.Equal(4, Trova<TabControl>(f2, "tabControl2").TabPages.Count);
+        }
+    }
+
+    [Fact]
+    public void MasterWeightPageShowsTheWeightNow()
+    {
+        using (var u = new UnitProcess("WBOX"))
+        {
+            DPesa pesa = (DPesa)Connetti(u);
+            UserControlConfigPeso c = new UserControlConfigPeso(rm, pesa);
+            using (Form f = Mostra(c))
+            {
+                c.RefreshFocus();
+                TabControl tab = Trova<TabControl>(f, "tabControl2");
+                tab.SelectedTab = tab.TabPages["tabPageCampione"];
+                double peso = 0;
+                pesa.LeggiPesoTotale(0, ref peso);
+                Assert.Equal(peso + " Kg", Trova<System.Windows.Forms.Label>(f, "labelPesoAttuale").Text);
+            }
         }
     }
 
