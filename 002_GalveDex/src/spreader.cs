@@ -190,7 +190,7 @@ namespace GalveDex
                 StringBuilder s = new StringBuilder();
                 //JOB;<NO>;<DOSE>;<LARGHEZZA>;<PRODNO>;<FLOWFACTOR>;<NOME>
                 s.AppendLine(String.Format("JOB;{0:d2};{1:d6};{2:d6};{3:d2};{4:d4};{5}",
-                        _Numero, (int)_Dose, (int)Math.Round(_Width * 1000), _ProductNo, (int)Math.Round(_FlowFactor * 1000), _Nome.PadRight(15).Substring(0, 15)));
+                        _Numero, (int)Dose, (int)Math.Round(Width * 1000), ProductNo, (int)Math.Round(FlowFactor * 1000), Nome.PadRight(15).Substring(0, 15)));
                 return s.ToString();
             }
 
@@ -492,7 +492,7 @@ namespace GalveDex
                 StringBuilder s = new StringBuilder();
                 //PRD   parametri prodotto
                 s.AppendLine(String.Format("PRD;{0:d2};{1:d4};{2:d4};{3}",
-                        _Numero, (int)Math.Round(_PesoSpecifico * 1000), (int)Math.Round(_FlowFactor), _Nome.PadRight(15).Substring(0, 15)));
+                        _Numero, (int)Math.Round(PesoSpecifico * 1000), (int)Math.Round(FlowFactor), Nome.PadRight(15).Substring(0, 15)));
 
                 //PRP   punti prodotto
                 for (int j = 0; j < MAXPUNTI; j += 10)

@@ -64,8 +64,8 @@ namespace UnitStandIn
             };
             sistema = new Dictionary<string, Func<string, string>> {
                 { "STS", StatoDosaggio_ }, { "DO.A", Avvia }, { "DO.M", Avvia }, { "STOP", Ferma }, { "SKIP", Salta },
-                { "PAUS", a => { StatoDosaggio = StatoDosaggio == 4 ? 10 : StatoDosaggio == 10 ? 4 : StatoDosaggio; return Ok; } },
-                { "SCAR", a => { StatoDosaggio = 8; Registra(5, NumeroCanali > 0 ? Lordo(0) : 0, FormulaInCorso); return Ok; } },
+                { "PAUS", a => { StatoDosaggio = StatoDosaggio == 4 ? 11 : StatoDosaggio == 11 ? 4 : StatoDosaggio; return Ok; } },
+                { "SCAR", a => { StatoDosaggio = 9; Registra(5, NumeroCanali > 0 ? Lordo(0) : 0, FormulaInCorso); return Ok; } },
                 { "COMP", a => { var t = a.Split(' '); Archivio["COMP"] = "0;" + Int(t[0]) + ";" + Num(Dbl(t.Last())); StatoDosaggio = 1; return Ok; } },
                 { "FK.S", CancellaFormula }, { "FX", CancellaFormula },
                 { "MIN", a => Serbatoio("MIN", a, "0") }, { "MAX", a => Serbatoio("MAX", a, "10000") }, { "CAP", a => Serbatoio("CAP", a, "0") },
