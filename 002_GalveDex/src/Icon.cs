@@ -2,9 +2,6 @@ using System;
 using System.Drawing;
 using System.Net.Sockets;
 using System.Threading;
-using DDEmulator.Classes;
-using DDEmulator.ManualPilot;
-using DDEmulator.StatesWeight;
 
 namespace GalveDex
 {
@@ -279,6 +276,8 @@ namespace GalveDex
 		{
 			StatiTerminal StatoTerminal = StatiTerminal.IDLE;
 			int StatoDosaggio = 0;
+			// Each wait starts afresh: an abort ends only the wait that is running.
+			IsOperazioneTerminata = false;
 
 			try
 			{
