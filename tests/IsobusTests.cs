@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
+using System.IO.Ports;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using CalvoVia;
+using GalveDex;
 using Peak.Can.Basic;
 using Xunit;
 
@@ -137,40 +138,43 @@ public class IsobusTests
         Assert.True(done());
     }
 
+    // Connections.Start with the PCAN name, as the program connects: the first list of control
+    // functions is rescanned, the unit is picked from the second and identified over the byte stream;
+    // its I/O views follow the unit's broadcasts.
     [Fact]
-    public void AnalyserFindsPicksAndTalksToUnit()
+    public void UnitOnIsobusIsPickedAndIdentified()
     {
         using (var unit = new UnitProcess("WBOX"))
         {
             Environment.SetEnvironmentVariable("PCAN_LOOPBACK", "127.0.0.1:" + unit.CanPort);
-            var analyser = new UserControl_IsobusAnalyser(null, false);
-            Assert.Contains("PCAN", analyser.GetPcanName());
-            var form = new FormAvanzateCan();
-            form.AlanveTixUserControl(analyser);
-            form.Show();
-            var list = Find<FlowLayoutPanel>(form).Single();
+            var conn = new Connections();
+            string pcan = conn.PortListGet().Last();
+            FormAvanzateCan form = null;
+            FlowLayoutPanel list = null;
             int installs = 0;
-            // the first list shown is rescanned; the unit is picked from the second
-            list.ControlAdded += (o, e) => list.BeginInvoke(new MethodInvoker(() =>
-                Find<Button>(++installs == 1 ? (Control)form : list).First(b => b.Text == (installs == 1 ? "Address Claim" : "Select")).PerformClick()));
-            analyser.SetMinimalSelectInterface();
-            Pump(() => form.Tag != null);
-            var cf = (ControlFunction)form.Tag;
+            var timer = new Timer { Interval = 20 };
+            timer.Tick += (o, e) =>
+            {
+                if (form != null || (form = Application.OpenForms.OfType<FormAvanzateCan>().FirstOrDefault()) == null) return;
+                list = Find<FlowLayoutPanel>(form).Single();
+                list.ControlAdded += (o2, e2) => list.BeginInvoke(new MethodInvoker(() =>
+                    Find<Button>(++installs == 1 ? (Control)form : list).First(b => b.Text == (installs == 1 ? "Address Claim" : "Select")).PerformClick()));
+            };
+            timer.Start();
+            DDevice dev = new DDevice();
+            Assert.True(conn.Start(dev, new SerialPort(), pcan));
+            timer.Dispose();
             Assert.Equal(2, installs);
             Assert.Single(list.Controls);
+            Assert.IsType<WBox>(DDevice.CreateActualDDevice(ref dev));
 
-            Stream s = cf.GetStream();
-            s.Write(Encoding.ASCII.GetBytes("DD.VER\r"), 0, 7);
-            s.ReadTimeout = 500;
-            byte[] buf = new byte[100];
-            int n = s.Read(buf, 0, 100);
-            Assert.StartsWith("Sw050-WBOX", Encoding.ASCII.GetString(buf, 0, n));
-
+            var cf = (ControlFunction)form.Tag;
             Pump(() => cf.ddEcu != null && cf.ddEcu.OutList.Count == 4 && cf.ddEcu.WeightMsg != null);
+            form.Visible = true;
             Find<Button>(list).First(b => b.Text == "I/O").PerformClick();
             var view = Application.OpenForms.Cast<Form>().SelectMany(f => Find<UserControl_Mw_Out>(f)).First();
             Pump(() => Find<Label>(view).First(l => l.Name == "labelValue1").Text != "Off");
-            analyser.Stop();
+            conn.Stop();
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Dispose();
         }
     }
