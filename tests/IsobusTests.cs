@@ -176,6 +176,7 @@ public class IsobusTests
             Pump(() => Find<Label>(view).First(l => l.Name == "labelValue1").Text != "Off");
             conn.Stop();
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Dispose();
+            Environment.SetEnvironmentVariable("PCAN_LOOPBACK", null);
         }
     }
 }
