@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Diagnostics;
+using System.IO.Ports;
 using System.Linq;
 using System.Windows.Forms;
 using CalvoVia;
+using GalveDex;
 using Peak.Can.Basic;
 using Xunit;
 
@@ -117,5 +120,63 @@ public class IsobusTests
         Assert.Equal((3.0).ToString("F1"), status.TimeString);
         status.ShowingPeriod = false;
         Assert.Equal((5.0).ToString("F1"), status.TimeString);
+    }
+
+    static IEnumerable<T> Find<T>(Control c) where T : Control
+    {
+        foreach (Control x in c.Controls)
+        {
+            if (x is T) yield return (T)x;
+            foreach (T y in Find<T>(x)) yield return y;
+        }
+    }
+
+    static void Pump(Func<bool> done)
+    {
+        for (var sw = Stopwatch.StartNew(); !done() && sw.ElapsedMilliseconds < 15000; System.Threading.Thread.Sleep(10))
+            Application.DoEvents();
+        Assert.True(done());
+    }
+
+    // Connections.Start with the PCAN name, as the program connects: the first list of control
+    // functions is rescanned, the unit is picked from the second and identified over the byte stream;
+    // its I/O views follow the unit's broadcasts.
+    [Fact]
+    public void UnitOnIsobusIsPickedAndIdentified()
+    {
+        using (var unit = new UnitProcess("WBOX"))
+        {
+            Environment.SetEnvironmentVariable("PCAN_LOOPBACK", "127.0.0.1:" + unit.CanPort);
+            var conn = new Connections();
+            string pcan = conn.PortListGet().Last();
+            FormAvanzateCan form = null;
+            FlowLayoutPanel list = null;
+            int installs = 0;
+            var timer = new Timer { Interval = 20 };
+            timer.Tick += (o, e) =>
+            {
+                if (form != null || (form = Application.OpenForms.OfType<FormAvanzateCan>().FirstOrDefault()) == null) return;
+                list = Find<FlowLayoutPanel>(form).Single();
+                list.ControlAdded += (o2, e2) => list.BeginInvoke(new MethodInvoker(() =>
+                    Find<Button>(++installs == 1 ? (Control)form : list).First(b => b.Text == (installs == 1 ? "Address Claim" : "Select")).PerformClick()));
+            };
+            timer.Start();
+            DDevice dev = new DDevice();
+            Assert.True(conn.Start(dev, new SerialPort(), pcan));
+            timer.Dispose();
+            Assert.Equal(2, installs);
+            Assert.Single(list.Controls);
+            Assert.IsType<WBox>(DDevice.CreateActualDDevice(ref dev));
+
+            var cf = (ControlFunction)form.Tag;
+            Pump(() => cf.ddEcu != null && cf.ddEcu.OutList.Count == 4 && cf.ddEcu.WeightMsg != null);
+            form.Visible = true;
+            Find<Button>(list).First(b => b.Text == "I/O").PerformClick();
+            var view = Application.OpenForms.Cast<Form>().SelectMany(f => Find<UserControl_Mw_Out>(f)).First();
+            Pump(() => Find<Label>(view).First(l => l.Name == "labelValue1").Text != "Off");
+            conn.Stop();
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Dispose();
+            Environment.SetEnvironmentVariable("PCAN_LOOPBACK", null);
+        }
     }
 }
