@@ -482,18 +482,15 @@ public class FormMainTests
     }
 
     [Fact]
-    public void MuckLogsTheSpreaderWorkUntilDisconnect()
+    public void MuckLogsTheSpreaderWorkToItsDefaultFolderUntilDisconnect()
     {
-        string cartella = FileTemp("");
-        Directory.CreateDirectory(cartella);
+        string prova = Guid.NewGuid().ToString("N");
         using (var u = new UnitProcess("ICON", "Muck spreader"))
         using (FormMain f = Connetti(u))
         {
             Assert.Equal(new[] { "UserControlTermIcon", "UserControlFeederMixer", "UserControlMuck" }, Schede(f));
             var muck = Trova<UserControlMuck>(f, "UserControlMuck");
-            // the folder the path label's dialog picks
-            typeof(UserControlMuck).GetField("BaseNomeFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(muck, cartella);
-            Trova<TextBox>(muck, "textBox1").Text = "prova";
+            Trova<TextBox>(muck, "textBox1").Text = prova;
             Clicca(muck, "buttonAggiorna");
             Label ok = Trova<Label>(muck, "labelOk");
             ok.Text = "";
@@ -501,8 +498,9 @@ public class FormMainTests
                 Clicca(muck, "buttonStart");
             Assert.Empty(Schede(f));
         }
-        string[] righe = File.ReadAllLines(Directory.GetFiles(cartella, "* Muck prova.txt").Single());
-        Directory.Delete(cartella, true);
+        string file = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "* Muck " + prova + ".txt").Single();
+        string[] righe = File.ReadAllLines(file);
+        File.Delete(file);
         Assert.Equal("PAR\t064\tSpread width\t8\tm", righe[0]);
         Assert.True(righe.Count(r => r.Split(';').Length == 17) >= 3);
     }

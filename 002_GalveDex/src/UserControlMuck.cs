@@ -251,7 +251,7 @@ namespace GalveDex
                 DateTime d = DateTime.Now;
                 // The time part has one-second resolution, for example 09-05-03 at 9:05:03. Two
                 // clicks in the same second give the same name.
-                FileName = Path.Combine(BaseNomeFile, String.Format(@"{0:d4}-{1:d2}-{2:d2} {3:d2}-{4:d2}-{5:d2} Muck {6}.txt", d.Year, d.Month, d.Day, d.Hour, d.Minute, d.Second, textBox1.Text));
+                FileName = BaseNomeFile + String.Format(@"\{0:d4}-{1:d2}-{2:d2} {3:d2}-{4:d2}-{5:d2} Muck {6}.txt", d.Year, d.Month, d.Day, d.Hour, d.Minute, d.Second, textBox1.Text);
                 labelNomeFile.Text = FileName;
                 Header = muck.LeggiParMuck();
                 // Passing false creates or overwrites the file, so a name reused within one second
