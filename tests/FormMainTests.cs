@@ -649,4 +649,50 @@ public class FormMainTests
         }
         File.Delete(file);
     }
+
+    [Fact]
+    public void WboxOverIsobusIsPickedIdentifiedAndShowsItsScreen()
+    {
+        using (var u = new UnitProcess("WBOX"))
+        {
+            Environment.SetEnvironmentVariable("PCAN_LOOPBACK", "127.0.0.1:" + u.CanPort);
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            using (FormMain f = new FormMain())
+            {
+                f.Show();
+                ComboBox porte = Trova<ComboBox>(f, "comboBoxPorta");
+                porte.SelectedItem = porte.Items.Cast<string>().Single(p => p.Contains("PCAN"));
+                Func<Button> seleziona = () => Application.OpenForms.OfType<CalvoVia.FormAvanzateCan>().SelectMany(Tutti).OfType<Button>().FirstOrDefault(b => b.Name == "buttonSeleziona");
+                using (Quando(() => seleziona() != null, () => seleziona().PerformClick()))
+                    Clicca(f, "buttonConnetti");
+                Assert.Contains("SN WBOX00001234", Trova<Label>(f, "labelInfo").Text);
+                Assert.Equal(new[] { "UserControlTermWbox", "UserControlConfigPeso", "UserControlLogPeso" }, Schede(f));
+                Clicca(f, "buttonWBAcquire");
+                Assert.True(Neri(Trova<PictureBox>(f, "pictureBox2").Image) > 0);
+                Clicca(f, "buttonDisconnetti");
+                Assert.Empty(Schede(f));
+            }
+            foreach (Form a in Application.OpenForms.Cast<Form>().ToArray()) a.Dispose();
+            Environment.SetEnvironmentVariable("PCAN_LOOPBACK", null);
+        }
+    }
+
+    [Fact]
+    public void IsobusAnalyserMenuShowsTheTrafficAndTheUnits()
+    {
+        using (var u = new UnitProcess("WM1"))
+        using (FormMain f = new FormMain())
+        {
+            Environment.SetEnvironmentVariable("PCAN_LOOPBACK", "127.0.0.1:" + u.CanPort);
+            f.Show();
+            Menu(f, "isobusToolStripMenuItem");
+            using (var analisi = Application.OpenForms.OfType<CalvoVia.FormAvanzateCan>().Single())
+            {
+                Attendi(() => Tutti(analisi).OfType<CalvoVia.UC_ControlFunction>().Any() && Trova<TextBox>(analisi, "textBoxTraccia").Lines.Length > 2);
+                Assert.True(Trova<Button>(analisi, "buttonStop").Visible);
+                analisi.Close();
+            }
+            Environment.SetEnvironmentVariable("PCAN_LOOPBACK", null);
+        }
+    }
 }
