@@ -573,6 +573,7 @@ public class FormMainTests
             Clicca(mixer, "buttonSalvaNomiC");
             Clicca(mixer, "btnDefBox");
             Clicca(mixer, "buttonSalvaNomiB");
+            Attendi(() => !Application.OpenForms.OfType<FormProgressBar>().Any());
         }
         Assert.Equal("01;COMP-1         ", File.ReadAllLines(componenti)[0]);
         Assert.Equal(40, File.ReadAllLines(box).Length);

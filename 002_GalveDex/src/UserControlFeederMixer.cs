@@ -77,14 +77,16 @@ namespace GalveDex
             // Only the first of nested waits starts the progress window. Later calls just raise
             // the count that ChiudiProgressBar lowers.
             if (_semaforoProgBar > 1) return;
-            Thread T1 = new Thread(() => CreaProgressBar());
+            // Made here and handed to its thread, so that ChiudiProgressBar always closes the
+            // window of this wait, even before its thread has started.
+            FormProgressBar form = _progressBarForm = new FormProgressBar();
+            Thread T1 = new Thread(() => CreaProgressBar(form));
             T1.IsBackground = true;
             T1.Start();
         }
 
-        private void CreaProgressBar()
+        private void CreaProgressBar(FormProgressBar _progressBarForm)
         {
-            _progressBarForm = new FormProgressBar();
             _progressBarForm.Location = new Point(this.Location.X + (this.Width - _progressBarForm.Width) / 2, this.Location.Y + (this.Height - _progressBarForm.Height) / 2);
             // The progress form runs its own message loop on this background thread, so it keeps
             // painting while the UI thread is busy talking to the device.
