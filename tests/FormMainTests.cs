@@ -10,19 +10,49 @@ using Xunit;
 /// <summary>The main form: connect, the unit's screens in tabs and their jobs, the menus.</summary>
 public class FormMainTests
 {
-    /// <summary>
-    /// The main form connected over TCP to the unit stand-in. Awaits in the screens resume on
-    /// this thread, as under Application.Run.
-    /// </summary>
+    /// <summary>The main form connected over TCP to the unit stand-in.</summary>
     static FormMain Connetti(UnitProcess u)
     {
-        System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-        FormMain f = new FormMain();
-        f.Show();
+        FormMain f = Apri();
         Trova<TextBox>(f, "textBoxIP").Text = "127.0.0.1";
         Trova<NumericUpDown>(f, "numericUpDownPorta").Value = u.TcpPort;
         Clicca(f, "buttonConnetti");
         return f;
+    }
+
+    /// <summary>
+    /// The main form, shown; awaits in its screens resume on this thread, as under Application.Run
+    /// (Mono's WindowsFormsSynchronizationContext, which each new control installs, posts to the
+    /// thread that first made one).
+    /// </summary>
+    static FormMain Apri()
+    {
+        FormMain f = new FormMain();
+        f.Show();
+        var prima = System.Threading.SynchronizationContext.Current;
+        WindowsFormsSynchronizationContext.AutoInstall = false;
+        System.Threading.SynchronizationContext.SetSynchronizationContext(new Contesto(f));
+        f.Disposed += delegate
+        {
+            WindowsFormsSynchronizationContext.AutoInstall = true;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(prima);
+        };
+        return f;
+    }
+
+    sealed class Contesto : System.Threading.SynchronizationContext
+    {
+        readonly Control form;
+
+        public Contesto(Control form)
+        {
+            this.form = form;
+        }
+
+        public override void Post(System.Threading.SendOrPostCallback d, object state)
+        {
+            form.BeginInvoke(d, state);
+        }
     }
 
     static T Trova<T>(Control c, string nome) where T : Control
@@ -657,10 +687,8 @@ public class FormMainTests
         using (var u = new UnitProcess("WBOX"))
         {
             Environment.SetEnvironmentVariable("PCAN_LOOPBACK", "127.0.0.1:" + u.CanPort);
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            using (FormMain f = new FormMain())
+            using (FormMain f = Apri())
             {
-                f.Show();
                 ComboBox porte = Trova<ComboBox>(f, "comboBoxPorta");
                 porte.SelectedItem = porte.Items.Cast<string>().Single(p => p.Contains("PCAN"));
                 Func<Button> seleziona = () => Application.OpenForms.OfType<CalvoVia.FormAvanzateCan>().SelectMany(Tutti).OfType<Button>().FirstOrDefault(b => b.Name == "buttonSeleziona");
