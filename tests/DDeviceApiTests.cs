@@ -10,22 +10,13 @@ using Xunit;
 /// <summary>DDevice's public calls with no screen, Easy's files and screen, against the unit stand-in.</summary>
 public class DDeviceApiTests
 {
-    static DDevice Connetti(UnitProcess u)
-    {
-        DDevice dev = new DDevice();
-        dev.IndirizzoIP = "127.0.0.1";
-        dev.Porta = u.TcpPort;
-        dev.TCPconnect();
-        return DDevice.CreateActualDDevice(ref dev);
-    }
-
     // WBox parameters: 40 channel fields, then 40 Language (ENUM), 41 Backlight, 44 Plant name (Text).
     [Fact]
     public void SetupRestoresTheSavedSettings()
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             Assert.True(dev.TestPresenza());
             Assert.True(dev.ScriviParametro(41, 50));
             dev.SalvaInRipristinoImpostazioni();
@@ -42,7 +33,7 @@ public class DDeviceApiTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             var lista = new List<Parametro>();
             dev.LeggiListaParametri(ref lista);
             Assert.Equal(51, lista.Count);
@@ -70,7 +61,7 @@ public class DDeviceApiTests
     {
         using (var u = new UnitProcess("WIDE"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             var lista = new List<Parametro>();
             Assert.Equal(2, dev.LeggiListaStruttura(1, 2, ref lista));
             lista[0].ValoreStringa = "SILO 3";
@@ -93,7 +84,7 @@ public class DDeviceApiTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             var lista = new List<InOut>();
             Assert.True(dev.LeggiInOutSettings(ref lista));
             Assert.Equal(8, lista.Count);
@@ -119,7 +110,7 @@ public class DDeviceApiTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             Assert.True(dev.AzzeraListaEventi());
             dev.ResetSw();
             dev.ResetHw();
@@ -137,7 +128,7 @@ public class DDeviceApiTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             Assert.Contains("SN WBOX00001234", dev.LeggiReport());
             string r = dev.GeneraReport();
             Assert.Contains("VIS=WBOX00001234", r);
@@ -151,7 +142,7 @@ public class DDeviceApiTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             byte[] b = BitConverter.GetBytes(12.5f);
             Assert.True(dev.ScriviEEProm(ref b, 0x100, 4));
             Assert.Equal(12.5f, dev.LeggiEEPromFloat(0x100));
@@ -166,7 +157,7 @@ public class DDeviceApiTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             DateTime t = new DateTime(2031, 5, 17, 10, 20, 30);
             Assert.True(dev.ImpostaDataOra(t));
             Assert.InRange((dev.LeggiDataOra() - t).TotalSeconds, 0, 5);
@@ -186,7 +177,7 @@ public class DDeviceApiTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             dev.Stop_LIN_Scheduler();
             dev.Start_LIN_Scheduler();
             Assert.Equal("5742", dev.InviaDDPuntoTab("DD.GET=EP000A 02"));
@@ -204,7 +195,7 @@ public class DDeviceApiTests
         using (var u1 = new UnitProcess("WIDE"))
         using (var u2 = new UnitProcess("WIDE"))
         {
-            DDevice dev = Connetti(u1);
+            DDevice dev = u1.Connetti();
             Assert.True(dev.ScriviParametro(1, 33));
             var s = new Parametro { Struttura = 1, IndiceStruttura = 4, Numero = 1 };
             s.Valore = 777;
@@ -215,7 +206,7 @@ public class DDeviceApiTests
             b.SaveToXMLFile(xml, dev);
             b.SaveBundleToDat(dat, dev);
 
-            DDevice dev2 = Connetti(u2);
+            DDevice dev2 = u2.Connetti();
             Assert.True(dev2.InviaDatiBundle(DDevice.Bundle.GetFromXMLFile(xml)));
             double v = 0;
             Assert.True(dev2.LeggiParametro(1, ref v));
@@ -236,7 +227,7 @@ public class DDeviceApiTests
     {
         using (var u = new UnitProcess("EASY"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             Assert.IsType<Easy>(dev);
             Bitmap a = null, b = null;
             Func<Bitmap, Bitmap, bool> uguali = (x, y) => Enumerable.Range(0, 128 * 64).All(i => x.GetPixel(i % 128, i / 128) == y.GetPixel(i % 128, i / 128));
@@ -277,7 +268,7 @@ public class DDeviceApiTests
         File.WriteAllBytes(origine, dati);
         using (var u = new UnitProcess("EASY"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             var ef = new DDEasyFiles(dev);
             Assert.True(ef.LeggiListaFile());
             Assert.Equal(8, ef.ListaFile.Count);

@@ -14,15 +14,6 @@ public class GalveDexTests
 {
     static readonly ResourceManager rm = new ResourceManager("GalveDex.GalveDex_Strings", typeof(DDevice).Assembly);
 
-    static DDevice Connetti(UnitProcess u)
-    {
-        DDevice dev = new DDevice();
-        dev.IndirizzoIP = "127.0.0.1";
-        dev.Porta = u.TcpPort;
-        dev.TCPconnect();
-        return DDevice.CreateActualDDevice(ref dev);
-    }
-
     /// <summary>Shows the screen in a window, as the main form's tabs do, and pumps messages for ms.</summary>
     static Form Mostra(Control c)
     {
@@ -63,7 +54,7 @@ public class GalveDexTests
     {
         using (var u = new UnitProcess("SMRT"))
         {
-            Smart smart = (Smart)Connetti(u);
+            Smart smart = (Smart)u.Connetti();
             using (Form f = Mostra(new UserControlTermSmart(rm, smart)))
             {
                 Trova<Button>(f, "btnUp").PerformClick();
@@ -108,7 +99,7 @@ public class GalveDexTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DPesa pesa = (DPesa)Connetti(u);
+            DPesa pesa = (DPesa)u.Connetti();
             UserControlConfigPeso c = new UserControlConfigPeso(rm, pesa);
             using (Form f = Mostra(c))
             {
@@ -153,7 +144,7 @@ public class GalveDexTests
     {
         using (var u = new UnitProcess("ICON", "Muck Spreader"))
         {
-            Icon icon = (Icon)Connetti(u);
+            Icon icon = (Icon)u.Connetti();
             Assert.True(icon.Spreader.isMuck);
             using (Mostra(new UserControlMuck(rm, icon.Spreader))) { }
         }
@@ -164,7 +155,7 @@ public class GalveDexTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DPesa pesa = (DPesa)Connetti(u);
+            DPesa pesa = (DPesa)u.Connetti();
             pesa.NumeroChPeso = 2;
             UserControlLogPeso log = new UserControlLogPeso(rm, pesa);
             using (Form f = Mostra(log))
@@ -184,7 +175,7 @@ public class GalveDexTests
     {
         using (var u = new UnitProcess("XBLK"))
         {
-            DEcu ecu = (DEcu)Connetti(u);
+            DEcu ecu = (DEcu)u.Connetti();
             UserControlDebugIO c = (UserControlDebugIO)ecu.CreaControllo();
             using (Form f = Mostra(c))
             {
@@ -208,7 +199,7 @@ public class GalveDexTests
         using (var u = new UnitProcess("WBOX"))
         {
             XBlock ecu = new XBlock();
-            DDevice.CopyCommunicationSettings(ecu, Connetti(u));
+            DDevice.CopyCommunicationSettings(ecu, u.Connetti());
             Assert.Null(ecu.CreaControllo());
         }
     }
@@ -218,7 +209,7 @@ public class GalveDexTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice dev = Connetti(u);
+            DDevice dev = u.Connetti();
             string nome = dev.fontConverter.UnicodeToDigidevice("Łódź Ąć", 0);
             Assert.True(dev.ScriviNomeImpianto(1, nome));
             Assert.Equal("Łódź Ąć", dev.fontConverter.DigideviceToUnicode(dev.LeggiNomeImpianto(1), 0));
@@ -230,7 +221,7 @@ public class GalveDexTests
     {
         using (var u = new UnitProcess("FIVE"))
         {
-            Five five = (Five)Connetti(u);
+            Five five = (Five)u.Connetti();
             double peso = 0;
             five.TerminaOperazione();
             Assert.True(five.ProTerminalAttendiStatus(StatiTerminal.IDLE, ref peso));
@@ -242,7 +233,7 @@ public class GalveDexTests
     {
         using (var u = new UnitProcess("WM1"))
         {
-            WeightModule wm = (WeightModule)Connetti(u);
+            WeightModule wm = (WeightModule)u.Connetti();
             UserControlIMU imu = new UserControlIMU(rm, wm);
             using (Form f = Mostra(imu))
             {

@@ -12,19 +12,10 @@ using Xunit;
 /// <summary>The public calls of the unit classes (PRO, PROTerminal, TANK, Spry, Baler, Spreader, FeederMixer, Five/Icon waits).</summary>
 public class UnitClassesApiTests
 {
-    static DDevice Connetti(UnitProcess u)
-    {
-        DDevice dev = new DDevice();
-        dev.IndirizzoIP = "127.0.0.1";
-        dev.Porta = u.TcpPort;
-        dev.TCPconnect();
-        return DDevice.CreateActualDDevice(ref dev);
-    }
-
     /// <summary>Puts a unit class on the connection, as CreateActualDDevice does.</summary>
     static T Su<T>(UnitProcess u, T d) where T : DDevice
     {
-        DDevice.CopyCommunicationSettings(d, Connetti(u));
+        DDevice.CopyCommunicationSettings(d, u.Connetti());
         return d;
     }
 
@@ -222,7 +213,7 @@ public class UnitClassesApiTests
     {
         using (var u = new UnitProcess("ICON", "Muck spreader"))
         {
-            Spreader s = ((Icon)Connetti(u)).Spreader;
+            Spreader s = ((Icon)u.Connetti()).Spreader;
             Assert.Equal(50, s.LeggiListaNomiJob().Length);
             s.LeggiJob(2);
             s.GetJob(2).Nome = "FIELD";
@@ -254,7 +245,7 @@ public class UnitClassesApiTests
     {
         using (var u = new UnitProcess("ICON", "Muck spreader"))
         {
-            Spreader s = ((Icon)Connetti(u)).Spreader;
+            Spreader s = ((Icon)u.Connetti()).Spreader;
             s.LeggiListaRecord();
             Assert.Single(s.ListaRecord);
             var r = new Spreader.RecordIcon();
@@ -279,7 +270,7 @@ public class UnitClassesApiTests
     {
         using (var u = new UnitProcess("FIVE"))
         {
-            FeederMixer fm = Connetti(u).GetFeederMixer();
+            FeederMixer fm = u.Connetti().GetFeederMixer();
             Assert.True(fm.Formula_Read_Dimensions());
             var f = new FeederMixer.Formula { Numero = 3, Nome = "COWS", Razioni = 12, TempoMiscelazione = 8 };
             f.ListaCarichi.Add(new FeederMixer.Carico { Numero = 1, IndiceNome = 4, Valore = 25.5f });
@@ -326,12 +317,12 @@ public class UnitClassesApiTests
     {
         using (var u = new UnitProcess("FIVE"))
         {
-            var five = (Five)Connetti(u);
+            var five = (Five)u.Connetti();
             AttesaEdInterruzione(five, s => { double p = 0; return five.ProTerminalAttendiStatus(s, ref p); });
         }
         using (var u = new UnitProcess("ICON"))
         {
-            var icon = (Icon)Connetti(u);
+            var icon = (Icon)u.Connetti();
             AttesaEdInterruzione(icon, s => { double p = 0; return icon.ProTerminalAttendiStatus(s, ref p); });
         }
     }

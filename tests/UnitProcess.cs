@@ -23,6 +23,16 @@ public sealed class UnitProcess : IDisposable
         CanPort = int.Parse(line[2]);
     }
 
+    /// <summary>Connects a unit object over TCP and identifies it, as the main form does.</summary>
+    public GalveDex.DDevice Connetti()
+    {
+        var dev = new GalveDex.DDevice();
+        dev.IndirizzoIP = "127.0.0.1";
+        dev.Porta = TcpPort;
+        dev.TCPconnect();
+        return GalveDex.DDevice.CreateActualDDevice(ref dev);
+    }
+
     public void Dispose()
     {
         try { process.Kill(); } catch (InvalidOperationException) { }

@@ -5,15 +5,6 @@ using Xunit;
 /// <summary>The program joined to the unit stand-in over TCP: identification and parameters.</summary>
 public class UnitTests
 {
-    static DDevice Connetti(UnitProcess u)
-    {
-        DDevice dev = new DDevice();
-        dev.IndirizzoIP = "127.0.0.1";
-        dev.Porta = u.TcpPort;
-        dev.TCPconnect();
-        return DDevice.CreateActualDDevice(ref dev);
-    }
-
     [Theory]
     [InlineData("WBOX", "", "WBox WBox")]
     [InlineData("WIDE", "", "WBox WBox wide")]
@@ -36,7 +27,7 @@ public class UnitTests
     {
         using (var u = new UnitProcess(tag, systemType))
         {
-            DDevice d = Connetti(u);
+            DDevice d = u.Connetti();
             WBox w = d as WBox;
             Assert.Equal(atteso, d.GetType().Name + " " + d.DeviceType + (w != null && w.IsWide ? " wide" : ""));
         }
@@ -47,7 +38,7 @@ public class UnitTests
     {
         using (var u = new UnitProcess("WBOX"))
         {
-            DDevice d = Connetti(u);
+            DDevice d = u.Connetti();
             var lista = new List<Parametro>();
             d.LeggiListaParametri(ref lista);
             Parametro p = lista.Find(x => x.Nome == "Backlight");
