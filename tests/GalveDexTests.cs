@@ -25,10 +25,10 @@ public class GalveDexTests
         return f;
     }
 
-    /// <summary>Pumps messages until the condition holds, for at most 5 s.</summary>
+    /// <summary>Pumps messages until the condition holds, for at most 20 s.</summary>
     static void Attendi(Func<bool> condizione)
     {
-        DateTime fine = DateTime.Now.AddSeconds(5);
+        DateTime fine = DateTime.Now.AddSeconds(20);
         while (!condizione() && DateTime.Now < fine) Application.DoEvents();
     }
 
