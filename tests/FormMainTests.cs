@@ -29,6 +29,13 @@ public class FormMainTests
     {
         FormMain f = new FormMain();
         f.Show();
+        SulThreadDelTest(f);
+        return f;
+    }
+
+    /// <summary>Awaits in the form's screens resume on this thread until the form is disposed.</summary>
+    internal static void SulThreadDelTest(Form f)
+    {
         var prima = System.Threading.SynchronizationContext.Current;
         WindowsFormsSynchronizationContext.AutoInstall = false;
         System.Threading.SynchronizationContext.SetSynchronizationContext(new Contesto(f));
@@ -37,7 +44,6 @@ public class FormMainTests
             WindowsFormsSynchronizationContext.AutoInstall = true;
             System.Threading.SynchronizationContext.SetSynchronizationContext(prima);
         };
-        return f;
     }
 
     sealed class Contesto : System.Threading.SynchronizationContext

@@ -20,6 +20,7 @@ public class GalveDexTests
         Form f = new Form();
         f.Controls.Add(c);
         f.Show();
+        FormMainTests.SulThreadDelTest(f);
         Application.DoEvents();
         Assert.True(c.Created);
         return f;

@@ -160,6 +160,7 @@ public class IsobusTests
                 list.ControlAdded += (o2, e2) => list.BeginInvoke(new MethodInvoker(() =>
                     Find<Button>(++installs == 1 ? (Control)form : list).First(b => b.Text == (installs == 1 ? "Address Claim" : "Select")).PerformClick()));
             };
+            Application.DoEvents();
             timer.Start();
             DDevice dev = new DDevice();
             Assert.True(conn.Start(dev, new SerialPort(), pcan));
