@@ -555,6 +555,8 @@ public class FormMainTests
             Trova<NumericUpDown>(mixer, "numericUpDownAnimali").Value = 30;
             Trova<NumericUpDown>(mixer, "numericUpDownTMix").Value = 12.5m;
             carichi.Rows[0].Cells[1].Value = 2;
+            carichi.Rows[0].Cells[2].Value = 40.5f;
+            carichi.Rows[1].Cells[2].Value = 123.4f;
             scarichi.Rows[0].Cells[1].Value = 3;
             scarichi.Rows[0].Cells[2].Value = 50;
             Clicca(mixer, "buttonInviaRicetta");
@@ -566,6 +568,7 @@ public class FormMainTests
             Assert.Equal(30, Trova<NumericUpDown>(mixer, "numericUpDownAnimali").Value);
             Assert.Equal(12.5m, Trova<NumericUpDown>(mixer, "numericUpDownTMix").Value);
             Assert.Equal(2, carichi.Rows[0].Cells[1].Value);
+            Assert.Equal(new object[] { 40.5f, 123.4f }, new[] { carichi.Rows[0].Cells[2].Value, carichi.Rows[1].Cells[2].Value });
             Assert.Equal(3, scarichi.Rows[0].Cells[1].Value);
             Assert.Equal(50, scarichi.Rows[0].Cells[2].Value);
         }

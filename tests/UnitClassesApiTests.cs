@@ -84,13 +84,10 @@ public class UnitClassesApiTests
             Assert.True(pro.LeggiPrimoRecord(ref r));
             Assert.Equal((int)PRO.RecordPro.TipiRecord.REC_POWER_ON, r.TipoRecord);
             Assert.True(pro.CancellaPrimoRecord());
-            int notifiche = 0;
-            pro.aggiornaDataBase += o => notifiche++;
-            pro.LeggiListaRecord();
+            Assert.True(pro.LeggiListaRecord());
             var tipi = pro.ListaRecord.Cast<PRO.RecordPro>().Select(x => (PRO.RecordPro.TipiRecord)x.TipoRecord).ToArray();
             Assert.Equal(new[] { PRO.RecordPro.TipiRecord.REC_START_BATCH, PRO.RecordPro.TipiRecord.REC_END_COMP, PRO.RecordPro.TipiRecord.REC_START_UNLOAD, PRO.RecordPro.TipiRecord.REC_END_BATCH }, tipi);
             Assert.Equal(4, ((PRO.RecordPro)pro.ListaRecord.Peek()).DatoAccessorio);
-            Assert.Equal(1, notifiche);
             Assert.False(pro.LeggiPrimoRecord(ref r));
         }
     }

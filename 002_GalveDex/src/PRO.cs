@@ -577,7 +577,8 @@ namespace GalveDex
             // Subscribers are notified once per drain, and only if at least one record was queued.
             if (cnt > 0)
             {
-                aggiornaDataBase(this);
+                if (aggiornaDataBase != null)
+                    aggiornaDataBase(this);
             }
             return true;
         }

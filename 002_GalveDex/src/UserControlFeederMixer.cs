@@ -302,7 +302,13 @@ namespace GalveDex
                 _fM.Formula_Write_Data(f, s, i, ta, 100, false, 0, 0, false);
                 foreach (FeederMixer.Carico r in caricoBindingSource.List)
                 {
-                    FeederMixer.Carico m = r;
+                    // A copy goes out with the amount scaled as Formula_Read_Load reads it back
+                    // (one implied decimal), so the row shown keeps its value.
+                    FeederMixer.Carico m = new FeederMixer.Carico();
+                    m.IndiceNome = r.IndiceNome;
+                    m.OpzioniTopCut = r.OpzioniTopCut;
+                    m.TempoMiscelazione = r.TempoMiscelazione;
+                    m.Valore = r.Valore * 10;
                     if (!_fM.Formula_Write_Load(f, r.Numero, ref m)) break;
                 }
                 foreach (FeederMixer.Scarico r in scaricoBindingSource.List)
