@@ -691,7 +691,7 @@ public class FormMainTests
     }
 
     [Fact]
-    public void WboxOverIsobusIsPickedIdentifiedAndShowsItsScreen()
+    public void WboxOverIsobusIsPickedIdentifiedAndShowsItsScreenBesideTheAnalyser()
     {
         using (var u = new UnitProcess("WBOX"))
         {
@@ -705,8 +705,17 @@ public class FormMainTests
                     Clicca(f, "buttonConnetti");
                 Assert.Contains("SN WBOX00001234", Trova<Label>(f, "labelInfo").Text);
                 Assert.Equal(new[] { "UserControlTermWbox", "UserControlConfigPeso", "UserControlLogPeso" }, Schede(f));
+                PictureBox schermo = Trova<PictureBox>(f, "pictureBox2");
                 Clicca(f, "buttonWBAcquire");
-                Assert.True(Neri(Trova<PictureBox>(f, "pictureBox2").Image) > 0);
+                Assert.True(Neri(schermo.Image) > 0);
+                // The analyser menu shows the connection's own analyser; closed, the unit still answers.
+                Menu(f, "isobusToolStripMenuItem");
+                Form analisi = Application.OpenForms.OfType<CalvoVia.FormAvanzateCan>().Single(a => a.Visible);
+                Attendi(() => Tutti(analisi).OfType<CalvoVia.UC_ControlFunction>().Any() && Trova<TextBox>(analisi, "textBoxTraccia").Lines.Length > 2);
+                analisi.Close();
+                schermo.Image = null;
+                Clicca(f, "buttonWBAcquire");
+                Assert.True(Neri(schermo.Image) > 0);
                 Clicca(f, "buttonDisconnetti");
                 Assert.Empty(Schede(f));
             }

@@ -21,10 +21,10 @@ namespace CalvoVia
             Controls.Add(uc);
         }
 
-        // The caller waits on Tag: while a control function must be picked the form stays open.
+        // The caller waits on Tag: while a control function must be picked in this form it stays open.
         private void FormAvanzateCan_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (Tag == null && analyser != null && analyser.minimal && e.CloseReason == CloseReason.UserClosing)
+            if (Tag == null && analyser != null && analyser.minimal && analyser.Parent == this && e.CloseReason == CloseReason.UserClosing)
                 e.Cancel = true;
         }
     }

@@ -37,9 +37,20 @@ namespace CalvoVia
         // Starts the bus and shows only the control functions, to pick one, and the rescan
         public void SetMinimalSelectInterface()
         {
-            minimal = true;
-            buttonAvvia.Visible = buttonStop.Visible = buttonPulisci.Visible = false;
-            splitContainer1.Panel2Collapsed = true;
+            Interfaccia(true);
+        }
+
+        // Starts the bus and shows the whole analyser: the traffic, the control functions, the buttons
+        public void SetFullInterface()
+        {
+            Interfaccia(false);
+        }
+
+        private void Interfaccia(bool minima)
+        {
+            minimal = minima;
+            buttonAvvia.Visible = buttonStop.Visible = buttonPulisci.Visible = !minima;
+            splitContainer1.Panel2Collapsed = minima;
             Avvia();
         }
 

@@ -163,8 +163,21 @@ namespace GalveDex
         }
 
 
+        /// <summary>The one analyser on the PCAN channel, shown by the analyser menu too.</summary>
+        public CalvoVia.UserControl_IsobusAnalyser IsobusAnalyser
+        {
+            get { return uc_IsobusAnalyser; }
+        }
+
+        /// <summary>True while the connection goes through the PCAN channel.</summary>
+        public bool IsIsobus
+        {
+            get { return IsPCAN; }
+        }
+
         public void Stop()
         {
+            IsPCAN = false;
             if (uc_IsobusAnalyser != null) uc_IsobusAnalyser.Stop();
 
             if (serialPort1 != null)

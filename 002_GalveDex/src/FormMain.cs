@@ -184,12 +184,23 @@ namespace GalveDex
                 dev.FirmwareUpdate(openFileDialog1.FileName);
         }
 
+        /// <summary>
+        /// Shows the connection's analyser whole (one analyser owns the adapter). On closing, the
+        /// analyser is kept: back to its select interface while the connection uses it, else stopped.
+        /// </summary>
         private void isobusToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            CalvoVia.UserControl_IsobusAnalyser analyser = new CalvoVia.UserControl_IsobusAnalyser(null, true);
+            CalvoVia.UserControl_IsobusAnalyser analyser = connessione.IsobusAnalyser;
             CalvoVia.FormAvanzateCan frm = new CalvoVia.FormAvanzateCan();
             frm.AlanveTixUserControl(analyser);
-            frm.FormClosed += delegate { analyser.Stop(); };
+            analyser.SetFullInterface();
+            frm.FormClosed += delegate
+            {
+                if (analyser.Parent != frm) return;
+                frm.Controls.Remove(analyser);
+                if (connessione.IsIsobus) analyser.SetMinimalSelectInterface();
+                else analyser.Stop();
+            };
             frm.Show();
         }
     }

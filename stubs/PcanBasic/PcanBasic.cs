@@ -65,11 +65,13 @@ namespace Peak.Can.Basic
             return "PCAN_USBBUS1";
         }
 
-        /// <summary>Opens the channel; only 250 kbit/s, the ISOBUS rate, is served.</summary>
+        /// <summary>
+        /// Opens the channel; only 250 kbit/s, the ISOBUS rate, is served. One channel has one owner:
+        /// false while it is open.
+        /// </summary>
         public static bool Initialize(int bitRate)
         {
-            Uninitialize();
-            if (bitRate != 250000) return false;
+            if (client != null || bitRate != 250000) return false;
             client = Connect();
             if (client == null) return false;
             bus = client.GetStream();
