@@ -450,6 +450,7 @@ public class FormMainTests
             Attendi(() => box3.Text == "3125.5");
             MenuLog(log, "stopToolStripMenuItem");
             Attendi(() => Trova<GroupBox>(log, "groupBoxOpzioniLog").Enabled);
+            Assert.All(log.Controls.OfType<ZedGraph.ZedGraphControl>().Single().GraphPane.CurveList, c => Assert.True(c.Points.Count > 0));
             MenuLog(log, "exportDataToolStripMenuItem");
             MenuLog(log, "cancellaDatiToolStripMenuItem");
             MenuLog(log, "exportDataToolStripMenuItem");

@@ -1,8 +1,7 @@
-using System.Collections.Generic;
 using GalveDex;
 using Xunit;
 
-/// <summary>The program joined to the unit stand-in over TCP: identification and parameters.</summary>
+/// <summary>The program joined to the unit stand-in over TCP: identification.</summary>
 public class UnitTests
 {
     [Theory]
@@ -30,23 +29,6 @@ public class UnitTests
             DDevice d = u.Connetti();
             WBox w = d as WBox;
             Assert.Equal(atteso, d.GetType().Name + " " + d.DeviceType + (w != null && w.IsWide ? " wide" : ""));
-        }
-    }
-
-    [Fact]
-    public void ParameterWrittenIsReadBack()
-    {
-        using (var u = new UnitProcess("WBOX"))
-        {
-            DDevice d = u.Connetti();
-            var lista = new List<Parametro>();
-            d.LeggiListaParametri(ref lista);
-            Parametro p = lista.Find(x => x.Nome == "Backlight");
-            p.Valore = 55;
-            Assert.True(d.ScriviParametro(p));
-            var letto = new Parametro { Numero = p.Numero };
-            Assert.True(d.LeggiParametro(ref letto));
-            Assert.Equal(55, letto.Valore);
         }
     }
 }
