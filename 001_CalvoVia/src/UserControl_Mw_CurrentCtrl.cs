@@ -6,17 +6,12 @@ namespace CalvoVia
     /// <summary>
     /// Current Controller User Control Class
     /// </summary>
-    public partial class UserControl_Mw_CurrentCtrl : UserControl
+    public class UserControl_Mw_CurrentCtrl : UserControl_Mw
     {
         DD_Ecu.MwIO_CurrentCtrl currentCtrl = null;
 
-        private UpdateControlDelegateHandler m_UpdateControlDelegate;
-        private delegate void UpdateControlDelegateHandler();
-
         public UserControl_Mw_CurrentCtrl(DD_Ecu.MwIO_CurrentCtrl _currentCtrl)
         {
-            InitializeComponent();
-
             currentCtrl = _currentCtrl;
 
             labelInNo.Text = string.Format("I.Ctrl\n{0}", currentCtrl.GetName());
@@ -26,16 +21,7 @@ namespace CalvoVia
             labelDesc3.Text = "Err.PID";
 
             // Windows Forms are not Thread Safe, we need to invoke this :
-            m_UpdateControlDelegate = new UpdateControlDelegateHandler(UpdateControlSafe);
-        }
-
-        /// <summary>
-        /// Delegade for updating the Controll
-        /// </summary>
-        public void UpdateControl()
-        {
-            // Windows Controls are not thread safe, we must invoke safely
-            this.BeginInvoke(m_UpdateControlDelegate);
+            m_UpdateControlDelegate = new MethodInvoker(UpdateControlSafe);
         }
 
         private void UpdateControlSafe()

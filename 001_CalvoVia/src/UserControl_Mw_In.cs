@@ -6,18 +6,13 @@ namespace CalvoVia
     /// <summary>
     /// Input User Control Class: an analog or a digital input of a DD ECU
     /// </summary>
-    public partial class UserControl_Mw_In : UserControl
+    public class UserControl_Mw_In : UserControl_Mw
     {
         DD_Ecu.MwIO_InAnalog inAnalog = null;
         DD_Ecu.MwIO_InDigital inDigital = null;
 
-        private UpdateControlDelegateHandler m_UpdateControlDelegate;
-        private delegate void UpdateControlDelegateHandler();
-
         public UserControl_Mw_In(DD_Ecu.MwIO_InAnalog _inAnalog)
         {
-            InitializeComponent();
-
             inAnalog = _inAnalog;
 
             labelInNo.Text = string.Format("In\n{0}", inAnalog.GetName());
@@ -28,13 +23,11 @@ namespace CalvoVia
             labelDesc3.Text = "Value";
 
             // Windows Forms are not Thread Safe, we need to invoke this :
-            m_UpdateControlDelegate = new UpdateControlDelegateHandler(UpdateControlSafeAnalog);
+            m_UpdateControlDelegate = new MethodInvoker(UpdateControlSafeAnalog);
         }
 
         public UserControl_Mw_In(DD_Ecu.MwIO_InDigital _inDigital)
         {
-            InitializeComponent();
-
             inDigital = _inDigital;
 
             labelInNo.Text = string.Format("In\n{0}", inDigital.GetName());
@@ -43,16 +36,7 @@ namespace CalvoVia
             labelDesc2.Text = "Freq.";
             labelDesc3.Text = "Counter";
 
-            m_UpdateControlDelegate = new UpdateControlDelegateHandler(UpdateControlSafeDigital);
-        }
-
-        /// <summary>
-        /// Delegade for updating the Controll
-        /// </summary>
-        public void UpdateControl()
-        {
-            // Windows Controls are not thread safe, we must invoke safely
-            this.BeginInvoke(m_UpdateControlDelegate);
+            m_UpdateControlDelegate = new MethodInvoker(UpdateControlSafeDigital);
         }
 
         private void UpdateControlSafeAnalog()

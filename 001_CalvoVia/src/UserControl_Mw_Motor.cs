@@ -6,17 +6,12 @@ namespace CalvoVia
     /// <summary>
     /// Motor User Control Class
     /// </summary>
-    public partial class UserControl_Mw_Motor : UserControl
+    public class UserControl_Mw_Motor : UserControl_Mw
     {
         DD_Ecu.MwIO_Motor motor = null;
 
-        private UpdateControlDelegateHandler m_UpdateControlDelegate;
-        private delegate void UpdateControlDelegateHandler();
-
         public UserControl_Mw_Motor(DD_Ecu.MwIO_Motor _motor)
         {
-            InitializeComponent();
-
             motor = _motor;
 
             labelInNo.Text = string.Format("Mot\n{0}", motor.GetName());
@@ -26,16 +21,7 @@ namespace CalvoVia
             labelDesc3.Text = "SetPoint";
 
             // Windows Forms are not Thread Safe, we need to invoke this :
-            m_UpdateControlDelegate = new UpdateControlDelegateHandler(UpdateControlSafe);
-        }
-
-        /// <summary>
-        /// Delegade for updating the Controll
-        /// </summary>
-        public void UpdateControl()
-        {
-            // Windows Controls are not thread safe, we must invoke safely
-            this.BeginInvoke(m_UpdateControlDelegate);
+            m_UpdateControlDelegate = new MethodInvoker(UpdateControlSafe);
         }
 
         private void UpdateControlSafe()

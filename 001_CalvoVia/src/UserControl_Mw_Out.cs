@@ -6,17 +6,12 @@ namespace CalvoVia
     /// <summary>
     /// Output User Control Class
     /// </summary>
-    public partial class UserControl_Mw_Out : UserControl
+    public class UserControl_Mw_Out : UserControl_Mw
     {
         DD_Ecu.MwIO_Out mwOut = null;
 
-        private UpdateControlDelegateHandler m_UpdateControlDelegate;
-        private delegate void UpdateControlDelegateHandler();
-
         public UserControl_Mw_Out(DD_Ecu.MwIO_Out _mwOut)
         {
-            InitializeComponent();
-
             mwOut = _mwOut;
 
             labelInNo.Text = string.Format("Out\n{0}", mwOut.GetName());
@@ -26,16 +21,7 @@ namespace CalvoVia
             labelDesc3.Text = "SetPoint";
 
             // Windows Forms are not Thread Safe, we need to invoke this :
-            m_UpdateControlDelegate = new UpdateControlDelegateHandler(UpdateControlSafe);
-        }
-
-        /// <summary>
-        /// Delegade for updating the Controll
-        /// </summary>
-        public void UpdateControl()
-        {
-            // Windows Controls are not thread safe, we must invoke safely
-            this.BeginInvoke(m_UpdateControlDelegate);
+            m_UpdateControlDelegate = new MethodInvoker(UpdateControlSafe);
         }
 
         private void UpdateControlSafe()

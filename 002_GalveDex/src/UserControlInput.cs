@@ -6,7 +6,7 @@ namespace GalveDex
 {
     public class UserControlInput : UserControl
     {
-        private DEcu.Input input;
+        private DEcu.IOBase input;
         private PropertyGrid propertyGrid1;
         private Label label1;
         private IContainer components = null;
@@ -15,10 +15,17 @@ namespace GalveDex
         /// The input is stored before the grid is bound to it, and the grid shows whatever its
         /// properties hold at each refresh.
         /// </summary>
-        public UserControlInput( DEcu.Input _inp)
+        public UserControlInput( DEcu.Input _inp) : this(_inp, Color.LightPink)
+        {
+        }
+
+        /// <summary>The same view of an output or a motor, with its own label colour.</summary>
+        protected UserControlInput(DEcu.IOBase _inp, Color colore)
         {
             input = _inp;
             InitializeComponent();
+            label1.BackColor = colore;
+            Name = GetType().Name;
             propertyGrid1.SelectedObject = input;
             AggiornaControllo();
 

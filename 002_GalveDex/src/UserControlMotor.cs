@@ -1,82 +1,12 @@
-using System.ComponentModel;
 using System.Drawing;
-using System.Windows.Forms;
 
 namespace GalveDex
 {
-    public class UserControlMotor : UserControl
+    /// <summary>The view of an ECU's motor: UserControlInput's grid and label, in its own colour.</summary>
+    public class UserControlMotor : UserControlInput
     {
-        private DEcu.Motor motor;
-        private PropertyGrid propertyGrid1;
-        private Label label1;
-        private IContainer components = null;
-
-        /// <summary>
-        /// The motor is stored before the grid is bound to it, and the grid shows whatever its
-        /// properties hold at each refresh.
-        /// </summary>
-        public UserControlMotor( DEcu.Motor _mot)
+        public UserControlMotor( DEcu.Motor _mot) : base(_mot, Color.LightSkyBlue)
         {
-            motor = _mot;
-            InitializeComponent();
-            propertyGrid1.SelectedObject = motor;
-            AggiornaControllo();
-
-        }
-        /// <summary>
-        /// Call after the motor changes. It re-reads ToString for the label, and the grid refreshes
-        /// the displayed property values.
-        /// </summary>
-        public void AggiornaControllo() 
-         {
-            label1.Text = motor.ToString();
-            propertyGrid1.Refresh();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
-        private void InitializeComponent()
-        {
-            this.propertyGrid1 = new PropertyGrid();
-            this.label1 = new Label();
-            this.SuspendLayout();
-            // 
-            // propertyGrid1
-            // 
-            this.propertyGrid1.HelpVisible = false;
-            this.propertyGrid1.Location = new Point(3, 26);
-            this.propertyGrid1.Name = "propertyGrid1";
-            this.propertyGrid1.Size = new Size(151, 119);
-            this.propertyGrid1.TabIndex = 4;
-            this.propertyGrid1.ToolbarVisible = false;
-            // 
-            // label1
-            // 
-            this.label1.BackColor = Color.LightSkyBlue;
-            this.label1.Location = new Point(3, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(151, 23);
-            this.label1.TabIndex = 5;
-            this.label1.Text = "label1";
-            this.label1.TextAlign = ContentAlignment.MiddleCenter;
-            // 
-            // UserControlMotor
-            // 
-            this.AutoScaleDimensions = new SizeF(6F, 13F);
-            this.AutoScaleMode = AutoScaleMode.Font;
-            this.BorderStyle = BorderStyle.Fixed3D;
-            this.Controls.Add(this.label1);
-            this.Controls.Add(this.propertyGrid1);
-            this.Name = "UserControlMotor";
-            this.Size = new Size(157, 148);
-            this.ResumeLayout(false);
         }
     }
 }

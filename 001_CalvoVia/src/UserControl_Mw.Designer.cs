@@ -1,6 +1,6 @@
 namespace CalvoVia
 {
-    partial class UserControl_Mw_Motor
+    partial class UserControl_Mw
     {
         /// <summary>
         /// Required designer variable.
@@ -101,7 +101,7 @@ namespace CalvoVia
             this.labelInNo.TabIndex = 8;
             this.labelInNo.Text = "In 1";
             // 
-            // UserControl_Mw_Motor
+            // UserControl_Mw
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -112,7 +112,7 @@ namespace CalvoVia
             this.Controls.Add(this.labelDesc1);
             this.Controls.Add(this.labelValue1);
             this.Controls.Add(this.labelInNo);
-            this.Name = "UserControl_Mw_Motor";
+            this.Name = "UserControl_Mw";
             this.Size = new System.Drawing.Size(358, 50);
             this.ResumeLayout(false);
 
@@ -120,12 +120,12 @@ namespace CalvoVia
 
         #endregion
 
-        private System.Windows.Forms.Label labelValue3;
-        private System.Windows.Forms.Label labelValue2;
-        private System.Windows.Forms.Label labelDesc3;
-        private System.Windows.Forms.Label labelDesc2;
-        private System.Windows.Forms.Label labelDesc1;
-        private System.Windows.Forms.Label labelValue1;
-        private System.Windows.Forms.Label labelInNo;
+        protected System.Windows.Forms.Label labelValue3;
+        protected System.Windows.Forms.Label labelValue2;
+        protected System.Windows.Forms.Label labelDesc3;
+        protected System.Windows.Forms.Label labelDesc2;
+        protected System.Windows.Forms.Label labelDesc1;
+        protected System.Windows.Forms.Label labelValue1;
+        protected System.Windows.Forms.Label labelInNo;
     }
 }
