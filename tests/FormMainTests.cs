@@ -10,6 +10,14 @@ using Xunit;
 /// <summary>The main form: connect, the unit's screens in tabs and their jobs, the menus.</summary>
 public class FormMainTests
 {
+    static FormMainTests()
+    {
+        // The fixed passwords an installation sets in GalveDex.exe.config (the test host reads the test's own config)
+        var s = (System.Configuration.ApplicationSettingsBase)typeof(DDevice).Assembly.GetType("GalveDex.Properties.Settings").GetProperty("Default").GetValue(null);
+        s["PasswordInstallatore"] = 4321;
+        s["PasswordSupervisor"] = 8765;
+    }
+
     /// <summary>The main form connected over TCP to the unit stand-in.</summary>
     static FormMain Connetti(UnitProcess u)
     {
@@ -311,8 +319,9 @@ public class FormMainTests
         }
         using (var u = new UnitProcess("ICON"))
         using (FormMain f = Connetti(u))
-        using (new Utente("25010", file))
+        using (new Utente("25010", "4321", file))
         {
+            Menu(f, "passwordToolStripMenuItem");
             Assert.False(Trova<Button>(f, "btnSendScreen").Visible);
             Menu(f, "passwordToolStripMenuItem");
             Clicca(f, "buttonLoadBmpIcon");
@@ -419,7 +428,7 @@ public class FormMainTests
     {
         using (var u = new UnitProcess("WBOX"))
         using (FormMain f = Connetti(u))
-        using (var utente = new Utente("12001"))
+        using (var utente = new Utente("8765"))
         {
             Menu(f, "passwordToolStripMenuItem");
             Clicca(f, "btnSysCal30");
@@ -604,7 +613,7 @@ public class FormMainTests
         string componenti = FileTemp(".txt"), box = FileTemp(".txt");
         using (var u = new UnitProcess("WMB"))
         using (FormMain f = Connetti(u))
-        using (new Utente("25010", componenti, box))
+        using (new Utente("4321", componenti, box))
         {
             Menu(f, "passwordToolStripMenuItem");
             var mixer = Trova<UserControlFeederMixer>(f, "UserControlFeederMixer");

@@ -37,9 +37,10 @@ namespace GalveDex
         public int FW_ADDR_BASE = 0x00F80000;
 
         public int SubSetLingua = 0;
-        protected int PasswordInstallatore = 25010;
-        protected int PasswordSupervisor = 12001;
-        private int PasswordUtente = 29378;
+        // Fixed passwords of older units: none (0) unless the installation sets them (Properties.Settings)
+        protected int PasswordInstallatore = Properties.Settings.Default.PasswordInstallatore;
+        protected int PasswordSupervisor = Properties.Settings.Default.PasswordSupervisor;
+        private int PasswordUtente = Properties.Settings.Default.PasswordUtente;
 
 
         public int HW_VER = 0;
@@ -2390,14 +2391,15 @@ namespace GalveDex
                 }
                 try
                 {
-                    // Fixed numeric passwords are checked as well, whether or not the form was
-                    // shown; non-numeric input is ignored and leaves the level from the challenge.
+                    // Fixed numeric passwords set by the installation are checked as well, whether or
+                    // not the form was shown; non-numeric input is ignored and leaves the level from
+                    // the challenge.
                     int j = Convert.ToInt32(s);
-                    if (j == PasswordUtente)
+                    if (j != 0 && j == PasswordUtente)
                         Livello = LivelliDiAccesso.USER;
-                    if (j == PasswordInstallatore)
+                    if (j != 0 && j == PasswordInstallatore)
                         Livello = LivelliDiAccesso.INSTALLER;
-                    if (j == PasswordSupervisor)
+                    if (j != 0 && j == PasswordSupervisor)
                         Livello = LivelliDiAccesso.SUPERVISOR;
                 }
                 catch

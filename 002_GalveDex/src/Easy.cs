@@ -16,8 +16,8 @@ namespace GalveDex
 		public Easy()
 		{
 			InitializeComponent();
-			this.PasswordInstallatore=45010;
-			this.PasswordSupervisor=18050;
+			this.PasswordInstallatore=Properties.Settings.Default.PasswordInstallatoreEasy;
+			this.PasswordSupervisor=Properties.Settings.Default.PasswordSupervisorEasy;
 		}
 
 		#region Screen snapshot

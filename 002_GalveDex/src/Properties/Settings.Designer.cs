@@ -11,5 +11,45 @@ namespace GalveDex.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int PasswordUtente {
+            get {
+                return ((int)(this["PasswordUtente"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int PasswordInstallatore {
+            get {
+                return ((int)(this["PasswordInstallatore"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int PasswordSupervisor {
+            get {
+                return ((int)(this["PasswordSupervisor"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int PasswordInstallatoreEasy {
+            get {
+                return ((int)(this["PasswordInstallatoreEasy"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public int PasswordSupervisorEasy {
+            get {
+                return ((int)(this["PasswordSupervisorEasy"]));
+            }
+        }
     }
 }
