@@ -310,7 +310,9 @@ namespace CalvoVia
                     if (++FirmwareUpdateTimer > 10000)
                     {
                         FirmwareUpdateState = 0;
-
+                        // The TP replies go back to 0xF9, the address used before the update.
+                        tpConfig.SourceAddress = 0xF9;
+                        myTP.ISOBUS_TpInit(tpConfig);
                     }
                     break;
 
@@ -449,8 +451,8 @@ namespace CalvoVia
 
                             case 0xFB://Start Firmware Image Update                            
                                 // The ECU accepts the update request, so the 30000-tick wait in
-                                // state 2 is skipped.
-                                FirmwareUpdateState = 3;
+                                // state 2 is skipped; at any other time the answer is ignored.
+                                if (FirmwareUpdateState == 2) FirmwareUpdateState = 3;
                                 break;
 
                         }

@@ -328,13 +328,11 @@ namespace CalvoVia
                     break;
 
                 case 0xA0:  //DDI
-                    // Clearing the high nibble of byte 0 drops the element-number bits so the
-                    // track key is built from the command nibble and bytes 1 to 3; the same Data
-                    // array is passed on, so App_DDI below sees byte 0 already masked.
-                    msg.Data[0] &= 0x0F;
-                    // The key is the first four data bytes read little-endian, so one entry exists
-                    // per command, element number and DDI combination, not per DDI alone.
-                    int trackId = BitConverter.ToInt32(msg.Data, 0);
+                    // The key is the first four data bytes read little-endian with the high nibble
+                    // of byte 0 (the low element-number bits) left out, so the track key is built
+                    // from the command nibble and bytes 1 to 3; the frame itself is passed on
+                    // unchanged, so App_DDI below decodes the whole element number.
+                    int trackId = BitConverter.ToInt32(msg.Data, 0) & ~0xF0;
                     if (App_DDIList.ContainsKey(trackId))
                     {
                         this.App_DDIList[trackId].Update(msg);
@@ -789,13 +787,11 @@ namespace CalvoVia
             }
             public override void Update(CanMsg msg)
             {
-                // Command is the low nibble of byte 0; when called from ParseMwIOCanMsg the high
-                // nibble has already been cleared.
+                // Command is the low nibble of byte 0.
                 Cmd       = (byte)(msg.Data[0] & 0x0F);
-                // Element number is 12 bits: the high nibble of byte 0 gives bits 8 to 11 and byte
-                // 1 bits 0 to 7. Example: Data[0]=0x35, Data[1]=0x12 gives (0x12 | 0x30) >> 4 =
-                // 0x03.
-                ElemNum   = (ushort)((msg.Data[1] | ((msg.Data[0] & 0xF0))) >> 4);
+                // Element number is 12 bits: byte 1 gives bits 4 to 11 and the high nibble of byte
+                // 0 bits 0 to 3. Example: Data[0]=0x35, Data[1]=0x12 gives 0x123.
+                ElemNum   = (ushort)((msg.Data[1] << 4) | (msg.Data[0] >> 4));
                 DDI       = BitConverter.ToUInt16(msg.Data, 2);
                 Value     = BitConverter.ToUInt32(msg.Data, 4);
                 Producer  = msg.SA;
@@ -859,10 +855,10 @@ namespace CalvoVia
 
             public void BuildName()
             {
-                // The whole 50-byte buffer is decoded with the system default code page, so
-                // unfilled positions end up as characters in the name; the name is rebuilt only
-                // when a mapping-style message arrives.
-                Name = System.Text.Encoding.Default.GetString(ByteBuffer);
+                // The whole 50-byte buffer is decoded with the system default code page and the
+                // unfilled positions at its end are cut off; the name is rebuilt only when a
+                // mapping-style message arrives.
+                Name = System.Text.Encoding.Default.GetString(ByteBuffer).TrimEnd('\0');
             }
         }
     }

@@ -281,7 +281,8 @@ namespace CalvoVia
                 if (newNAM == true)
                 {
                     cf.SA = ISOBUS_NMReceive_Buffer.SA;
-                    AC_ControlFunctionList.Add(cf);
+                    // A device that claims again before the next global request is listed once.
+                    if (!AC_ControlFunctionList.Contains(cf)) AC_ControlFunctionList.Add(cf);
 					return;
                 }
 
@@ -329,9 +330,8 @@ namespace CalvoVia
             if (len > 6) len = 6;
 
             CanMsg msg = new CanMsg();
-            // The DA argument is written to the middle identifier byte and SA to the low byte. Any
-            // DA already in the base constant is combined by OR rather than replaced.
-            msg.Id = 0x18EFD800 | ( ((uint)da)<<8) |(uint) sa;
+            // The DA argument is written to the middle identifier byte and SA to the low byte.
+            msg.Id = 0x18EF0000 | ( ((uint)da)<<8) |(uint) sa;
             msg.Len = (byte) (len + 2);
 
             msg.Data[0] = 249;
@@ -348,7 +348,7 @@ namespace CalvoVia
         public CanMsg Send_PropA_DDFwUpdate(byte sa, byte da)
         {
             CanMsg msg = new CanMsg();
-            msg.Id = 0x18EFD800 | (((uint)da) << 8) | (uint)sa;
+            msg.Id = 0x18EF0000 | (((uint)da) << 8) | (uint)sa;
             msg.Len = 8;
 
             msg.Data[0] = 250;
@@ -362,14 +362,12 @@ namespace CalvoVia
         public CanMsg Send_AddressClaim( byte[] NAME, byte sa, byte da)
         {
             CanMsg msg = new CanMsg();
-            msg.Id = 0x18EFD800 | (((uint)da) << 8) | (uint)sa;
+            msg.Id = 0x18EE0000 | (((uint)da) << 8) | (uint)sa;
             msg.Len = 8;
 
-            // NAME[0] is not sent, because byte 0 carries the command value and only NAME[1..7]
-            // follow. NAME must hold at least 8 bytes.
-            msg.Data[0] = 250;
-
-            for (int i = 1; i < 8; i++)
+            // The address claim (PGN 0xEE00) carries the whole 8-byte NAME. NAME must hold at
+            // least 8 bytes.
+            for (int i = 0; i < 8; i++)
                 msg.Data[i] = NAME[i];
 
             return msg;

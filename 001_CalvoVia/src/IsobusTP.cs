@@ -288,7 +288,7 @@ namespace CalvoVia
         /// </summary>
         private byte ISOBUS_TpRxSt;
         /// <summary>
-        /// Set by the frame callback and consumed by the next tick. Packet counters therefore
+        /// Packets counted by the frame callback and not yet taken by a tick. Packet counters
         /// advance by at most one per tick.
         /// </summary>
         private byte ISOBUS_TpDataRecvd;
@@ -963,6 +963,7 @@ namespace CalvoVia
                     }
                     else //Ready to receive, so send data
                     {
+                        ISOBUS_TpT4StartSt = 0; //the hold is over, DeStartTimer T4
                         //the requested packet number must lie within the message being sent
                         int total_pckts = (ISOBUS_TpTxMsg.num_bytes + 6) / 7;
                         // A requested start of 0 or past the last packet aborts with a resource
@@ -1445,10 +1446,10 @@ namespace CalvoVia
                         }
                         // A timeout on this tick takes precedence over a packet that arrived at
                         // the same time.
-                        if ((ISOBUS_TpDataRecvd == TRUE) && (abort_flag == FALSE))
+                        if ((ISOBUS_TpDataRecvd != FALSE) && (abort_flag == FALSE))
                         {
-                            //reset the flag
-                            ISOBUS_TpDataRecvd = FALSE;
+                            //take one of the packets received
+                            ISOBUS_TpDataRecvd--;
                             ISOBUS_TpRxMsg.Conn.nxt_pckt_num++;
                             ISOBUS_TpRxMsg.Conn.cts_count -= 1;
                             ISOBUS_TpRxMsg.Conn.pckts_remain -= 1;
@@ -1564,8 +1565,8 @@ namespace CalvoVia
         }
 
         /// <summary>
-        /// Handles one TP.DT frame. Frames from any source other than the active sender are
-        /// ignored.
+        /// Handles one TP.DT frame. Frames from any source other than the active sender, and all
+        /// frames while no session is open, are ignored.
         /// </summary>
         private void ISOBUS_TpUpdateRxData(ISOBUS_DLink_Msg rec_msg)
         {
@@ -1574,7 +1575,7 @@ namespace CalvoVia
 
             Src_ID = (byte)(rec_msg.Msg_ID & 0xFF);
 
-            if (Src_ID == ISOBUS_TpRxMsg.src_id)
+            if ((Src_ID == ISOBUS_TpRxMsg.src_id) && (ISOBUS_TP_RXIDLE != ISOBUS_TpGetRxState()))
             {
                 // Any frame from the sender stops both T1 and T2. T1 is rearmed below only if the
                 // frame is in sequence.
@@ -1601,13 +1602,13 @@ namespace CalvoVia
                         ISOBUS_TpRxMsg.Conn.data_idx = 0;
                     }
                 }
-                //packet numbers must be sequential.
-                if (rec_msg.DATA[0] == ISOBUS_TpRxMsg.Conn.nxt_pckt_num)
+                //packet numbers must be sequential, counting the packets not yet taken by a tick.
+                if (rec_msg.DATA[0] == ISOBUS_TpRxMsg.Conn.nxt_pckt_num + ISOBUS_TpDataRecvd)
                 {
                     //Start T1 Timer
                     ISOBUS_TpT1Cntr = M_TMR_GET1MS;
                     ISOBUS_TpT1StartSt = 1; //Start the timer
-                    ISOBUS_TpDataRecvd = TRUE;
+                    ISOBUS_TpDataRecvd++;
                 }
                 else
                 {
@@ -2114,7 +2115,7 @@ namespace CalvoVia
         void ISOBUS_ETpRxProcess()
         {
             byte abort_flag = FALSE;
-            ushort TpRxMsg_num_bytes_local = 0;
+            uint TpRxMsg_num_bytes_local = 0;
                                                //take actions based on the rx state.
             switch (ISOBUS_ETpRxSt)
             {
@@ -2218,10 +2219,10 @@ namespace CalvoVia
                         }
                         // As in TP receive, a timeout on the same tick overrides a received
                         // packet.
-                        if ((ISOBUS_ETpDataRecvd == TRUE) && (abort_flag == FALSE))
+                        if ((ISOBUS_ETpDataRecvd != FALSE) && (abort_flag == FALSE))
                         {
-                            //reset the flag
-                            ISOBUS_ETpDataRecvd = FALSE;
+                            //take one of the packets received
+                            ISOBUS_ETpDataRecvd--;
                             ISOBUS_ETpRxMsg.nxt_pckt_num++;
                             ISOBUS_ETpRxMsg.cts_count -= 1;
                             ISOBUS_ETpRxMsg.pckts_remain -= 1;
@@ -2261,7 +2262,7 @@ namespace CalvoVia
                         }
 
                         //call the callback function to update the data to the user
-                        TpRxMsg_num_bytes_local = (ushort)(ISOBUS_ETpRxMsg.num_bytes - ISOBUS_ETpRxMsg.num_bytesrecvd);
+                        TpRxMsg_num_bytes_local = ISOBUS_ETpRxMsg.num_bytes - ISOBUS_ETpRxMsg.num_bytesrecvd;
                         ISOBUS_TP_ReceiveMsg.Invoke(ISOBUS_ETpRxMsg.data_buffer, ISOBUS_ETpRxMsg.num_bytes, TpRxMsg_num_bytes_local);
                         ISOBUS_ETpRxInit();
                         break;
@@ -2449,6 +2450,7 @@ namespace CalvoVia
                     }
                     else //Ready to receive, so send data
                     {
+                        ISOBUS_ETpT4StartSt = 0; //the hold is over, DeStartTimer T4
                         ISOBUS_ETpTxMsg.cts_count = no_pac;
                         ISOBUS_ETpTxMsg.pckts_remain = no_pac;
                         // The requested packet number is parsed but not used. The restart point
@@ -2584,15 +2586,15 @@ namespace CalvoVia
         }
 
         /// <summary>
-        /// Handles one ETP.DT frame from the active sender. The receive buffer is allocated on the
-        /// first data frame.
+        /// Handles one ETP.DT frame from the active sender of an open session. The receive buffer
+        /// is allocated on the first data frame.
         /// </summary>
         private void ISOBUS_ETpUpdateRxData(ISOBUS_DLink_Msg rec_msg)
         {
             byte Src_ID;
             byte k;
             Src_ID = (byte)(rec_msg.Msg_ID & 0xFF);
-            if (Src_ID == ISOBUS_ETpRxMsg.src_id)
+            if ((Src_ID == ISOBUS_ETpRxMsg.src_id) && (ISOBUS_TP_RXIDLE != ISOBUS_ETpGetRxState()))
             {
                 if (1 == ISOBUS_ETpT1StartSt)
                 {
@@ -2613,12 +2615,12 @@ namespace CalvoVia
                         ISOBUS_ETpRxMsg.data_idx = 0;
                     }
                 }
-                //packet numbers must be sequential.
-                if (rec_msg.DATA[0] + ISOBUS_ETpRxMsg.packet_offset == ISOBUS_ETpRxMsg.nxt_pckt_num)
+                //packet numbers must be sequential, counting the packets not yet taken by a tick.
+                if (rec_msg.DATA[0] + ISOBUS_ETpRxMsg.packet_offset == ISOBUS_ETpRxMsg.nxt_pckt_num + ISOBUS_ETpDataRecvd)
                 {
                     ISOBUS_ETpT1Cntr = M_TMR_GET1MS;
                     ISOBUS_ETpT1StartSt = 1; //Start the timer
-                    ISOBUS_ETpDataRecvd = TRUE;
+                    ISOBUS_ETpDataRecvd++;
                 }
                 else
                 {

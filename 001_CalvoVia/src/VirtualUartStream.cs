@@ -77,7 +77,7 @@ namespace CalvoVia
 
         public override long Position { get => position; set => position = value; }
 
-        public override void Flush() { rxQueue.Clear(); }
+        public override void Flush() { lock (rxQueue) rxQueue.Clear(); }
 
         // Push received bytes in the FIFO Queue
         public void Push(byte b)
@@ -125,7 +125,7 @@ namespace CalvoVia
 
                     // READ TIMEOUT:
                     TimeSpan xTimeSpan = stopWatchRx.Elapsed;
-                    if(xTimeSpan.TotalMilliseconds > readTimeout)       // READ OPERATIONS WITH  TIMEOUT SET
+                    if(readTimeout != Timeout.Infinite && xTimeSpan.TotalMilliseconds > readTimeout)       // READ OPERATIONS WITH  TIMEOUT SET
                     {
                         break;
                     }

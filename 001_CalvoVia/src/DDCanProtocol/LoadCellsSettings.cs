@@ -47,7 +47,7 @@ namespace CalvoVia.DDCanProtocol
 
         /// <summary>
         /// The setter stores value × 10000 as 32-bit little-endian in bytes 4 to 7; for example,
-        /// 2.5 is stored as 25000. The getter returns that raw integer without scaling back.
+        /// 2.5 is stored as 25000. The getter scales the stored integer back.
         /// </summary>
         public float Sensitivity
         {
@@ -57,7 +57,7 @@ namespace CalvoVia.DDCanProtocol
                 v = v + (Data[5] << 8);
                 v = v + (Data[6] << 16);
                 v = v + (Data[7] << 24);
-                return v;
+                return v / 10000f;
             }
             set
             {

@@ -5,6 +5,8 @@ namespace CalvoVia.DDCanProtocol
         // ---- Set Weigh Channel Filter Level command constructor ----
         public WeightCmd_SetChannelFilterLevel()
         {
+            SubCmdName = "Set Channel Filter Level";
+
             // Set obligatory fields
             Data[1] = (byte)1;
             // Unused bytes 4 to 7 are padded with 0xFF.

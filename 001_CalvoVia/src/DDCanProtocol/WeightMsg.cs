@@ -34,18 +34,19 @@ namespace CalvoVia.DDCanProtocol
         }
 
         /// <summary>
-        /// Byte 4 is a status bitfield. These setters only ever set bits, so assigning false leaves
-        /// the bit as it was.
+        /// The low nibble of byte 4 is the number of the selected channel, 1 to 5; the high nibble
+        /// holds the flags below. These setters only ever select, so assigning false leaves byte 4
+        /// as it was.
         /// </summary>
         public bool SelectedCh1
         {
             get
             {
-                return (Data[4] & 0x01) == 0x01;
+                return (Data[4] & 0x0F) == 0x01;
             }
             set
             {
-                if(value) Data[4] = (byte)(Data[4] | 0x01);
+                if(value) Data[4] = (byte)((Data[4] & 0xF0) | 0x01);
             }
         }
 
@@ -53,11 +54,11 @@ namespace CalvoVia.DDCanProtocol
         {
             get
             {
-                return (Data[4] & 0x02) == 0x02;
+                return (Data[4] & 0x0F) == 0x02;
             }
             set
             {
-                if (value) Data[4] = (byte)(Data[4] | 0x02);
+                if (value) Data[4] = (byte)((Data[4] & 0xF0) | 0x02);
             }
         }
 
@@ -65,11 +66,11 @@ namespace CalvoVia.DDCanProtocol
         {
             get
             {
-                return (Data[4] & 0x03) == 0x03;
+                return (Data[4] & 0x0F) == 0x03;
             }
             set
             {
-                if (value) Data[4] = (byte)(Data[4] | 0x03);
+                if (value) Data[4] = (byte)((Data[4] & 0xF0) | 0x03);
             }
         }
 
@@ -77,11 +78,11 @@ namespace CalvoVia.DDCanProtocol
         {
             get
             {
-                return (Data[4] & 0x04) == 0x04;
+                return (Data[4] & 0x0F) == 0x04;
             }
             set
             {
-                if (value) Data[4] = (byte)(Data[4] | 0x04);
+                if (value) Data[4] = (byte)((Data[4] & 0xF0) | 0x04);
             }
         }
 
@@ -89,11 +90,11 @@ namespace CalvoVia.DDCanProtocol
         {
             get
             {
-                return (Data[4] & 0x05) == 0x05;
+                return (Data[4] & 0x0F) == 0x05;
             }
             set
             {
-                if (value) Data[4] = (byte)(Data[4] | 0x05);
+                if (value) Data[4] = (byte)((Data[4] & 0xF0) | 0x05);
             }
         }
 
