@@ -2827,12 +2827,23 @@ namespace GalveDex
                                 Checksum = (UInt16)(Checksum + BufferTxRx[3 + Loop]);
                             }
 
-                            // Only the 8-bit checksum byte is written. In CRC mode the trailing
-                            // byte keeps whatever was in the buffer, so the 132-byte frame relies
-                            // on the receiver accepting that.
+                            // NAK mode ends the frame with the 8-bit checksum; 'C' mode with the
+                            // 16-bit CRC (polynomial 0x1021), high byte first, in a 133-byte frame.
                             if (Crc == XNAK)
                                 BufferTxRx[RxDimBlocco + 3] = (byte)(Checksum & 0xFF);
-                            SendByte(ref BufferTxRx, RxDimBlocco + 4);
+                            else
+                            {
+                                Checksum = 0;
+                                for (Loop = 0; Loop < RxDimBlocco; ++Loop)
+                                {
+                                    Checksum ^= (UInt16)(BufferTxRx[3 + Loop] << 8);
+                                    for (int k = 0; k < 8; k++)
+                                        Checksum = (UInt16)((Checksum & 0x8000) != 0 ? (Checksum << 1) ^ 0x1021 : Checksum << 1);
+                                }
+                                BufferTxRx[RxDimBlocco + 3] = (byte)(Checksum >> 8);
+                                BufferTxRx[RxDimBlocco + 4] = (byte)Checksum;
+                            }
+                            SendByte(ref BufferTxRx, RxDimBlocco + (Crc == XNAK ? 4 : 5));
                             aa = GetByte(20000, ref Esito);
                             bb = aa;
 

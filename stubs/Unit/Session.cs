@@ -154,7 +154,7 @@ namespace UnitStandIn
             }
         }
 
-        /// <summary>XModem receiver with the 8-bit checksum: NAK every 3 s until the first block, ACK each block and the EOT.</summary>
+        /// <summary>XModem receiver in CRC mode (16-bit CRC): 'C' every 3 s until the first block, then NAK; ACK each block and the EOT.</summary>
         byte[] RiceviXModem()
         {
             var dati = new List<byte>();
@@ -166,7 +166,7 @@ namespace UnitStandIn
                 if (b == Scaduto)
                 {
                     if (++attese > 20) return null;
-                    Scrivi(NAK);
+                    Scrivi(atteso == 1 ? (byte)'C' : (byte)NAK);
                     continue;
                 }
                 if (b == EOT)
@@ -175,10 +175,10 @@ namespace UnitStandIn
                     return dati.ToArray();
                 }
                 if (b != SOH) continue;
-                var blocco = new int[131];
+                var blocco = new int[132];
                 int i = 0;
                 while (i < blocco.Length && (blocco[i] = Leggi(1000)) >= 0) i++;
-                if (i < blocco.Length || blocco[0] + blocco[1] != 255 || blocco.Skip(2).Take(128).Sum() % 256 != blocco[130])
+                if (i < blocco.Length || blocco[0] + blocco[1] != 255 || Crc16(blocco.Skip(2).Take(128)) != (blocco[130] << 8 | blocco[131]))
                 {
                     Scrivi(NAK);
                     continue;
@@ -235,6 +235,18 @@ namespace UnitStandIn
                 frame.Add(TAB);
                 Scrivi(frame.Concat(risposta).Concat(new[] { Cifra(risposta), (byte)'\r' }).ToArray());
             }
+        }
+
+        /// <summary>The XModem CRC-16: polynomial 0x1021, starting from 0.</summary>
+        static int Crc16(IEnumerable<int> dati)
+        {
+            int crc = 0;
+            foreach (int d in dati)
+            {
+                crc ^= d << 8;
+                for (int k = 0; k < 8; k++) crc = (crc & 0x8000) != 0 ? (crc << 1 ^ 0x1021) & 0xFFFF : crc << 1 & 0xFFFF;
+            }
+            return crc;
         }
 
         /// <summary>The check digit: XOR of the bytes, high nibble folded onto the low one, as a hex digit.</summary>
