@@ -245,17 +245,19 @@ public class DDeviceApiTests
         }
     }
 
-    /// <summary>Types the file name into the next save dialog (default REPORT.TXT) and accepts it, as a user would.</summary>
+    /// <summary>Types the file name into the next save dialog (default REPORT.TXT), accepts it and then the prompt to replace the file, as a user would.</summary>
     static void SalvaCome(string file)
     {
         var t = new Timer { Interval = 200 };
         t.Tick += (o, e) =>
         {
-            Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.AcceptButton != null && x.Visible);
+            Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.AcceptButton != null && x.Visible);
             if (f == null) return;
-            t.Dispose();
-            f.Controls.OfType<ComboBox>().First(c => c.Text == "REPORT.TXT").Text = file;
-            f.AcceptButton.PerformClick();
+            ComboBox nome = f.Controls.OfType<ComboBox>().FirstOrDefault(c => c.Text == "REPORT.TXT");
+            if (nome != null) nome.Text = file;
+            else if (f.Controls.OfType<ComboBox>().Any()) return;
+            else t.Dispose();
+            f.BeginInvoke(new MethodInvoker(f.AcceptButton.PerformClick));
         };
         t.Start();
     }
@@ -276,6 +278,7 @@ public class DDeviceApiTests
             ef.FileDownload(2);
             Assert.True(ef.LeggiListaFile());
             Assert.Equal(300, ef.ListaFile[2].Size);
+            File.WriteAllBytes(copia, new byte[1000]);
             SalvaCome(copia);
             ef.FileUpload(2);
             Assert.Equal(dati, File.ReadAllBytes(copia));

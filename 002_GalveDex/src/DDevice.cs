@@ -2940,7 +2940,7 @@ namespace GalveDex
                         SendByte(XACK);
                         try
                         {
-                            Stream outFile = File.OpenWrite(FileNameU);
+                            Stream outFile = File.Create(FileNameU);
                             outFile.Write(DataFile, 0, (int)DataFileLength);
                             outFile.Close();
 
