@@ -572,7 +572,9 @@ namespace GalveDex
                     else
                         Finito = true;
                 }
-                catch { }
+                // A record that cannot be read (fewer than four fields, a type outside 0..9) is
+                // deleted so the drain goes on; if the delete fails too, the drain ends.
+                catch { Finito = !CancellaPrimoRecord(); }
             }
             // Subscribers are notified once per drain, and only if at least one record was queued.
             if (cnt > 0)
