@@ -165,6 +165,12 @@ public class UnitClassesApiTests
             Assert.True(tank.CancellaPrimoRecord());
             Assert.False(tank.LeggiPrimoRecord(lista));
         }
+        using (var u = new UnitProcess("WBOX", "Tank"))
+        {
+            TANK tank = Su(u, new TANK());
+            tank.Init();
+            Assert.Equal(1, tank.NumCanali);
+        }
     }
 
     [Fact]

@@ -35,9 +35,9 @@ namespace GalveDex
             if (ddStream != null)
             {
                 LeggiVersioneHwSw();
-                // The trimmed type string must be at least six characters long. Any prefix other
-                // than the three listed keeps one channel.
-                String S = SysTypeStr.Trim().Substring(0, 6);
+                // The first six characters of the trimmed type string (padded when shorter); any
+                // prefix other than the three listed keeps one channel.
+                String S = SysTypeStr.Trim().PadRight(6).Substring(0, 6);
                 if (S == "Tank 2") NumCanali = 2;
                 if (S == "Tank 3") NumCanali = 3;
                 if (S == "Tank 4") NumCanali = 4;
