@@ -316,6 +316,22 @@ public class UnitClassesApiTests
     }
 
     [Fact]
+    public void NextMadeByTheDesignerReadsTheCalibrationOfTheConnectedOne()
+    {
+        using (var u = new UnitProcess("NEXT"))
+        {
+            Func<Next, string> calibrazione = n =>
+            {
+                int celle, decimali;
+                double capacita, sensibilita;
+                n.LeggiCalibrazioneDaParametri(1, out celle, out decimali, out capacita, out sensibilita);
+                return celle + " " + decimali + " " + capacita + " " + sensibilita;
+            };
+            Assert.Equal(calibrazione((Next)u.Connetti()), calibrazione(Su(u, new Next(new System.ComponentModel.Container()))));
+        }
+    }
+
+    [Fact]
     public void FiveAndIconStatusWaitsEndOnStateAndOnAbort()
     {
         using (var u = new UnitProcess("FIVE"))

@@ -49,14 +49,9 @@ namespace GalveDex
         /// Costruttore specifico del Next
         /// </summary>
         /// <param name="container"></param>
-        public Next(System.ComponentModel.IContainer container)
+        public Next(System.ComponentModel.IContainer container) : this()
         {
             container.Add(this);
-
-            InitializeComponent();
-
-            //DP100/150 e DP018
-            feederMixer = new GalveDex.Classes.FeederMixer(this, 50, 40, 20, 40, 20);
         }
 
         /// <summary>
