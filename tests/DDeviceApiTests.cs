@@ -51,6 +51,10 @@ public class DDeviceApiTests
             var letto = new Parametro();
             Assert.True(dev.LeggiParametro(44, ref letto));
             Assert.Equal("STALLA 2", letto.ValoreStringa);
+            Parametro ora = lista[46];
+            Assert.Equal("18:00", ora.ValoreStringa);
+            ora.ValoreStringa = "07:30";
+            Assert.True(ora.Modificato);
             Assert.Equal(new[] { "041", "044" }, dev.ListaParametriModificati().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
         }
     }

@@ -184,6 +184,7 @@ namespace GalveDex
                         {
                             this._Valore = 0;
                         }
+                        this._Modificato = true;
                         return;
 
                     default:
