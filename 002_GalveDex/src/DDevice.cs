@@ -1392,8 +1392,9 @@ namespace GalveDex
                 case 8:
                     s = InviaRicevi("DD.STAT=8\r", 1).Trim();
                     // The reply is "channels;common;total[;structures]"; "EOF" marks a device
-                    // without this stat, which is treated as 2 weight channels and returns false.
-                    if (s != "" && s != "ERROR" && s != "EOF")
+                    // without this stat, which is treated as 2 weight channels and returns false,
+                    // as a reply with fewer than three fields does.
+                    if (s != "" && s != "ERROR" && s != "EOF" && s.Split(';').Length >= 3)
                     {
                         string[] ss;
                         ss = s.Split(new char[] { ';' });

@@ -75,10 +75,9 @@ namespace GalveDex
 				case 8:
 					strmsg = InviaRicevi("DD.STAT=8\r", 1);
 					strmsg = strmsg.Trim();
-					if ( strmsg != "" && strmsg != "ERROR" && strmsg != "EOF")
+					// A reply with fewer than three ';' separated fields returns false.
+					if ( strmsg != "" && strmsg != "ERROR" && strmsg != "EOF" && strmsg.Split(';').Length >= 3)
 					{
-						// Fewer than three ';' separated fields throw IndexOutOfRangeException
-						// instead of returning false.
 						string[] strs = strmsg.Split(';');
 						NumeroChPeso = StrToIntDef(strs[0], 0);
 						NumeroParComuni = StrToIntDef(strs[1], 0);

@@ -75,9 +75,9 @@ namespace GalveDex
 				case 8:
 					strmsg = InviaRicevi("DD.STAT=8\r", 1);
 					strmsg = strmsg.Trim();
-					if ( strmsg != "" && strmsg != "ERROR" && strmsg != "EOF")
+					// A reply with fewer than three fields returns false.
+					if ( strmsg != "" && strmsg != "ERROR" && strmsg != "EOF" && strmsg.Split(';').Length >= 3)
 					{
-						// A reply with fewer than three fields throws to the caller.
 						string[] strs = strmsg.Split(';');
 						NumeroChPeso = StrToIntDef(strs[0], 0);
 						NumeroParComuni = StrToIntDef(strs[1], 0);

@@ -101,7 +101,7 @@ namespace GalveDex
         /// <returns>true if success, else false</returns>
         public bool ScreenSnapshot(ref NextDisplay display)
         {
-            int i;
+            int i, letto;
             bool TEMP = true;
             //array di byte dove salvo quello che ricevo 
             byte[] BTemp = new byte[1000];
@@ -116,7 +116,9 @@ namespace GalveDex
                 {
                     // The reply starts with a 32-byte header of eight 4-byte integers: six segment
                     // words, then the lamp mask, then the blink mask.
-                    BTemp[i] = (byte)ddStream.ReadByte();
+                    // The end of the stream (-1) fails the capture like a timeout.
+                    if ((letto = ddStream.ReadByte()) < 0) throw new System.IO.EndOfStreamException();
+                    BTemp[i] = (byte)letto;
                 }
                 
                 // BitConverter uses the machine's byte order, so these values assume a
@@ -142,7 +144,8 @@ namespace GalveDex
                     for(int y=0; y<192; y++)
                     {
                         //leggio 1 byte
-                        byte B = (byte)ddStream.ReadByte();
+                        if ((letto = ddStream.ReadByte()) < 0) throw new System.IO.EndOfStreamException();
+                        byte B = (byte)letto;
                         for (byte j = 0; j < 8; j++)
                         {
                             // Bit 7 is the top pixel of the 8-row band, so byte 0x80 in band 1

@@ -872,10 +872,11 @@ namespace GalveDex
         /// </summary>
         public void ThreadStartFormula(int nf)
         {
-            StatoTramoggia = 1;     // avvio formula
             // Set formulaPro before calling this, because the loop writes that object to the
-            // device before starting formula nf.
+            // device before starting formula nf. The number is set before the request, so the
+            // loop never starts the previous one.
             NumeroFormulaExe = nf;
+            StatoTramoggia = 1;     // avvio formula
         }
 
         public void ThreadStartScarico()

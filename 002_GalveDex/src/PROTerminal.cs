@@ -133,14 +133,13 @@ namespace GalveDex
             DefaultTimeoutRicevi();
             string Valore = this.InviaRicevi("DD.SYS=STS1\r", 1);
             Valore = Valore.Trim();
-            if (Valore == "" || Valore == "ERROR")
+            if (Valore == "" || Valore == "ERROR" || Valore.Split(';').Length < 3)
             {
                 throw (new DDException("STATUS Read: Error/no answer"));
             }
             string Lettura;
             int posizione;
-            // The reply is read as "state;dosing state;weight". If a separator is missing, IndexOf
-            // returns -1 and Substring throws.
+            // The reply is read as "state;dosing state;weight".
             posizione = Valore.IndexOf(";");
             Lettura = Valore.Substring(0, posizione);
             // StrToIntDef turns a field that is not a number into 0, which maps to IDLE.
