@@ -792,8 +792,7 @@ namespace GalveDex
 
         public void Write(byte[] buf,int f,int Count)
         {
-            // The offset argument is ignored; writing always starts at index 0.
-            stream.Write(buf, 0, Count);
+            stream.Write(buf, f, Count);
         }
 
         public void TCPconnect()
@@ -2693,7 +2692,10 @@ namespace GalveDex
                 {
                     // Imposta timeout di ricezione
                     outDDevice.ddStream.ReadTimeout = (int)timeout;
-                    rtnValue = (byte)outDDevice.ddStream.ReadByte();
+                    int letto = outDDevice.ddStream.ReadByte();
+                    // No byte (-1: the stream's end, or the ISOBUS stream's timeout) is no data.
+                    if (letto < 0) throw new TimeoutException();
+                    rtnValue = (byte)letto;
                     Esito = OK;
                 }
                 catch (TimeoutException)
