@@ -165,6 +165,12 @@ public class UnitClassesApiTests
             Assert.True(tank.CancellaPrimoRecord());
             Assert.False(tank.LeggiPrimoRecord(lista));
         }
+        using (var u = new UnitProcess("WBOX", "Tank"))
+        {
+            TANK tank = Su(u, new TANK());
+            tank.Init();
+            Assert.Equal(1, tank.NumCanali);
+        }
     }
 
     [Fact]
@@ -307,6 +313,22 @@ public class UnitClassesApiTests
         dev.TerminaOperazione();
         Assert.False(attesa.Result);
         Assert.True(attendi(StatiTerminal.IDLE));
+    }
+
+    [Fact]
+    public void NextMadeByTheDesignerReadsTheCalibrationOfTheConnectedOne()
+    {
+        using (var u = new UnitProcess("NEXT"))
+        {
+            Func<Next, string> calibrazione = n =>
+            {
+                int celle, decimali;
+                double capacita, sensibilita;
+                n.LeggiCalibrazioneDaParametri(1, out celle, out decimali, out capacita, out sensibilita);
+                return celle + " " + decimali + " " + capacita + " " + sensibilita;
+            };
+            Assert.Equal(calibrazione((Next)u.Connetti()), calibrazione(Su(u, new Next(new System.ComponentModel.Container()))));
+        }
     }
 
     [Fact]

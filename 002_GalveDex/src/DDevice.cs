@@ -793,8 +793,7 @@ namespace GalveDex
 
         public void Write(byte[] buf,int f,int Count)
         {
-            // The offset argument is ignored; writing always starts at index 0.
-            stream.Write(buf, 0, Count);
+            stream.Write(buf, f, Count);
         }
 
         public void TCPconnect()
@@ -1393,8 +1392,9 @@ namespace GalveDex
                 case 8:
                     s = InviaRicevi("DD.STAT=8\r", 1).Trim();
                     // The reply is "channels;common;total[;structures]"; "EOF" marks a device
-                    // without this stat, which is treated as 2 weight channels and returns false.
-                    if (s != "" && s != "ERROR" && s != "EOF")
+                    // without this stat, which is treated as 2 weight channels and returns false,
+                    // as a reply with fewer than three fields does.
+                    if (s != "" && s != "ERROR" && s != "EOF" && s.Split(';').Length >= 3)
                     {
                         string[] ss;
                         ss = s.Split(new char[] { ';' });
@@ -2694,7 +2694,10 @@ namespace GalveDex
                 {
                     // Imposta timeout di ricezione
                     outDDevice.ddStream.ReadTimeout = (int)timeout;
-                    rtnValue = (byte)outDDevice.ddStream.ReadByte();
+                    int letto = outDDevice.ddStream.ReadByte();
+                    // No byte (-1: the stream's end, or the ISOBUS stream's timeout) is no data.
+                    if (letto < 0) throw new TimeoutException();
+                    rtnValue = (byte)letto;
                     Esito = OK;
                 }
                 catch (TimeoutException)
@@ -2829,12 +2832,23 @@ namespace GalveDex
                                 Checksum = (UInt16)(Checksum + BufferTxRx[3 + Loop]);
                             }
 
-                            // Only the 8-bit checksum byte is written. In CRC mode the trailing
-                            // byte keeps whatever was in the buffer, so the 132-byte frame relies
-                            // on the receiver accepting that.
+                            // NAK mode ends the frame with the 8-bit checksum; 'C' mode with the
+                            // 16-bit CRC (polynomial 0x1021), high byte first, in a 133-byte frame.
                             if (Crc == XNAK)
                                 BufferTxRx[RxDimBlocco + 3] = (byte)(Checksum & 0xFF);
-                            SendByte(ref BufferTxRx, RxDimBlocco + 4);
+                            else
+                            {
+                                Checksum = 0;
+                                for (Loop = 0; Loop < RxDimBlocco; ++Loop)
+                                {
+                                    Checksum ^= (UInt16)(BufferTxRx[3 + Loop] << 8);
+                                    for (int k = 0; k < 8; k++)
+                                        Checksum = (UInt16)((Checksum & 0x8000) != 0 ? (Checksum << 1) ^ 0x1021 : Checksum << 1);
+                                }
+                                BufferTxRx[RxDimBlocco + 3] = (byte)(Checksum >> 8);
+                                BufferTxRx[RxDimBlocco + 4] = (byte)Checksum;
+                            }
+                            SendByte(ref BufferTxRx, RxDimBlocco + (Crc == XNAK ? 4 : 5));
                             aa = GetByte(20000, ref Esito);
                             bb = aa;
 
@@ -2931,7 +2945,7 @@ namespace GalveDex
                         SendByte(XACK);
                         try
                         {
-                            Stream outFile = File.OpenWrite(FileNameU);
+                            Stream outFile = File.Create(FileNameU);
                             outFile.Write(DataFile, 0, (int)DataFileLength);
                             outFile.Close();
 

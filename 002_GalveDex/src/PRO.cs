@@ -572,7 +572,9 @@ namespace GalveDex
                     else
                         Finito = true;
                 }
-                catch { }
+                // A record that cannot be read (fewer than four fields, a type outside 0..9) is
+                // deleted so the drain goes on; if the delete fails too, the drain ends.
+                catch { Finito = !CancellaPrimoRecord(); }
             }
             // Subscribers are notified once per drain, and only if at least one record was queued.
             if (cnt > 0)
@@ -870,10 +872,11 @@ namespace GalveDex
         /// </summary>
         public void ThreadStartFormula(int nf)
         {
-            StatoTramoggia = 1;     // avvio formula
             // Set formulaPro before calling this, because the loop writes that object to the
-            // device before starting formula nf.
+            // device before starting formula nf. The number is set before the request, so the
+            // loop never starts the previous one.
             NumeroFormulaExe = nf;
+            StatoTramoggia = 1;     // avvio formula
         }
 
         public void ThreadStartScarico()
