@@ -189,6 +189,24 @@ public class FormMainTests
         return n;
     }
 
+    /// <summary>The dark pixels within zona of c painted with only clip invalidated, one char per pixel.</summary>
+    static string Dipinto(Control c, System.Drawing.Rectangle clip, System.Drawing.Rectangle zona)
+    {
+        using (var b = new System.Drawing.Bitmap(c.Width, c.Height))
+        {
+            using (var g = System.Drawing.Graphics.FromImage(b))
+            {
+                g.SetClip(clip);
+                typeof(Control).GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { new PaintEventArgs(g, clip) });
+            }
+            var sb = new System.Text.StringBuilder();
+            for (int y = zona.Top; y < zona.Bottom; y++)
+                for (int x = zona.Left; x < zona.Right; x++)
+                    sb.Append(b.GetPixel(x, y).GetBrightness() < 0.5 ? '#' : '.');
+            return sb.ToString();
+        }
+    }
+
     static string FileTemp(string ext)
     {
         return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ext);
@@ -206,6 +224,7 @@ public class FormMainTests
             Assert.True(Neri(Trova<PictureBox>(f, "pictureBox2").Image) > 0);
             Clicca(f, "buttonWBSave");
         }
+        Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(file), 0, 2));
         using (var bmp = new System.Drawing.Bitmap(file)) Assert.Equal(240, bmp.Width);
         File.Delete(file);
     }
@@ -264,7 +283,14 @@ public class FormMainTests
         {
             Assert.Equal(new[] { "UserControlTermNext", "UserControlConfigPeso", "UserControlLogPeso", "UserControlFeederMixer" }, Schede(f));
             Clicca(f, "button5");
-            Assert.NotEqual(0, Trova<Display16Segmenti>(f, "display16Segmenti6").Segments);
+            Display16Segmenti cifra = Trova<Display16Segmenti>(f, "display16Segmenti6");
+            Assert.NotEqual(0, cifra.Segments);
+            // A repaint of the right half draws the same pixels there as a whole repaint.
+            Panel pannello = Trova<Panel>(cifra, "panel_a");
+            var destra = new System.Drawing.Rectangle(pannello.Width / 2, 0, pannello.Width - pannello.Width / 2, pannello.Height);
+            Assert.Equal(Dipinto(pannello, pannello.ClientRectangle, destra), Dipinto(pannello, destra, destra));
+            cifra.Character = '8';
+            Assert.Equal(0x3FF, cifra.Segments);
             Assert.True(Neri(Trova<PictureBox>(f, "pictureBox1").Image) > 0);
             Clicca(f, "button4");
         }
@@ -282,6 +308,7 @@ public class FormMainTests
         {
             Assert.Equal(new[] { "UserControlTermIcon", "UserControlFeederMixer" }, Schede(f));
             PictureBox pic = Trova<PictureBox>(f, "pictureBox1");
+            Clicca(f, "btnSalvaVideo");
             Clicca(f, "btnCatturaVideo");
             int peso = Neri(pic.Image);
             Clicca(f, "btnIconT3");
@@ -427,6 +454,11 @@ public class FormMainTests
             Assert.Equal(4, utente.Messaggi);
             Mostra(Trova<TabPage>(f, "tabPageCampione"));
             Assert.Equal("0 Kg", Trova<Label>(f, "labelPesoAttuale").Text);
+            // A master weight against a weight of zero writes nothing.
+            string info = InfoPeso(f);
+            Trova<TextBox>(f, "textBoxPesoCampione").Text = "251";
+            Clicca(f, "btnScriviPesoCampione");
+            Assert.Equal(info, InfoPeso(f));
         }
     }
 
@@ -440,11 +472,13 @@ public class FormMainTests
     public void LogPesoLogsEveryChannelThenExportsAndClears()
     {
         string file = FileTemp(".txt"), vuoto = FileTemp(".txt");
+        bool distrutto = false;
         using (var u = new UnitProcess("WBOX"))
         using (FormMain f = Connetti(u))
         using (new Utente(file, vuoto))
         {
             var log = Trova<UserControlLogPeso>(f, "UserControlLogPeso");
+            log.HandleDestroyed += delegate { distrutto = true; };
             MenuLog(log, "startToolStripMenuItem");
             Label box3 = log.Controls.Find("labelPeso", true)[3] as Label;
             Attendi(() => box3.Text == "3125.5");
@@ -455,6 +489,7 @@ public class FormMainTests
             MenuLog(log, "cancellaDatiToolStripMenuItem");
             MenuLog(log, "exportDataToolStripMenuItem");
         }
+        Assert.True(distrutto);
         string[] righe = File.ReadAllLines(file);
         Assert.NotEmpty(righe);
         Assert.All(righe, r => Assert.EndsWith(";125.5;1125.5;2125.5;3125.5", r));
@@ -466,11 +501,12 @@ public class FormMainTests
     [Fact]
     public void LogPesoLoadsAGraphFromALogFile()
     {
-        string file = FileTemp(".log");
+        string file = FileTemp(".log"), guasto = FileTemp(".log");
         File.WriteAllLines(file, new[] { "01:LOG:0000;10.5;20", "02:LOG:01F4;11;21", "03:ERR:x", "04:LOG:03E8;12;22" });
+        File.WriteAllLines(guasto, new[] { "01:LOG:0000;10.5;20", "02:LOG:1F4G;11;21" });
         using (var u = new UnitProcess("WBOX"))
         using (FormMain f = Connetti(u))
-        using (new Utente(file))
+        using (var utente = new Utente(file, guasto))
         {
             MenuLog(Trova<UserControlLogPeso>(f, "UserControlLogPeso"), "loadGraphToolStripMenuItem");
             using (Form grafico = Application.OpenForms.OfType<FormGraph>().Single())
@@ -480,9 +516,13 @@ public class FormMainTests
                 Assert.Equal(2, panes.Count);
                 Assert.Equal(1.0, panes[1].CurveList[0].Points[2].X);
                 Assert.Equal(22, panes[1].CurveList[0].Points[2].Y);
+                // A time that is not hexadecimal is reported.
+                Clicca(grafico, "buttonOpen");
+                Assert.Equal(1, utente.Messaggi);
             }
         }
         File.Delete(file);
+        File.Delete(guasto);
     }
 
     [Fact]
@@ -496,6 +536,15 @@ public class FormMainTests
             ListView righe = Trova<ListView>(imu, "listView1");
             Clicca(imu, "buttonStartIMU");
             Attendi(() => righe.Items[4].Text == "12\t-35\t998" && righe.Items[1].Text == "6275");
+            // While it polls, the messages are handled at once, not held by its pauses.
+            long occupato = 0;
+            for (var sw = Stopwatch.StartNew(); sw.ElapsedMilliseconds < 2000; System.Threading.Thread.Sleep(10))
+            {
+                var t = Stopwatch.StartNew();
+                Application.DoEvents();
+                occupato += t.ElapsedMilliseconds;
+            }
+            Assert.True(occupato < 1000, occupato + " ms");
             Assert.StartsWith("IMU", righe.Items[0].Text);
             Assert.Equal("0.7\t-2.0", righe.Items[3].Text);
             Clicca(imu, "buttonVerticalSettings");
@@ -527,15 +576,20 @@ public class FormMainTests
         {
             Assert.Equal(new[] { "UserControlTermIcon", "UserControlFeederMixer", "UserControlMuck" }, Schede(f));
             var muck = Trova<UserControlMuck>(f, "UserControlMuck");
-            Trova<TextBox>(muck, "textBox1").Text = prova;
+            Trova<TextBox>(muck, "textBox1").Text = prova + "/1";
             Clicca(muck, "buttonAggiorna");
+            // A weight beyond Int32 in the first line read does not stop the logging.
+            DDevice altro = new DDevice { IndirizzoIP = "127.0.0.1", Porta = u.TcpPort };
+            altro.TCPconnect();
+            Assert.Contains("OK", altro.InviaRicevi("DD.SYS=DST 3000000000 0\r", 1));
+            altro.TCPdisconnect();
             Label ok = Trova<Label>(muck, "labelOk");
             ok.Text = "";
             using (Quando(() => ok.Text.Length > 1, () => Clicca(f, "buttonDisconnetti")))
                 Clicca(muck, "buttonStart");
             Assert.Empty(Schede(f));
         }
-        string file = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "* Muck " + prova + ".txt").Single();
+        string file = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "* Muck " + prova + "_1.txt").Single();
         string[] righe = File.ReadAllLines(file);
         File.Delete(file);
         Assert.Equal("PAR\t064\tSpread width\t8\tm", righe[0]);
@@ -665,6 +719,10 @@ public class FormMainTests
             valore.Text = "1000";
             riga.Write();
             Assert.Equal("E803", altro.Get("001234", 2));
+            riga.var.Tipo = MonitorDebugger.Variabile.TypeVar.String;
+            valore.Text = "AB";
+            riga.Write();
+            Assert.Equal("4142".PadRight(30, '0'), altro.Get("001234", 15));
             Menu(f, "salvaListaToolStripMenuItem");
             altro.TCPdisconnect();
         }

@@ -98,8 +98,8 @@ namespace GalveDex {
 
 		/// <summary>
 		/// Any character without a case, including lowercase letters, returns 0 and blanks every
-		/// segment. Masks use the bit layout read by InterpretaSegmenti, so the same character can
-		/// light different segments in DISPLAY_16_SEG_NEXT.
+		/// segment. Masks use the bit layout that InterpretaSegmenti reads outside
+		/// DISPLAY_16_SEG_NEXT; interpretChar converts them for that style.
 		/// </summary>
 		private int mappings(char ch) {
 			int ret=0;
@@ -154,17 +154,23 @@ namespace GalveDex {
 			return ret;
 		}
 		public void skew(Graphics graphics, float angle) {
-			float x = graphics.VisibleClipBounds.X;
-			float y = graphics.VisibleClipBounds.Y;
 			// This is a horizontal shear: x' = x - tan(angle)*y, so lower rows shift left and the
 			// glyph leans right. With angle 5, tan is about 0.0875, so the row at y=148 moves
-			// about 13 px. The clip origin is added as the translation.
-			Matrix M = new Matrix(1,(float)Math.Tan(0), (float) Math.Tan(-angle/180*Math.PI), 1, x, y);
+			// about 13 px. There is no translation, so a partial repaint draws at the same place.
+			Matrix M = new Matrix(1,(float)Math.Tan(0), (float) Math.Tan(-angle/180*Math.PI), 1, 0, 0);
 			graphics.MultiplyTransform(M);
 		}		
 
 		public void interpretChar(char ch) {
 			int segs = mappings(ch);
+			if(this.displayType==DisplayTypes.DISPLAY_16_SEG_NEXT) {
+				// The masks use the other layout: decoded with it, then encoded in the Next one.
+				this.displayType = DisplayTypes.DISPLAY_16_SEG;
+				InterpretaSegmenti(segs);
+				this.displayType = DisplayTypes.DISPLAY_16_SEG_NEXT;
+				segs = EncodeSegmenti();
+				segA = segD = segG = false;
+			}
 			this._Segments=segs;
 			InterpretaSegmenti(segs);
 		}
@@ -400,7 +406,7 @@ namespace GalveDex {
 			skew(e.Graphics, this.angle);
 			// Only 80% of the width is given to the digit, which leaves room on the right for the
 			// decimal point (drawn at x = unscaledWidth) and for the slant.
-			updateDisplayList(e.Graphics, e.ClipRectangle.Width*8/10, e.ClipRectangle.Height);
+			updateDisplayList(e.Graphics, panel_a.ClientSize.Width*8/10, panel_a.ClientSize.Height);
 			// Re-encoding after drawing can widen the mask. Outside DISPLAY_16_SEG_NEXT, decoding
 			// sets A1/A2, D1/D2 and G1/G2 whenever A, D or G are set, so Segments = 0x1 reads back
 			// as 0x6001 after the first paint.

@@ -47,9 +47,10 @@ namespace GalveDex
         {
             bool ret = true;
             string rec, ssym, saddres;
+            StreamReader SR = null;
             try
             {
-                StreamReader SR = new StreamReader(FileNameMap);
+                SR = new StreamReader(FileNameMap);
                 ListaVar.Clear();
                 // The watch list is loaded before the map is scanned so each map symbol can take
                 // its saved type and size. Loading replaces the ListaVarUser instance, so
@@ -103,6 +104,10 @@ namespace GalveDex
                 // Any failure while reading or parsing the map only yields false. Entries added
                 // before the failure stay in ListaVar.
                 ret = false;
+            }
+            finally
+            {
+                if (SR != null) SR.Close();
             }
 
             return ret;
@@ -190,11 +195,10 @@ namespace GalveDex
             try
             {
                 XmlSerializer DeSerializerObj = new XmlSerializer(ListaVarUser.GetType());
-                TextReader ReadFileStream = new StreamReader(fileName);
                 // The loaded list replaces the previous one entirely. On an error a message is
                 // shown and the existing list is kept.
-                ListaVarUser = (List<Variabile>)DeSerializerObj.Deserialize(ReadFileStream);
-                ReadFileStream.Close();
+                using (TextReader ReadFileStream = new StreamReader(fileName))
+                    ListaVarUser = (List<Variabile>)DeSerializerObj.Deserialize(ReadFileStream);
             }
             catch (Exception e)
             {

@@ -278,6 +278,9 @@ namespace GalveDex
 
 				//Legge peso attuale (somma di tutti I canali)
 				pesa.LeggiPesoTotale(ch, ref pesoTotale);
+				// A weight of zero gives no factor, so nothing is written.
+				if (pesoTotale == 0)
+					return;
 
 				// Text that is not a number throws here and lands in the empty catch, so neither
 				// tare nor calibration is written.

@@ -16,6 +16,7 @@ namespace GalveDex
         private WeightModule wm;
         private ListItemRefreshDelegate listRefresh;
         private IMUCmd imuCmd = IMUCmd.CmdIdle;
+        private bool imuInCorso = false;
         private Button buttonVerticalSettings;
         private Button buttonStartIMU;
         private Button buttonStopIMU;
@@ -52,7 +53,8 @@ namespace GalveDex
 
         /// <summary>
         /// Polls the device until Stop disables buttonStopIMU. The check runs only after a full
-        /// pass plus the 250 ms pause, so one more command set may go out after Stop.
+        /// pass plus the 250 ms pause, so one more command set may go out after Stop; a Start
+        /// before then keeps this loop going instead of starting a second one.
         /// </summary>
         private async void ImuTask()
         {
@@ -60,13 +62,15 @@ namespace GalveDex
             // ImuCall runs on a pool thread, so list updates go back to the UI thread through this
             // delegate with BeginInvoke.
             listRefresh  = new ListItemRefreshDelegate(ListItemRefresh);
+            imuInCorso = true;
 
             do
             {
                 await Task.Run(() => ImuCall());
-                Task.Delay(250).Wait();
+                await Task.Delay(250);
 
             } while (buttonStopIMU.Enabled == true && res == 1);
+            imuInCorso = false;
         }
         /// <summary>
         /// Sub-item 0 is the row's own text, so j = 0 overwrites the command label with the reply.
@@ -141,7 +145,8 @@ namespace GalveDex
             imuCmd = IMUCmd.CmdG6;
             buttonStopIMU.Enabled = true;
             buttonStartIMU.Enabled = false;
-            ImuTask();
+            if (!imuInCorso)
+                ImuTask();
         }
 
         private void buttonStopIMU_Click(object sender, EventArgs e)

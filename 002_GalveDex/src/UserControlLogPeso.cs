@@ -123,6 +123,7 @@ namespace GalveDex
         {
 
             startLetturaPeso = false;
+            base.OnHandleDestroyed(e);
         }
 
 

@@ -102,11 +102,17 @@ namespace GalveDex
                 String LastLine = muck.LeggiMasterLog();
                 if (LastLine != "")
                 {
-                    log = muck.DecodeMasterLog(LastLine);
-                    progressBarProfilo.Minimum = 0;
-                    progressBarReale.Minimum = 0;
-                    progressBarProfilo.Maximum = ((Convert.ToInt32(log.Peso) < 0) ? 0 : Convert.ToInt32(log.Peso));
-                    progressBarReale.Maximum = ((Convert.ToInt32(log.Peso) < 0) ? 0 : Convert.ToInt32(log.Peso));
+                    // A weight out of Int32 range throws; the bars get their fixed maximum below
+                    // anyway, so the logging still starts.
+                    try
+                    {
+                        log = muck.DecodeMasterLog(LastLine);
+                        progressBarProfilo.Minimum = 0;
+                        progressBarReale.Minimum = 0;
+                        progressBarProfilo.Maximum = ((Convert.ToInt32(log.Peso) < 0) ? 0 : Convert.ToInt32(log.Peso));
+                        progressBarReale.Maximum = ((Convert.ToInt32(log.Peso) < 0) ? 0 : Convert.ToInt32(log.Peso));
+                    }
+                    catch { }
                 }
                 // Both bars end at 18000 whatever the first reading gave.
                 progressBarProfilo.Maximum = 18000;
@@ -251,7 +257,11 @@ namespace GalveDex
                 DateTime d = DateTime.Now;
                 // The time part has one-second resolution, for example 09-05-03 at 9:05:03. Two
                 // clicks in the same second give the same name.
-                FileName = BaseNomeFile + String.Format(@"\{0:d4}-{1:d2}-{2:d2} {3:d2}-{4:d2}-{5:d2} Muck {6}.txt", d.Year, d.Month, d.Day, d.Hour, d.Minute, d.Second, textBox1.Text);
+                // Characters a file name cannot hold, and the '\' that joins the folder, become
+                // '_', so the file is created in the folder.
+                string nota = textBox1.Text.Replace('\\', '_');
+                foreach (char c in Path.GetInvalidFileNameChars()) nota = nota.Replace(c, '_');
+                FileName = BaseNomeFile + String.Format(@"\{0:d4}-{1:d2}-{2:d2} {3:d2}-{4:d2}-{5:d2} Muck {6}.txt", d.Year, d.Month, d.Day, d.Hour, d.Minute, d.Second, nota);
                 labelNomeFile.Text = FileName;
                 Header = muck.LeggiParMuck();
                 // Passing false creates or overwrites the file, so a name reused within one second

@@ -43,6 +43,8 @@ namespace GalveDex
 
         private void pictureBox1_DoubleClick(object sender, System.EventArgs e)
         {
+            if (pictureBox1.Image == null)
+                return;
            if (MessageBox.Show(LocRM.GetString("strBitmap"), "ScreenShot", MessageBoxButtons.OKCancel) == DialogResult.OK)
             {
                 Clipboard.SetDataObject(pictureBox1.Image, true);
@@ -51,13 +53,17 @@ namespace GalveDex
 
         private void btnSalvaVideo_Click(object sender, System.EventArgs e)
         {
+            // There is nothing to save until a screen has been captured or loaded.
+            if (this.pictureBox1.Image == null)
+                return;
             this.saveFileDialog1.DefaultExt = "bmp";
             this.saveFileDialog1.Filter = "Bitmap File|*.bmp";
             this.saveFileDialog1.FileName = BaseNomeFile + "-Screen Snapshot";
 
             if (this.saveFileDialog1.ShowDialog() == DialogResult.OK)
             {
-                this.pictureBox1.Image.Save(this.saveFileDialog1.FileName);
+                // An in-memory bitmap has no format of its own, so the bitmap format is named.
+                this.pictureBox1.Image.Save(this.saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
             }
         }
 
@@ -91,7 +97,10 @@ namespace GalveDex
             System.Threading.Thread.Sleep(tempo);
             this.btnCatturaVideo.Enabled = false;
             icon.ScreenSnapshot(ref bmp);
+            // The previous screen is released, or each capture keeps a bitmap until collection.
+            Image vecchia = this.pictureBox1.Image;
             this.pictureBox1.Image = bmp;
+            if (vecchia != null) vecchia.Dispose();
             this.btnCatturaVideo.Enabled = true;
         }
 
@@ -131,11 +140,13 @@ namespace GalveDex
             {
                 // A copy is sent, so the displayed image is not the object passed by ref.
                 Bitmap bmp = new Bitmap(this.pictureBox1.Image);
-                icon.ScreenSend(ref bmp);
+                if (!icon.ScreenSend(ref bmp))
+                    MessageBox.Show(LocRM.GetString("strErrore"));
             }
             catch
             {
-                // Ignoro eccezioni
+                // No image loaded yet: nothing was sent.
+                MessageBox.Show(LocRM.GetString("strErrore"));
             }
         }
     }

@@ -66,7 +66,10 @@ namespace GalveDex
 			System.Threading.Thread.Sleep(tempo);
 			Bitmap image = new Bitmap(240, 128);
 			wbox.ScreenSnapshot(ref image);
+			// The previous snapshot is released, or each capture keeps a bitmap until collection.
+			Image vecchia = pictureBox2.Image;
 			pictureBox2.Image = image;
+			if (vecchia != null) vecchia.Dispose();
 			buttonWBAcquire.Enabled = true;
 		}
 
@@ -86,7 +89,8 @@ namespace GalveDex
 			saveFileDialog1.FileName = BaseNomeFile + "-" + "Screen Snapshot";
 			if (saveFileDialog1.ShowDialog() == DialogResult.OK)
 			{
-				pictureBox2.Image.Save(saveFileDialog1.FileName);
+				// An in-memory bitmap has no format of its own, so the bitmap format is named.
+				pictureBox2.Image.Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
 			}
 		}
 

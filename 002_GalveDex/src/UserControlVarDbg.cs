@@ -91,7 +91,14 @@ namespace GalveDex
 		public void Write()
 		{
 			this.Validate();
-			if (isHexView)
+			if (var.Tipo == MonitorDebugger.Variabile.TypeVar.String)
+			{
+				// Shown as text, so written as its bytes, padded with zeros to the variable's size.
+				var.ValHex = "";
+				foreach (char c in textBox1.Text.PadRight(var.Size, '\0').Substring(0, var.Size))
+					var.ValHex += ((byte)c).ToString("X2");
+			}
+			else if (isHexView)
 			{
 				var.ValHex = textBox1.Text;
 				// da variabile hex in var.valore ho traferito nel valore double il dato hex letto
@@ -102,7 +109,6 @@ namespace GalveDex
 				// Non-numeric text throws FormatException here, before anything is sent to the
 				// device.
 				var.Valore = Convert.ToDouble(textBox1.Text);
-				// necessario le variabili stringa !
 				var.AggiornaDaDouble();
 			}
 			mon.ScriviVariabile(var);

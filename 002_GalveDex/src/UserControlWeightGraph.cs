@@ -69,7 +69,7 @@ namespace GalveDex
 
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
-
+                TextReader dataStream = null;
                 try
                 {
                     // Pulisco la lista delle misure
@@ -91,11 +91,11 @@ namespace GalveDex
 
 
                     string lineStr = null;
-                    TextReader dataStream = new StreamReader(openFileDialog1.FileName);
+                    dataStream = new StreamReader(openFileDialog1.FileName);
 
                     while ((lineStr = dataStream.ReadLine()) != null)
                     {
-                        if (lineStr.Length >= 6)
+                        if (lineStr.Length >= 7)
                         {
                             string cmdStr = lineStr.Substring(3, 3);
                             if (cmdStr == "LOG")
@@ -169,10 +169,16 @@ namespace GalveDex
                     }
                     zGraph1.RestoreScale(zGraph1.GraphPane);
                 }
-                catch (System.IO.IOException exc)
+                // A malformed LOG line (a time that is not hexadecimal, or too long) ends the load
+                // with the same message as a read error.
+                catch (Exception exc)
                 {
 
                     MessageBox.Show(exc.ToString());
+                }
+                finally
+                {
+                    if (dataStream != null) dataStream.Close();
                 }
             }
         }
