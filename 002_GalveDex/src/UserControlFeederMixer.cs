@@ -204,47 +204,47 @@ namespace GalveDex
             AttesaProgressBar();
             try
             {
-                // The component and box lists feed the combo columns of the load and unload grids, so
-                // all four lists are rebuilt together.
-                componenteBindingSource.Clear();
-                caricoBindingSource.Clear();
-                boxBindingSource.Clear();
-                scaricoBindingSource.Clear();
+            // The component and box lists feed the combo columns of the load and unload grids, so
+            // all four lists are rebuilt together.
+            componenteBindingSource.Clear();
+            caricoBindingSource.Clear();
+            boxBindingSource.Clear();
+            scaricoBindingSource.Clear();
 
-                _fM.Formula_Read_Dimensions();
-                numericUpDownFormula.Maximum = _fM.Formula_Get_Number();
-                // Replaces the designer maximum of 50.
-                numericUpDownAnimali.Maximum = 5000;
-                // Numbers run from 1 to the count reported by the device. A count of zero leaves the
-                // list empty.
-                for (int n = 1; n <= _fM.Component_Get_Number(); n++)
-                {
-                    FeederMixer.Componente v = new FeederMixer.Componente();
-                    v.Numero = n;
-                    v.Nome = _fM.Component_Read_Name(n);
-                    componenteBindingSource.Add(v);
-                }
-                for (int n = 1; n <= _fM.Load_Get_Number(); n++)
-                {
-                    FeederMixer.Carico v = new FeederMixer.Carico();
-                    v.Numero = n;
-                    v.IndiceNome = 0;
-                    caricoBindingSource.Add(v);
-                }
-                for (int n = 1; n <= _fM.Box_Get_Number(); n++)
-                {
-                    FeederMixer.Box v = new FeederMixer.Box();
-                    v.Numero = n;
-                    v.Nome = _fM.Box_Read_Name(n);
-                    boxBindingSource.Add(v);
-                }
-                for (int n = 1; n <= _fM.Unload_Get_Number(); n++)
-                {
-                    FeederMixer.Scarico v = new FeederMixer.Scarico();
-                    v.Numero = n;
-                    v.IndiceNome = 0;
-                    scaricoBindingSource.Add(v);
-                }
+            _fM.Formula_Read_Dimensions();
+            numericUpDownFormula.Maximum = _fM.Formula_Get_Number();
+            // Replaces the designer maximum of 50.
+            numericUpDownAnimali.Maximum = 5000;
+            // Numbers run from 1 to the count reported by the device. A count of zero leaves the
+            // list empty.
+            for (int n = 1; n <= _fM.Component_Get_Number(); n++)
+            {
+                FeederMixer.Componente v = new FeederMixer.Componente();
+                v.Numero = n;
+                v.Nome = _fM.Component_Read_Name(n);
+                componenteBindingSource.Add(v);
+            }
+            for (int n = 1; n <= _fM.Load_Get_Number(); n++)
+            {
+                FeederMixer.Carico v = new FeederMixer.Carico();
+                v.Numero = n;
+                v.IndiceNome = 0;
+                caricoBindingSource.Add(v);
+            }
+            for (int n = 1; n <= _fM.Box_Get_Number(); n++)
+            {
+                FeederMixer.Box v = new FeederMixer.Box();
+                v.Numero = n;
+                v.Nome = _fM.Box_Read_Name(n);
+                boxBindingSource.Add(v);
+            }
+            for (int n = 1; n <= _fM.Unload_Get_Number(); n++)
+            {
+                FeederMixer.Scarico v = new FeederMixer.Scarico();
+                v.Numero = n;
+                v.IndiceNome = 0;
+                scaricoBindingSource.Add(v);
+            }
             }
             finally
             {
