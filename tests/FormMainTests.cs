@@ -277,7 +277,7 @@ public class FormMainTests
             Assert.Equal(1, utente.Messaggi);
             Clicca(f, "button4");
         }
-        Assert.True(File.Exists(file));
+        Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(file), 0, 2));
         File.Delete(file);
     }
 
@@ -302,7 +302,7 @@ public class FormMainTests
             Assert.True(Neri(Trova<PictureBox>(f, "pictureBox1").Image) > 0);
             Clicca(f, "button4");
         }
-        Assert.True(File.Exists(file));
+        Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(file), 0, 2));
         File.Delete(file);
     }
 

@@ -140,7 +140,7 @@ namespace GalveDex
             saveFileDialog1.Filter = "Bitmap File|*.bmp";
             saveFileDialog1.FileName = BaseNomeFile + "-" + "Screen Snapshot";
             if (saveFileDialog1.ShowDialog() == DialogResult.OK)
-                CatturaSchermo().Save(saveFileDialog1.FileName);
+                CatturaSchermo().Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
         }
 
 
