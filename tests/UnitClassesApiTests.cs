@@ -197,11 +197,20 @@ public class UnitClassesApiTests
             b.Prodotti[2].Parametri[0].ValoreStringa = "STRAW";
             Assert.True(b.ScriviProdotto(2));
             Assert.Equal("03 - STRAW", b.LeggiListaNomiProdotti()[2]);
+            Baler daFile = Su(u, new Baler());
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "03/03/24-10:37:30;2;5;812.5;1.25;640\r\n03/03/24-10:38:00;2;6;0;0;0\r\n");
+            daFile.AprifileRecord(file);
+            daFile.LeggiListaRecord();
+            File.Delete(file);
+            Assert.Equal(2, daFile.ListaRecord.Count);
             b.LeggiListaRecord();
             Assert.Equal((int)Baler.RecordIcon.TipiRecord.REC_ERR_LEG, ((Baler.RecordIcon)b.ListaRecord.Dequeue()).TipoRecord);
             var r = new Baler.RecordIcon();
             Assert.False(b.LeggiPrimoRecord(ref r));
             Assert.Equal("OK", b.ScriviDisturbo(2.5, 4).Trim());
+            b.TCPdisconnect();
+            Assert.True(Task.Run(() => b.LeggiListaRecord()).Wait(5000));
         }
     }
 
@@ -259,6 +268,8 @@ public class UnitClassesApiTests
             Spreader.MasterLog log = s.DecodeMasterLog(s.LeggiMasterLog());
             Assert.Equal(new[] { 12.5, 3.2 }, new[] { log.Peso, log.VelocitaAvanzamento });
             Assert.StartsWith("PAR\t064\tSpread width\t8", s.LeggiParMuck());
+            s.Device.TCPdisconnect();
+            Assert.True(Task.Run(() => s.LeggiListaRecord()).Wait(5000));
         }
     }
 
@@ -284,6 +295,10 @@ public class UnitClassesApiTests
             Assert.True(fm.Formula_Reset(3));
             fm.Formula_Read_Load(3, 1, ref c);
             Assert.Equal(0, c.IndiceNome);
+            fm.GetDDevice().InviaRicevi("DD.SYS=FC.S 03 01 04\r", 1);
+            fm.GetDDevice().InviaRicevi("DD.SYS=FS.S 03 01 02\r", 1);
+            Assert.False(fm.Formula_Read_Load(3, 1, ref c));
+            Assert.False(fm.Formula_Read_Unload(3, 1, ref sc));
 
             Assert.True(fm.Component_Write_Name(2, "SILAGE") && fm.Box_Write_Name(7, "PEN 7"));
             Assert.Equal(new[] { "SILAGE", "PEN 7" }, new[] { fm.Component_Read_Name(2), fm.Box_Read_Name(7) });

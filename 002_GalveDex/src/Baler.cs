@@ -478,6 +478,10 @@ namespace GalveDex
                 if (record_str != "" && record_str != "EOF")
                 {
                     fidandosi = EncodeRecord(record_str, ref record);
+                    // A record that does not parse is deleted and the next one read, or it would
+                    // stay at the head and stop every later drain.
+                    if (!fidandosi && CancellaPrimoRecord())
+                        fidandosi = LeggiPrimoRecord(ref record);
                 }
                 DefaultTimeoutRicevi();                 // ripristina il default  
             }
@@ -552,8 +556,7 @@ namespace GalveDex
             RecordIcon record = new RecordIcon();
 
 
-            // The loop ends only when a read returns false. An exception thrown inside it is
-            // swallowed and the same record is tried again.
+            // The loop ends when a read returns false, a delete fails or an exception is thrown.
             while (!finito)
             {
                 try
@@ -563,16 +566,18 @@ namespace GalveDex
                         ListaRecord.Enqueue(record);
                         record = new RecordIcon();
                         conta++;
-                        // The delete result is not checked, so if it fails the same record can be
-                        // read again and queued twice.
-                        CancellaPrimoRecord();
+                        // Records replayed from a file are not on the device, so nothing is
+                        // deleted there. A failed delete ends the drain, and the next drain reads
+                        // the same record again.
+                        if (!LeggiRecordDaFile && !CancellaPrimoRecord())
+                            finito = true;
                     }
                     else
                         finito = true;
                 }
                 catch
                 {
-                    ;
+                    finito = true;
                 }
             }
             // The database event fires once per batch and only when at least one record was

@@ -794,6 +794,10 @@ namespace GalveDex
             s = s.Trim();
 
             ok = EncodeRecord(ref record, s);
+            // A record that does not parse is deleted and the next one read, or it would stay at
+            // the head and stop every later drain.
+            if (!ok && s != "" && s != "EOF" && CancellaPrimoRecord())
+                ok = LeggiPrimoRecord(ref record);
             return ok;
         }
 
@@ -897,7 +901,7 @@ namespace GalveDex
 
         /// <summary>
         /// Drains the controller log one record at a time: read, enqueue, then delete. It stops on
-        /// the first read that yields no record.
+        /// the first read that yields no record, a delete that fails or a failed exchange.
         /// </summary>
         public bool LeggiListaRecord()
         {
@@ -910,17 +914,17 @@ namespace GalveDex
                 {
                     if (LeggiPrimoRecord(ref record))
                     {
-                        // The record is enqueued before the delete, so a failed delete can cause
-                        // the same record to be read again, but it is never dropped.
+                        // The record is enqueued before the delete, so it is never dropped; a
+                        // failed delete ends the drain, and the next drain reads it again.
                         ListaRecord.Enqueue(record);
                         record = new RecordIcon();
                         nRecord++;
-                        CancellaPrimoRecord();
+                        if (!CancellaPrimoRecord()) FineRecord = true;
                     }
 
                     else FineRecord = true;
                 }
-                catch { }
+                catch { FineRecord = true; }
             }
             if (nRecord > 0)
             {

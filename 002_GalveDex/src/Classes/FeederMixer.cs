@@ -568,7 +568,9 @@ namespace GalveDex.Classes
             _owner.DefaultTimeoutRicevi();
             string Risposta = _owner.InviaRicevi(String.Format("DD.SYS=FC.G {0:d2} {1:d2}\r", NumForm, NumCompo), 1);
             Risposta = Risposta.Trim();
-            if ((Risposta != "") && (Risposta != "ERROR\r\n"))
+            // The reply is trimmed, so an error reply reads "ERROR"; a reply without the second
+            // field is refused too.
+            if ((Risposta != "") && (Risposta != "ERROR") && Risposta.Contains(";"))
             {
                 string[] Splitted = Risposta.Split(';');
                 cmp.IndiceNome = DDevice.StrToIntDef(Splitted[0],0);
@@ -586,14 +588,14 @@ namespace GalveDex.Classes
             _owner.DefaultTimeoutRicevi();
             string Risposta = _owner.InviaRicevi(String.Format("DD.SYS=FS.G {0:d2} {1:d2}\r", NumForm, NumScar), 1);
             Risposta = Risposta.Trim();
-            if ((Risposta != "") && (Risposta != "ERROR\r\n"))
+            if ((Risposta != "") && (Risposta != "ERROR") && Risposta.Contains(";"))
             {
                 string[] Splitted = Risposta.Split(';');
                 scar.IndiceNome = DDevice.StrToIntDef(Splitted[0], 0);
                 scar.Valore = DDevice.StrToIntDef(Splitted[1], 0);
                 return true;              
             }
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -733,8 +735,9 @@ namespace GalveDex.Classes
         {
             string Risposta;
             _owner.DefaultTimeoutRicevi();
+            System.IO.StreamWriter sw = null;
             try {
-                System.IO.StreamWriter sw = new System.IO.StreamWriter(fileName, true);
+                sw = new System.IO.StreamWriter(fileName, true);
                 Risposta = _owner.InviaRicevi("DD.SYS=REP\r", 1);
                 Risposta = Risposta.Trim();
                 while ((Risposta != "EOF") && (Risposta != ""))
@@ -748,6 +751,8 @@ namespace GalveDex.Classes
             }
             catch
             {
+                // The lines already read are written out and the file released.
+                if (sw != null) sw.Close();
                 return false;
             }
         }
