@@ -586,9 +586,10 @@ namespace GalveDex
         /// <returns>la sringa encoded</returns>
         public string UnicodeToDigidevice(string Frase, int subset)
         {
-            // A null Frase makes the first Replace throw, which is caught, so every entry fails
+            // A null Frase makes the first entry throw, which is caught, so every entry fails
             // and null is returned; with an empty table the input is returned as it was.
             string FraseConvertita = Frase;
+            char[] convertiti = Frase == null ? null : Frase.ToCharArray();
 
             bool modificato = false;
 
@@ -599,19 +600,21 @@ namespace GalveDex
                 en = tabUnicodeToDD2.GetEnumerator();
             if (subset == 3)
                 en = tabUnicodeToDD3.GetEnumerator();
-            // Entries are applied one after another in hashtable order, which is not fixed; this
-            // only gives a stable result because no value produced by one entry is a key of
-            // another entry in the same table.
+            // Each entry converts only the characters that held its key in the text as given, so
+            // a value that is also a key of another entry (Ś -> Š, Š -> S) is not converted again
+            // and the hashtable order does not matter.
             while (en.MoveNext())
             {
                 try
                 {
-                    FraseConvertita = FraseConvertita.Replace((char)en.Key, (char)en.Value);
+                    for (int k = 0; k < Frase.Length; k++)
+                        if (Frase[k] == (char)en.Key) convertiti[k] = (char)en.Value;
                 }
                 catch (Exception ex)
                 {
                 }
             }
+            if (convertiti != null) FraseConvertita = new string(convertiti);
 
             return FraseConvertita;
 

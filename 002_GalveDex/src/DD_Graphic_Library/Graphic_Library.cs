@@ -461,16 +461,19 @@ namespace DD_Graphic_Library
             int yh=0, yw=0;
 
             // yw moves one block width for each source block row, and yh moves one block height
-            // for each source block column.
-            for (int i = 0; i < hs; i += blockH,yw+=blockW)
+            // for each source block column. A leftover strip smaller than a block is left out, as
+            // in the output size.
+            for (int i = 0; i + blockH <= hs; i += blockH,yw+=blockW)
             {
                 yh = 0;
-                for (int j = 0; j < ws; j += blockW,yh+=blockH)
+                for (int j = 0; j + blockW <= ws; j += blockW,yh+=blockH)
                 {
                     Rectangle rect = new Rectangle(j, i, blockW, blockH);
-                    gph.DrawImage(ImageIN.Clone(rect, System.Drawing.Imaging.PixelFormat.Format32bppArgb), yw, yh);
+                    using (Bitmap blocco = ImageIN.Clone(rect, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+                        gph.DrawImage(blocco, yw, yh);
                 }
             }
+            gph.Dispose();
         }
     }
 
