@@ -80,6 +80,7 @@ namespace GalveDex
         public bool LeggiProdotto(int noProd)
         {
             bool Esci = false;
+            bool Esito = true;
             int indice = 0;
             Tabella tab = TabelleSpry[noProd];
 
@@ -96,12 +97,13 @@ namespace GalveDex
                 }
                 catch
                 {
-                    // An exception ends the read early, but the method still returns true, leaving
-                    // the remaining points as they were.
+                    // An exception ends the read early and the method returns false; the
+                    // remaining points stay as they were.
                     Esci = true;
+                    Esito = false;
                 }
             }
-            return true;
+            return Esito;
         }
 
         public bool ScriviProdotto(int noProd)

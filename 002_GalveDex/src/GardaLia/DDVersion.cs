@@ -473,8 +473,8 @@ namespace GardaLia
             writeStream.Close();
 
             // These header fields are read only after the write, from the same buffer.
-            // StrFromBuffer stops at the first byte below 32, so each field must end in a control
-            // byte or 0x00.
+            // StrFromBuffer stops at the first byte below 32 or at 0xFF, so each field must end in
+            // a control byte, 0x00 or an erased byte.
             string m_Proj = StrFromBuffer(buf_flash, (int)PROJ_OFFSET).Trim();
             string m_Nome = StrFromBuffer(buf_flash, (int)NOME_OFFSET).Trim();
             String m_Logo = StrFromBuffer(buf_flash, (int)LOGO_OFFSET).Trim();
@@ -500,9 +500,9 @@ namespace GardaLia
 
             LingueInstallateMask = (uint)ByteArrayToInt32(buf_flash, (int)LINGUE_OFFSET);
             StrLingue = "";
-            // Bit n of the 32-bit language mask selects LingueCod[n]. A set bit beyond the table's
-            // length throws IndexOutOfRange, because the tables hold fewer than 32 codes.
-            for (i = 0, mask = 1; i < 32; i++, mask <<= 1)
+            // Bit n of the 32-bit language mask selects LingueCod[n]. The tables hold fewer than 32
+            // codes, so a set bit beyond the table's length is ignored.
+            for (i = 0, mask = 1; i < LingueCod.Length; i++, mask <<= 1)
             {
                 if ((LingueInstallateMask & mask) == mask)
                 {
@@ -635,7 +635,7 @@ namespace GardaLia
 
             LingueInstallateMask = (uint)ByteArrayToInt32(buf_flash, (int)LINGUE_OFFSET);
             StrLingue = "";
-            for (i = 0, mask = 1; i < 32; i++, mask <<= 1)
+            for (i = 0, mask = 1; i < LingueCod.Length; i++, mask <<= 1)
             {
                 if ((LingueInstallateMask & mask) == mask)
                 {
@@ -809,9 +809,9 @@ namespace GardaLia
         string StrFromBuffer(byte[] b, int offs)
         {
             string Buf = "";
-            // Reads printable bytes up to the first one below 32. There is no bound check, so a
-            // field that runs to the buffer end throws.
-            while (b[offs] >= 32)
+            // Reads printable bytes up to the first one below 32, an erased byte (0xFF) or the
+            // buffer end.
+            while (offs < b.Length && b[offs] >= 32 && b[offs] != 0xFF)
                 Buf += ((char)b[offs++]).ToString();
             return Buf;
         }
