@@ -268,8 +268,7 @@ public class UnitClassesApiTests
             Spreader.MasterLog log = s.DecodeMasterLog(s.LeggiMasterLog());
             Assert.Equal(new[] { 12.5, 3.2 }, new[] { log.Peso, log.VelocitaAvanzamento });
             Assert.StartsWith("PAR\t064\tSpread width\t8", s.LeggiParMuck());
-            s.Device.TCPdisconnect();
-            Assert.True(Task.Run(() => s.LeggiListaRecord()).Wait(5000));
+            Assert.True(Task.Run(() => new Spreader().LeggiListaRecord()).Wait(5000));
         }
     }
 
