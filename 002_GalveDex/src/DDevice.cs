@@ -2952,7 +2952,10 @@ namespace GalveDex
                         }
                         catch
                         {
+                            // The file could not be saved: the upload ends in error, not as done.
                             DataFileLength = 0;
+                            bResult = XM_FINE_ERROR;
+                            return;
                         }
                         bResult = XM_FINE_OK;
                         return;
