@@ -791,6 +791,17 @@ namespace GalveDex
             return c;
         }
 
+        /// <summary>
+        /// One raw byte of a screen capture; the end of the stream (-1) fails the capture like a
+        /// timeout instead of reading as 0xFF.
+        /// </summary>
+        protected byte LeggiByteGrezzo()
+        {
+            int c = ddStream.ReadByte();
+            if (c < 0) throw new EndOfStreamException();
+            return (byte)c;
+        }
+
         public void Write(byte[] buf,int f,int Count)
         {
             stream.Write(buf, f, Count);

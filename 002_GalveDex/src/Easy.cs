@@ -28,7 +28,7 @@ namespace GalveDex
 		public override bool ScreenSnapshot(ref Bitmap bmp)
 		{
 			int	i;
-			int	x,y,letto;
+			int	x,y;
 			byte	px;
 			byte b;
 			Color	c;
@@ -45,9 +45,7 @@ namespace GalveDex
 				{
 					for (x=0;x<128;x++)
 					{
-						// The end of the stream (-1) fails the capture like a timeout.
-						if ((letto = ddStream.ReadByte()) < 0) throw new System.IO.EndOfStreamException();
-						px = (byte) letto;
+						px = LeggiByteGrezzo();
 						for (i=0;i<8;i++)
 						{
 							b = (byte) (px & (byte) (1<<i));

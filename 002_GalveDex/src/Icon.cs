@@ -55,7 +55,7 @@ namespace GalveDex
         public override bool ScreenSnapshot(ref Bitmap bmp)
 		{
 			const int LCD_WIDTH = 64;
-			int i, j, letto;
+			int i, j;
 			byte ch1,ch2;
 			Color c;
 			bool ok = true;
@@ -80,9 +80,7 @@ namespace GalveDex
                     // and the most significant bit is the leftmost pixel.
                     for (i = 0; i < LCD_WIDTH / 8; i++) 
                         for (j = 0; j < 240; j++) {
-						    // The end of the stream (-1) fails the capture like a timeout.
-						    if ((letto = ddStream.ReadByte()) < 0) throw new System.IO.EndOfStreamException();
-						    ch1 = (byte)letto;
+						    ch1 = LeggiByteGrezzo();
 						    for (int k = 0; k < 8; k++) {
 							    // For k = 0 the mask is 0x80; a set bit is drawn black and a clear
 							    // bit is drawn white.
@@ -101,9 +99,7 @@ namespace GalveDex
                     // on top.
                     for (i = 0; i < 144/8 ; i++) 
                         for (j = 0; j < LCD_WIDTH; j++) {
-						    // The end of the stream (-1) fails the capture like a timeout.
-						    if ((letto = ddStream.ReadByte()) < 0) throw new System.IO.EndOfStreamException();
-						    ch1 = (byte)letto;
+						    ch1 = LeggiByteGrezzo();
 						    for (int k = 0; k < 8; k++) {
 							    ch2 = (byte)(ch1 & (byte)(1 << (7 - k)));
 							    c = Color.White;

@@ -101,7 +101,7 @@ namespace GalveDex
         /// <returns>true if success, else false</returns>
         public bool ScreenSnapshot(ref NextDisplay display)
         {
-            int i, letto;
+            int i;
             bool TEMP = true;
             //array di byte dove salvo quello che ricevo 
             byte[] BTemp = new byte[1000];
@@ -116,9 +116,7 @@ namespace GalveDex
                 {
                     // The reply starts with a 32-byte header of eight 4-byte integers: six segment
                     // words, then the lamp mask, then the blink mask.
-                    // The end of the stream (-1) fails the capture like a timeout.
-                    if ((letto = ddStream.ReadByte()) < 0) throw new System.IO.EndOfStreamException();
-                    BTemp[i] = (byte)letto;
+                    BTemp[i] = LeggiByteGrezzo();
                 }
                 
                 // BitConverter uses the machine's byte order, so these values assume a
@@ -144,8 +142,7 @@ namespace GalveDex
                     for(int y=0; y<192; y++)
                     {
                         //leggio 1 byte
-                        if ((letto = ddStream.ReadByte()) < 0) throw new System.IO.EndOfStreamException();
-                        byte B = (byte)letto;
+                        byte B = LeggiByteGrezzo();
                         for (byte j = 0; j < 8; j++)
                         {
                             // Bit 7 is the top pixel of the 8-row band, so byte 0x80 in band 1

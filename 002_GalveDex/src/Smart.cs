@@ -68,7 +68,7 @@ namespace GalveDex
         /// </summary>
         public bool ScreenSnapshot(ref SmartDisplay display)
         {
-            int i, letto;
+            int i;
             bool okOk = true;
             byte[] buffer = new byte[25];
             try
@@ -78,9 +78,7 @@ namespace GalveDex
 
                 for (i = 0; i < 24; i++)
                 {
-                    // The end of the stream (-1) fails the capture like a timeout.
-                    if ((letto = ddStream.ReadByte()) < 0) throw new System.IO.EndOfStreamException();
-                    buffer[i] = (byte)letto;
+                    buffer[i] = LeggiByteGrezzo();
                 }
                 display.Segmenti[0] = BitConverter.ToInt32(buffer, 0);
                 display.Segmenti[1] = BitConverter.ToInt32(buffer, 4);

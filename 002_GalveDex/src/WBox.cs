@@ -79,7 +79,7 @@ namespace GalveDex
         /// </summary>
         public override  bool ScreenSnapshot(ref Bitmap bmp)
         {
-            int i, j, letto;
+            int i, j;
             Color pixColor;
             bool okOk = true;
             try
@@ -92,9 +92,7 @@ namespace GalveDex
                 for (i = 0; i < 128; i++)
                     for (j = 0; j < 30; j++)
                     {
-                        // The end of the stream (-1) fails the capture like a timeout.
-                        if ((letto = ddStream.ReadByte()) < 0) throw new System.IO.EndOfStreamException();
-                        byte pixel = (byte)letto;
+                        byte pixel = LeggiByteGrezzo();
                         for (byte m = 0; m < 8; m++)
                         {
                             byte t = (byte)(pixel & (1 << (7 - m)));
