@@ -6,7 +6,7 @@ using Xunit;
 // WinForms under Mono (libgdiplus, pango) is not safe from several test threads at once.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The unit's screens and the slips mended in 002_GalveDex.</summary>
+/// <summary>The unit's screens and the slips mended in GalveDex.</summary>
 public class GalveDexTests
 {
     static readonly ResourceManager rm = new ResourceManager("GalveDex.GalveDex_Strings", typeof(DDevice).Assembly);
