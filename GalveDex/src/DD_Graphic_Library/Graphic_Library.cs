@@ -202,7 +202,7 @@ namespace DD_Graphic_Library
 
                 if (rb > 0) cntj++;
 
-                if (mode == 2)
+                if (mode == (int)ScanMode.HorizVert)
                 {
                     sb.AppendLine("");
                     sb.AppendLine("\t// Orizzontale");
@@ -285,7 +285,7 @@ namespace DD_Graphic_Library
                 // LineaCod is reset here so the vertical section starts on a fresh line.
                 LineaCod = "\t";
 
-                if (mode == 2)
+                if (mode == (int)ScanMode.HorizVert)
                 {
                     sb.AppendLine("");
                     sb.AppendLine("\t// Verticale");
@@ -377,7 +377,7 @@ namespace DD_Graphic_Library
 
                 LineaCod = "\t";
 
-                if (mode == 2)
+                if (mode == (int)ScanMode.HorizVert)
                     sb.AppendLine("");
             }
             return sb.ToString();
