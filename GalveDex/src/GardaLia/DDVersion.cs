@@ -909,7 +909,7 @@ namespace GardaLia
             }
             Bitmap newBitmap = new Bitmap(c, d);
             InfoScansione selAllMask = new InfoScansione("logo", logo, true);
-            selAllMask.mode = 0;
+            selAllMask.mode = (int)ScanMode.Horizontal;
             selAllMask.CreazioneBitmapVettoreC(ref newBitmap);
             for (i = 0; i < selAllMask.indexBin; i++)
                 buf_flash[i + b] = selAllMask.scanBin[i];
@@ -917,7 +917,7 @@ namespace GardaLia
             // The icons are taken as a vertical strip of f icons, each 32x32.
             newBitmap = new Bitmap(32, 32 * f);
             InfoScansione selAllMask2 = new InfoScansione("icone", listaicone, true);
-            selAllMask2.mode = 0;
+            selAllMask2.mode = (int)ScanMode.Horizontal;
             selAllMask2.CreazioneBitmapVettoreC(ref newBitmap);
             for (i = 0; i < selAllMask2.indexBin; i++)
                 buf_flash[i + e] = selAllMask2.scanBin[i];
