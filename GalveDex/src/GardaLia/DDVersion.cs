@@ -908,19 +908,19 @@ namespace GardaLia
                 return;
             }
             Bitmap newBitmap = new Bitmap(c, d);
-            InfoScansione selAllMask = new InfoScansione("logo", logo, true);
-            selAllMask.mode = (int)ScanMode.Horizontal;
-            selAllMask.CreazioneBitmapVettoreC(ref newBitmap);
-            for (i = 0; i < selAllMask.indexBin; i++)
-                buf_flash[i + b] = selAllMask.scanBin[i];
+            InfoScansione scansioneLogo = new InfoScansione("logo", logo, true);
+            scansioneLogo.mode = (int)ScanMode.Horizontal;
+            scansioneLogo.CreazioneBitmapVettoreC(ref newBitmap);
+            for (i = 0; i < scansioneLogo.indexBin; i++)
+                buf_flash[i + b] = scansioneLogo.scanBin[i];
 
             // The icons are taken as a vertical strip of f icons, each 32x32.
             newBitmap = new Bitmap(32, 32 * f);
-            InfoScansione selAllMask2 = new InfoScansione("icone", listaicone, true);
-            selAllMask2.mode = (int)ScanMode.Horizontal;
-            selAllMask2.CreazioneBitmapVettoreC(ref newBitmap);
-            for (i = 0; i < selAllMask2.indexBin; i++)
-                buf_flash[i + e] = selAllMask2.scanBin[i];
+            InfoScansione scansioneIcone = new InfoScansione("icone", listaicone, true);
+            scansioneIcone.mode = (int)ScanMode.Horizontal;
+            scansioneIcone.CreazioneBitmapVettoreC(ref newBitmap);
+            for (i = 0; i < scansioneIcone.indexBin; i++)
+                buf_flash[i + e] = scansioneIcone.scanBin[i];
 
             writeStream = new FileStream(ProjectFileTmp, FileMode.Create);
             BinaryWriter writeBinStream = new BinaryWriter(writeStream);
