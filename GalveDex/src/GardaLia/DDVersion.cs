@@ -887,40 +887,40 @@ namespace GardaLia
             // The auxiliary info block at 0x10 must start with 0xABCD5678. It then gives the logo
             // offset (+4), logo height and width as 16-bit values (+8, +10), the icon area offset
             // (+12) and the icon count (+16).
-            uint a = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX);
-            if (a != 0xABCD5678)
+            uint firma = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX);
+            if (firma != 0xABCD5678)
             {
                 MessageBox.Show("Version Error!!!!");
                 return;
             }
 
-            int b = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
-            int c = (int)ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 10);
-            int d = (int)ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 8);
+            int offsetLogo = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
+            int larghezzaLogo = (int)ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 10);
+            int altezzaLogo = (int)ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 8);
 
-            int e = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 12);
-            int f = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 16);
+            int offsetIcone = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 12);
+            int numeroIcone = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 16);
 
             // The logo must match the stored size exactly; otherwise nothing is written.
-            if ((logo.Width != c) || (logo.Height != d))
+            if ((logo.Width != larghezzaLogo) || (logo.Height != altezzaLogo))
             {
                 MessageBox.Show("Logo dimension Error!!!!");
                 return;
             }
-            Bitmap newBitmap = new Bitmap(c, d);
+            Bitmap newBitmap = new Bitmap(larghezzaLogo, altezzaLogo);
             InfoScansione scansioneLogo = new InfoScansione("logo", logo, true);
             scansioneLogo.mode = (int)ScanMode.Horizontal;
             scansioneLogo.CreazioneBitmapVettoreC(ref newBitmap);
             for (i = 0; i < scansioneLogo.indexBin; i++)
-                buf_flash[i + b] = scansioneLogo.scanBin[i];
+                buf_flash[i + offsetLogo] = scansioneLogo.scanBin[i];
 
-            // The icons are taken as a vertical strip of f icons, each 32x32.
-            newBitmap = new Bitmap(32, 32 * f);
+            // The icons are taken as a vertical strip of numeroIcone icons, each 32x32.
+            newBitmap = new Bitmap(32, 32 * numeroIcone);
             InfoScansione scansioneIcone = new InfoScansione("icone", listaicone, true);
             scansioneIcone.mode = (int)ScanMode.Horizontal;
             scansioneIcone.CreazioneBitmapVettoreC(ref newBitmap);
             for (i = 0; i < scansioneIcone.indexBin; i++)
-                buf_flash[i + e] = scansioneIcone.scanBin[i];
+                buf_flash[i + offsetIcone] = scansioneIcone.scanBin[i];
 
             writeStream = new FileStream(ProjectFileTmp, FileMode.Create);
             BinaryWriter writeBinStream = new BinaryWriter(writeStream);
