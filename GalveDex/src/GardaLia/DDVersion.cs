@@ -363,10 +363,10 @@ namespace GardaLia
             // own sum.
             for (i = PRESIZE; i < (ulong)PROJ_INSIZE; i++)
                 chksum += buf_flash[i];
-            byte[] vvv = BitConverter.GetBytes(chksum);
+            byte[] appCheckSum = BitConverter.GetBytes(chksum);
 
             for (int i = 0; i < 4; i++)
-                buf_flash[i] = vvv[i];
+                buf_flash[i] = appCheckSum[i];
 
             // Second region: nodes are read on from where the first loop stopped, relative to this
             // new base, and each byte lands right after the first padded region, giving one image
@@ -392,16 +392,16 @@ namespace GardaLia
             for (int i = 0; i < 4; i++)
                 buf_flash[i + 4 + PROJ_INSIZE] = appLen1[i];
             for (int i = 0; i < 4; i++)
-                buf_flash[i + 8 + PROJ_INSIZE] = vvv[i];
+                buf_flash[i + 8 + PROJ_INSIZE] = appCheckSum[i];
 
             chksum = 0;
 
             for (i = PRESIZE; i < (ulong)PROJ1_INSIZE; i++)
                 chksum += buf_flash[i + PROJ_INSIZE];
-            byte[] www = BitConverter.GetBytes(chksum);
+            byte[] appCheckSum1 = BitConverter.GetBytes(chksum);
 
             for (int i = 0; i < 4; i++)
-                buf_flash[i + PROJ_INSIZE] = www[i];
+                buf_flash[i + PROJ_INSIZE] = appCheckSum1[i];
 
             PROJ_END_ADDR = PROJ1_INSIZE + PROJ_INSIZE;
 
