@@ -337,7 +337,7 @@ namespace GardaLia
             for (j = 0; j < fw.Nodes.Count; j++)
             {
                 FwTools.FwNode n = fw.Nodes[j];
-                long p = (long)n.Addr - (long)PROJ_START_ADDR;
+                long p = n.Addr - PROJ_START_ADDR;
                 if (p >= 0)
                 {
                     if (p >= PROJ_MAX_SIZE)
@@ -377,7 +377,7 @@ namespace GardaLia
             for (; j < fw.Nodes.Count; j++)
             {
                 FwTools.FwNode n = fw.Nodes[j];
-                long p = (long)n.Addr - (long)PROJ_START_ADDR;
+                long p = n.Addr - PROJ_START_ADDR;
                 if (p >= 0)
                 {
                     if (p >= PROJ_MAX_SIZE)
@@ -485,7 +485,7 @@ namespace GardaLia
             {
                 // The hardware byte is read only for ICON projects, and only 50 maps to a suffix
                 // here. LeggiFileUpdateInfo also knows 66.
-                m_hwVer = (int)ByteArrayToInt8(buf_flash, (int)HW_VER_OFFSET);
+                m_hwVer = ByteArrayToInt8(buf_flash, (int)HW_VER_OFFSET);
                 switch (m_hwVer)
                 {
                     case 50:
@@ -758,7 +758,7 @@ namespace GardaLia
             if (infoFile.Proj.Contains("ICON"))
             {
                 // HW_VER_OFFSET may already point into the 0x3FF00 layout when that fallback ran.
-                infoFile.HwVer = (int)ByteArrayToInt8(buf_flash, (int)HW_VER_OFFSET);
+                infoFile.HwVer = ByteArrayToInt8(buf_flash, (int)HW_VER_OFFSET);
                 switch (infoFile.HwVer)
                 {
                     case 50:
@@ -894,12 +894,12 @@ namespace GardaLia
                 return;
             }
 
-            int offsetLogo = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
-            int larghezzaLogo = (int)ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 10);
-            int altezzaLogo = (int)ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 8);
+            int offsetLogo = ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
+            int larghezzaLogo = ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 10);
+            int altezzaLogo = ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 8);
 
-            int offsetIcone = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 12);
-            int numeroIcone = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 16);
+            int offsetIcone = ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 12);
+            int numeroIcone = ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 16);
 
             // The logo must match the stored size exactly; otherwise nothing is written.
             if ((logo.Width != larghezzaLogo) || (logo.Height != altezzaLogo))
