@@ -823,29 +823,25 @@ namespace GardaLia
         int ByteArrayToInt(byte[] buf,
 								 int offset)
         {
-            short i = BitConverter.ToInt16(buf, offset);
-            return i;
+            return BitConverter.ToInt16(buf, offset);
         }
 
         byte ByteArrayToInt8(byte[] buf,
                                  int offset)
         {
-            byte i = buf[offset];
-            return i;
+            return buf[offset];
         }
 
         int ByteArrayToInt32(byte[] buf,
 								 int offset)
         {
-            int i = BitConverter.ToInt32(buf, offset);
-            return i;
+            return BitConverter.ToInt32(buf, offset);
         }
 
         string ByteArrayToString(byte[] buf,
 								 int offset)
         {
-            string i = BitConverter.ToString(buf, offset);
-            return i;
+            return BitConverter.ToString(buf, offset);
         }
         // arrotonda per eccesso un multiplo di 128
 
