@@ -955,17 +955,17 @@ namespace GardaLia
             readBinStream.Read(buf_flash, 0, (int)file_len);
             readStream.Close();
 
-            uint a = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX);
-            if (a != 0xABCD5678)
+            uint firma = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX);
+            if (firma != 0xABCD5678)
             {
                 System.Windows.Forms.MessageBox.Show("Version Error!!!!");
                 return;
             }
 
-            uint b = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
-            uint c = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 8);
+            uint offsetLinkato = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
+            uint lunghezzaLinkato = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 8);
 
-            if (b != 0x5555AAAA)
+            if (offsetLinkato != 0x5555AAAA)
             {
                 return;
             }
@@ -976,10 +976,10 @@ namespace GardaLia
             string file2 = pathFileLinkato + "\\" + StrFromBuffer(buf_flash, (int)BASE_SWINFOAUX + 12);
             System.IO.FileInfo ff = new System.IO.FileInfo(file2);
             string subEXT = ff.Extension;
-            bool b1 = ff.Exists;
+            bool esiste = ff.Exists;
             // verificare se è IOP
             bool isIOP = false;
-            if (!b1)
+            if (!esiste)
             {
                 System.Windows.Forms.MessageBox.Show("Non c'è il file \r\n" + file2);
                 readStream.Close();
