@@ -337,7 +337,7 @@ namespace GardaLia
             for (j = 0; j < fw.Nodes.Count; j++)
             {
                 FwTools.FwNode n = fw.Nodes[j];
-                long p = (long)n.Addr - (long)PROJ_START_ADDR;
+                long p = n.Addr - PROJ_START_ADDR;
                 if (p >= 0)
                 {
                     if (p >= PROJ_MAX_SIZE)
@@ -363,10 +363,10 @@ namespace GardaLia
             // own sum.
             for (i = PRESIZE; i < (ulong)PROJ_INSIZE; i++)
                 chksum += buf_flash[i];
-            byte[] vvv = BitConverter.GetBytes(chksum);
+            byte[] appCheckSum = BitConverter.GetBytes(chksum);
 
             for (int i = 0; i < 4; i++)
-                buf_flash[i] = vvv[i];
+                buf_flash[i] = appCheckSum[i];
 
             // Second region: nodes are read on from where the first loop stopped, relative to this
             // new base, and each byte lands right after the first padded region, giving one image
@@ -377,7 +377,7 @@ namespace GardaLia
             for (; j < fw.Nodes.Count; j++)
             {
                 FwTools.FwNode n = fw.Nodes[j];
-                long p = (long)n.Addr - (long)PROJ_START_ADDR;
+                long p = n.Addr - PROJ_START_ADDR;
                 if (p >= 0)
                 {
                     if (p >= PROJ_MAX_SIZE)
@@ -392,16 +392,16 @@ namespace GardaLia
             for (int i = 0; i < 4; i++)
                 buf_flash[i + 4 + PROJ_INSIZE] = appLen1[i];
             for (int i = 0; i < 4; i++)
-                buf_flash[i + 8 + PROJ_INSIZE] = vvv[i];
+                buf_flash[i + 8 + PROJ_INSIZE] = appCheckSum[i];
 
             chksum = 0;
 
             for (i = PRESIZE; i < (ulong)PROJ1_INSIZE; i++)
                 chksum += buf_flash[i + PROJ_INSIZE];
-            byte[] www = BitConverter.GetBytes(chksum);
+            byte[] appCheckSum1 = BitConverter.GetBytes(chksum);
 
             for (int i = 0; i < 4; i++)
-                buf_flash[i + PROJ_INSIZE] = www[i];
+                buf_flash[i + PROJ_INSIZE] = appCheckSum1[i];
 
             PROJ_END_ADDR = PROJ1_INSIZE + PROJ_INSIZE;
 
@@ -485,7 +485,7 @@ namespace GardaLia
             {
                 // The hardware byte is read only for ICON projects, and only 50 maps to a suffix
                 // here. LeggiFileUpdateInfo also knows 66.
-                m_hwVer = (int)ByteArrayToInt8(buf_flash, (int)HW_VER_OFFSET);
+                m_hwVer = ByteArrayToInt8(buf_flash, (int)HW_VER_OFFSET);
                 switch (m_hwVer)
                 {
                     case 50:
@@ -758,7 +758,7 @@ namespace GardaLia
             if (infoFile.Proj.Contains("ICON"))
             {
                 // HW_VER_OFFSET may already point into the 0x3FF00 layout when that fallback ran.
-                infoFile.HwVer = (int)ByteArrayToInt8(buf_flash, (int)HW_VER_OFFSET);
+                infoFile.HwVer = ByteArrayToInt8(buf_flash, (int)HW_VER_OFFSET);
                 switch (infoFile.HwVer)
                 {
                     case 50:
@@ -823,29 +823,25 @@ namespace GardaLia
         int ByteArrayToInt(byte[] buf,
 								 int offset)
         {
-            short i = BitConverter.ToInt16(buf, offset);
-            return i;
+            return BitConverter.ToInt16(buf, offset);
         }
 
         byte ByteArrayToInt8(byte[] buf,
                                  int offset)
         {
-            byte i = buf[offset];
-            return i;
+            return buf[offset];
         }
 
         int ByteArrayToInt32(byte[] buf,
 								 int offset)
         {
-            int i = BitConverter.ToInt32(buf, offset);
-            return i;
+            return BitConverter.ToInt32(buf, offset);
         }
 
         string ByteArrayToString(byte[] buf,
 								 int offset)
         {
-            string i = BitConverter.ToString(buf, offset);
-            return i;
+            return BitConverter.ToString(buf, offset);
         }
         // arrotonda per eccesso un multiplo di 128
 
@@ -887,40 +883,40 @@ namespace GardaLia
             // The auxiliary info block at 0x10 must start with 0xABCD5678. It then gives the logo
             // offset (+4), logo height and width as 16-bit values (+8, +10), the icon area offset
             // (+12) and the icon count (+16).
-            uint a = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX);
-            if (a != 0xABCD5678)
+            uint firma = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX);
+            if (firma != 0xABCD5678)
             {
                 MessageBox.Show("Version Error!!!!");
                 return;
             }
 
-            int b = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
-            int c = (int)ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 10);
-            int d = (int)ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 8);
+            int offsetLogo = ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
+            int larghezzaLogo = ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 10);
+            int altezzaLogo = ByteArrayToInt(buf_flash, (int)BASE_SWINFOAUX + 8);
 
-            int e = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 12);
-            int f = (int)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 16);
+            int offsetIcone = ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 12);
+            int numeroIcone = ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 16);
 
             // The logo must match the stored size exactly; otherwise nothing is written.
-            if ((logo.Width != c) || (logo.Height != d))
+            if ((logo.Width != larghezzaLogo) || (logo.Height != altezzaLogo))
             {
                 MessageBox.Show("Logo dimension Error!!!!");
                 return;
             }
-            Bitmap newBitmap = new Bitmap(c, d);
-            InfoScansione selAllMask = new InfoScansione("logo", logo, true);
-            selAllMask.mode = 0;
-            selAllMask.CreazioneBitmapVettoreC(ref newBitmap);
-            for (i = 0; i < selAllMask.indexBin; i++)
-                buf_flash[i + b] = selAllMask.scanBin[i];
+            Bitmap newBitmap = new Bitmap(larghezzaLogo, altezzaLogo);
+            InfoScansione scansioneLogo = new InfoScansione("logo", logo, true);
+            scansioneLogo.mode = (int)ScanMode.Horizontal;
+            scansioneLogo.CreazioneBitmapVettoreC(ref newBitmap);
+            for (i = 0; i < scansioneLogo.indexBin; i++)
+                buf_flash[i + offsetLogo] = scansioneLogo.scanBin[i];
 
-            // The icons are taken as a vertical strip of f icons, each 32x32.
-            newBitmap = new Bitmap(32, 32 * f);
-            InfoScansione selAllMask2 = new InfoScansione("icone", listaicone, true);
-            selAllMask2.mode = 0;
-            selAllMask2.CreazioneBitmapVettoreC(ref newBitmap);
-            for (i = 0; i < selAllMask2.indexBin; i++)
-                buf_flash[i + e] = selAllMask2.scanBin[i];
+            // The icons are taken as a vertical strip of numeroIcone icons, each 32x32.
+            newBitmap = new Bitmap(32, 32 * numeroIcone);
+            InfoScansione scansioneIcone = new InfoScansione("icone", listaicone, true);
+            scansioneIcone.mode = (int)ScanMode.Horizontal;
+            scansioneIcone.CreazioneBitmapVettoreC(ref newBitmap);
+            for (i = 0; i < scansioneIcone.indexBin; i++)
+                buf_flash[i + offsetIcone] = scansioneIcone.scanBin[i];
 
             writeStream = new FileStream(ProjectFileTmp, FileMode.Create);
             BinaryWriter writeBinStream = new BinaryWriter(writeStream);
@@ -959,17 +955,17 @@ namespace GardaLia
             readBinStream.Read(buf_flash, 0, (int)file_len);
             readStream.Close();
 
-            uint a = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX);
-            if (a != 0xABCD5678)
+            uint firma = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX);
+            if (firma != 0xABCD5678)
             {
                 System.Windows.Forms.MessageBox.Show("Version Error!!!!");
                 return;
             }
 
-            uint b = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
-            uint c = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 8);
+            uint offsetLinkato = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 4);
+            uint lunghezzaLinkato = (uint)ByteArrayToInt32(buf_flash, (int)BASE_SWINFOAUX + 8);
 
-            if (b != 0x5555AAAA)
+            if (offsetLinkato != 0x5555AAAA)
             {
                 return;
             }
@@ -980,10 +976,10 @@ namespace GardaLia
             string file2 = pathFileLinkato + "\\" + StrFromBuffer(buf_flash, (int)BASE_SWINFOAUX + 12);
             System.IO.FileInfo ff = new System.IO.FileInfo(file2);
             string subEXT = ff.Extension;
-            bool b1 = ff.Exists;
+            bool esiste = ff.Exists;
             // verificare se è IOP
             bool isIOP = false;
-            if (!b1)
+            if (!esiste)
             {
                 System.Windows.Forms.MessageBox.Show("Non c'è il file \r\n" + file2);
                 readStream.Close();
