@@ -330,7 +330,6 @@ namespace GalveDex
 
             public void AggiornaDaDouble()
             {
-                double dval = 0;
                 byte[] brec;
 
                 switch (_Tipo)
@@ -440,7 +439,7 @@ namespace GalveDex
                     case TypeVar.Double:
                         double receivedDatadouble;
                         receivedDatadouble = BitConverter.ToDouble(brec, 0) ;
-                        ddata = (double)receivedDatadouble;
+                        ddata = receivedDatadouble;
                         break;
                     // String and Struct have no numeric value, so Valore becomes 0.
                     case TypeVar.String: ddata = 0; break;
