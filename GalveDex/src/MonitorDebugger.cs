@@ -433,7 +433,7 @@ namespace GalveDex
                         break;
                     case TypeVar.Float:
                         float receivedDatafloat;
-                        receivedDatafloat = BitConverter.ToSingle(brec, 0);;
+                        receivedDatafloat = BitConverter.ToSingle(brec, 0);
                         ddata = receivedDatafloat;                        
                         break;
                     case TypeVar.Double:

@@ -85,7 +85,7 @@ namespace GalveDex
             // this array matches NumeroChPeso.
             Channel = new LogChannel[pesa.NumeroChPeso];
             myPane = zGraph1.GraphPane;
-            myPane.Title.Text = System.DateTime.Now.ToLongDateString(); ;
+            myPane.Title.Text = System.DateTime.Now.ToLongDateString();
             myPane.XAxis.Title.Text = "t [msec]";
             myPane.YAxis.Title.Text = "Y";
             flowLayoutPanel1.Controls.Clear();
