@@ -201,7 +201,7 @@ namespace GalveDex
 			// again.
 			textBox1.ReadOnly = false;
 			textBox1.BackColor = Color.Silver;
-			toolTip1.SetToolTip((Control)textBox1, "F1: toggle VAR Type\nF2: toggle blinking\nF12: toggle Hex / Dec");
+			toolTip1.SetToolTip(textBox1, "F1: toggle VAR Type\nF2: toggle blinking\nF12: toggle Hex / Dec");
 		}
 
 		private void timer1_Tick(object sender, EventArgs e)
