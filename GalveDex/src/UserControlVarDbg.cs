@@ -136,7 +136,7 @@ namespace GalveDex
 					mustUpdate = true;
 					// Types above 8 go back to Byte, so F1 cycles only through enum values up to
 					// 8.
-					if ((int)var.Tipo > 8)
+					if (var.Tipo > MonitorDebugger.Variabile.TypeVar.Struct)
 						var.Tipo = MonitorDebugger.Variabile.TypeVar.Byte;
 			}
 			if (e.KeyCode == Keys.F2)
