@@ -115,7 +115,7 @@ namespace GalveDex
                 DialogResult.OK)
             {
                 // Key 16 is one past the last icon key and switches the terminal off.
-                icon.PremiTasto(16);
+                icon.PremiTasto((int)Icon.Tasti.OFF);
             }
         }
 
