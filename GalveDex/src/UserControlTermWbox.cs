@@ -111,19 +111,19 @@ namespace GalveDex
 		private void buttonWBCanc_Click(object sender, EventArgs e)
 		{
 			// Key codes used by this panel: 0 Ok, 1 C, 2 Menu, 3 switch off.
-			if (wbox.PremiTasto(1))
+			if (wbox.PremiTasto((int)WBox.Tasti.CANCEL))
 				AggiornaDisplayWBox(500);	// attende 0.5s per consentire all'evento di essere eseguito
 		}
 
 		private void buttonWBOk_Click(object sender, EventArgs e)
 		{
-			if (wbox.PremiTasto(0))
+			if (wbox.PremiTasto((int)WBox.Tasti.OK))
 				AggiornaDisplayWBox(500);	// attende 0.5s per consentire all'evento di essere eseguito
 		}
 
 		private void buttonWBMenu_Click(object sender, EventArgs e)
 		{
-			if (wbox.PremiTasto(2))
+			if (wbox.PremiTasto((int)WBox.Tasti.MENU))
 				AggiornaDisplayWBox(500);	// attende 0.5s per consentire all'evento di essere eseguito
 		}
 
@@ -132,7 +132,7 @@ namespace GalveDex
 			if (MessageBox.Show(LocRM.GetString("strSpegnimento"), LocRM.GetString("strAttenzione"), MessageBoxButtons.OKCancel) == DialogResult.OK)
 			{
 				// No capture follows switching off.
-				wbox.PremiTasto(3);
+				wbox.PremiTasto((int)WBox.Tasti.OFF);
 			}
 		}
 
