@@ -26,7 +26,7 @@ namespace GalveDex
         private Display16Segmenti display16Segmenti6;
         private Display16Segmenti display16Segmenti5;
         private PictureBox pictureBox1;
-        private Next smart;
+        private Next next;
 		private System.Resources.ResourceManager LocRM;
 		private string BaseNomeFile;
 		/// <summary> 
@@ -37,13 +37,13 @@ namespace GalveDex
 		/// <summary>
 		/// Both arguments are used at once, so neither may be null.
 		/// </summary>
-		public UserControlTermNext(System.Resources.ResourceManager rm, Next _sm)
+		public UserControlTermNext(System.Resources.ResourceManager rm, Next _next)
 		{
 			// This call is required by the Windows.Forms Form Designer.
 			InitializeComponent();
             LocRM = rm;
-            smart = _sm;
-			BaseNomeFile = smart.DeviceType.ToString()+"-"+smart.NumeroSeriale;
+            next = _next;
+			BaseNomeFile = next.DeviceType.ToString()+"-"+next.NumeroSeriale;
             //- Labels of the buttons (IT, EN)
             button4.Text = LocRM.GetString("strSalva");
             button5.Text = LocRM.GetString("strAcquisisci");
@@ -65,7 +65,7 @@ namespace GalveDex
         {
             System.Threading.Thread.Sleep(tempo);
             Next.NextDisplay display = new Next.NextDisplay();
-            smart.ScreenSnapshot(ref display);
+            next.ScreenSnapshot(ref display);
             // Segmenti must hold at least six entries, one per digit from left to right, or this
             // throws.
             this.display16Segmenti1.Segments = display.Segmenti[0];
