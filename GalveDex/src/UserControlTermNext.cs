@@ -82,7 +82,7 @@ namespace GalveDex
             this.display16Segmenti5.Refresh();
             this.display16Segmenti6.Refresh();
             // The strip is stretched to 381x40 whatever size Bmp has.
-            this.pictureBox1.Image = (Image)display.Bmp;
+            this.pictureBox1.Image = display.Bmp;
             // Every fetch replaces the clipboard contents with this capture.
             Bitmap bmp = CatturaSchermo();
             Clipboard.SetDataObject(bmp);
