@@ -114,14 +114,13 @@ namespace GalveDex
 
         private Bitmap CatturaSchermo()
         {
-            // w holds the height and h the width. Bitmap takes them as (h, w), width then height,
-            // so the 200x56 panel gives a 200x56 image.
-            int w = this.panelDisplay.Height;
-            int h = this.panelDisplay.Width;
+            // The image has the panel's size: the 200x56 panel gives a 200x56 image.
+            int h = this.panelDisplay.Height;
+            int w = this.panelDisplay.Width;
 
             // Creazione della Bitmap da inviare al form principale
-            Bitmap bmp = new Bitmap(h, w);
-            this.panelDisplay.DrawToBitmap(bmp, new Rectangle(0, 0, h, w));
+            Bitmap bmp = new Bitmap(w, h);
+            this.panelDisplay.DrawToBitmap(bmp, new Rectangle(0, 0, w, h));
             return bmp;
         }
 
