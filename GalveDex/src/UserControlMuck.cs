@@ -215,10 +215,9 @@ namespace GalveDex
         }
 
         /// <summary>
-        /// Although named label2_Click, this is wired to labelPercorso and sets the folder used by
-        /// the next Aggiorna.
+        /// Sets the folder used by the next Aggiorna.
         /// </summary>
-        private void label2_Click(object sender, EventArgs e)
+        private void labelPercorso_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog folderBrowserDialog1 = new FolderBrowserDialog();
             DialogResult result = folderBrowserDialog1.ShowDialog();
@@ -392,7 +391,7 @@ namespace GalveDex
             this.labelPercorso.Size = new Size(71, 13);
             this.labelPercorso.TabIndex = 5;
             this.labelPercorso.Text = "labelPercorso";
-            this.labelPercorso.Click += new EventHandler(this.label2_Click);
+            this.labelPercorso.Click += new EventHandler(this.labelPercorso_Click);
             // 
             // label3
             // 
