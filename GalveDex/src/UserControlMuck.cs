@@ -229,12 +229,12 @@ namespace GalveDex
         }
 
 
-        public UserControlMuck(ResourceManager rm, Spreader _icon)
+        public UserControlMuck(ResourceManager rm, Spreader _spreader)
         {
             InitializeComponent();
             LocRM = rm;
 
-            this.muck = _icon;
+            this.muck = _spreader;
 
 
             this.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left));
