@@ -151,7 +151,7 @@ namespace GalveDex
         private Button buttonScriviNomiCompo;
         private Button buttonAggiornaFormule;
 
-        private void numericUpDown1_ValueChanged(object sender, EventArgs e)
+        private void numericUpDownFormula_ValueChanged(object sender, EventArgs e)
         {
             int f;
             int i = 0;
@@ -254,7 +254,7 @@ namespace GalveDex
             numericUpDownFormula.Value = 1;
             // Setting Value raises ValueChanged only when the value actually changes. The handler
             // is also called directly so formula 1 is loaded even when it was already selected.
-            numericUpDown1_ValueChanged(sender, e);
+            numericUpDownFormula_ValueChanged(sender, e);
             // The tabs stay hidden until the lists have been read from the device once.
             tabControlFormule.Visible = true;
 
@@ -844,7 +844,7 @@ namespace GalveDex
             0,
             0,
             0});
-            this.numericUpDownFormula.ValueChanged += new EventHandler(this.numericUpDown1_ValueChanged);
+            this.numericUpDownFormula.ValueChanged += new EventHandler(this.numericUpDownFormula_ValueChanged);
             // 
             // numericUpDownAnimali
             // 
