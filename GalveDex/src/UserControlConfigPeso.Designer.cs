@@ -232,7 +232,7 @@ namespace GalveDex
 			this.cBoxCalibrazione.Name = "cBoxCalibrazione";
 			this.cBoxCalibrazione.Size = new System.Drawing.Size(83, 24);
 			this.cBoxCalibrazione.TabIndex = 26;
-			this.cBoxCalibrazione.SelectedValueChanged += new System.EventHandler(this.comboBox1_SelectedValueChanged);
+			this.cBoxCalibrazione.SelectedValueChanged += new System.EventHandler(this.cBoxCalibrazione_SelectedValueChanged);
 			// 
 			// groupBox5
 			// 

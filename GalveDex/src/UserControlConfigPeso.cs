@@ -108,7 +108,7 @@ namespace GalveDex
 
 		#region Event Handlers
 
-		private void comboBox1_SelectedValueChanged(object sender, System.EventArgs e)
+		private void cBoxCalibrazione_SelectedValueChanged(object sender, System.EventArgs e)
 		{
 			// The preset list is read from the device once and shared by every channel.
 			if (listBox1.Items.Count == 0)
