@@ -330,7 +330,6 @@ namespace GalveDex
 
             public void AggiornaDaDouble()
             {
-                double dval = 0;
                 byte[] brec;
 
                 switch (_Tipo)
@@ -434,13 +433,13 @@ namespace GalveDex
                         break;
                     case TypeVar.Float:
                         float receivedDatafloat;
-                        receivedDatafloat = BitConverter.ToSingle(brec, 0);;
+                        receivedDatafloat = BitConverter.ToSingle(brec, 0);
                         ddata = receivedDatafloat;                        
                         break;
                     case TypeVar.Double:
                         double receivedDatadouble;
                         receivedDatadouble = BitConverter.ToDouble(brec, 0) ;
-                        ddata = (double)receivedDatadouble;
+                        ddata = receivedDatadouble;
                         break;
                     // String and Struct have no numeric value, so Valore becomes 0.
                     case TypeVar.String: ddata = 0; break;

@@ -26,7 +26,7 @@ namespace GalveDex
         private Display16Segmenti display16Segmenti6;
         private Display16Segmenti display16Segmenti5;
         private PictureBox pictureBox1;
-        private Next smart;
+        private Next next;
 		private System.Resources.ResourceManager LocRM;
 		private string BaseNomeFile;
 		/// <summary> 
@@ -37,13 +37,13 @@ namespace GalveDex
 		/// <summary>
 		/// Both arguments are used at once, so neither may be null.
 		/// </summary>
-		public UserControlTermNext(System.Resources.ResourceManager rm, Next _sm)
+		public UserControlTermNext(System.Resources.ResourceManager rm, Next _next)
 		{
 			// This call is required by the Windows.Forms Form Designer.
 			InitializeComponent();
             LocRM = rm;
-            smart = _sm;
-			BaseNomeFile = smart.DeviceType.ToString()+"-"+smart.NumeroSeriale;
+            next = _next;
+			BaseNomeFile = next.DeviceType.ToString()+"-"+next.NumeroSeriale;
             //- Labels of the buttons (IT, EN)
             button4.Text = LocRM.GetString("strSalva");
             button5.Text = LocRM.GetString("strAcquisisci");
@@ -65,7 +65,7 @@ namespace GalveDex
         {
             System.Threading.Thread.Sleep(tempo);
             Next.NextDisplay display = new Next.NextDisplay();
-            smart.ScreenSnapshot(ref display);
+            next.ScreenSnapshot(ref display);
             // Segmenti must hold at least six entries, one per digit from left to right, or this
             // throws.
             this.display16Segmenti1.Segments = display.Segmenti[0];
@@ -82,7 +82,7 @@ namespace GalveDex
             this.display16Segmenti5.Refresh();
             this.display16Segmenti6.Refresh();
             // The strip is stretched to 381x40 whatever size Bmp has.
-            this.pictureBox1.Image = (Image)display.Bmp;
+            this.pictureBox1.Image = display.Bmp;
             // Every fetch replaces the clipboard contents with this capture.
             Bitmap bmp = CatturaSchermo();
             Clipboard.SetDataObject(bmp);
@@ -114,15 +114,13 @@ namespace GalveDex
 
         private Bitmap CatturaSchermo()
         {
-            // w holds the height and h the width. Bitmap and Rectangle take them as (h, w), width
-            // then height, so the 381x150 panel gives a 381x150 image. Keep that pairing if
-            // renaming.
-            int w = this.panelDisplay.Height;
-            int h = this.panelDisplay.Width;
+            // The image has the panel's size: the 381x150 panel gives a 381x150 image.
+            int h = this.panelDisplay.Height;
+            int w = this.panelDisplay.Width;
 
             // Creazione della Bitmap da inviare al form principale
-            Bitmap bmp = new Bitmap(h, w);
-            this.panelDisplay.DrawToBitmap(bmp, new Rectangle(0, 0, h, w));
+            Bitmap bmp = new Bitmap(w, h);
+            this.panelDisplay.DrawToBitmap(bmp, new Rectangle(0, 0, w, h));
             return bmp;
         }
 
