@@ -52,8 +52,8 @@ namespace GalveDex
             this._Valore = 0.0;
             // The default limits span the Int32 range, so any whole value a device can hold passes
             // the check in Valore.
-            this._Minimo = -2.147483648E+09;
-            this._Massimo = 2.147483647E+09;
+            this._Minimo = int.MinValue;
+            this._Massimo = int.MaxValue;
             this._Default = 0.0;
             this._Step = 0.0;
             this._Numero = 0;
