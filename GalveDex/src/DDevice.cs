@@ -786,9 +786,7 @@ namespace GalveDex
 
         public int ReadByte()
         {
-            int c=stream.ReadByte();
-
-            return c;
+            return stream.ReadByte();
         }
 
         /// <summary>
@@ -2275,8 +2273,7 @@ namespace GalveDex
         {
             byte[] j = new byte[1];
             LeggiEEProm(ref j, Indirizzo, 1);
-            byte B = j[0];
-            return B;
+            return j[0];
         }
         public bool ScriviEEProm(ref byte[] buffer, int Indirizzo, int NumDati)
         {
@@ -2874,8 +2871,7 @@ namespace GalveDex
                                 {
                                     // ProgressKb is UInt16, so progress stays correct up to the 2
                                     // MiB file limit.
-                                    UInt16 k = (UInt16)(lTotLetti >> 10);
-                                    ProgressKb = k;
+                                    ProgressKb = (UInt16)(lTotLetti >> 10);
                                 }
                                 System.Threading.Thread.Sleep(1);
                                 // se File finito esco 
@@ -3028,8 +3024,7 @@ namespace GalveDex
                                 Riga++;
                                 if ((lTotLetti & 1023) == 0)
                                 {
-                                    UInt16 k = (UInt16)(lTotLetti >> 10);
-                                    ProgressKb = k;
+                                    ProgressKb = (UInt16)(lTotLetti >> 10);
                                 }
                                 SendByte(XACK);
                                 System.Threading.Thread.Sleep(1);
