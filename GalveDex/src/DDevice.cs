@@ -1225,7 +1225,7 @@ namespace GalveDex
         {
             Int16 g, m, a, hh, mm, ss;
             DateTime Dt, DtOut;
-            Boolean IsErr = false;
+            Boolean IsOk = false;
             Dt = new DateTime(1900, 1, 1, 0, 0, 0);
             DtOut = Dt;
             try
@@ -1243,14 +1243,14 @@ namespace GalveDex
                     mm = Convert.ToInt16(sIn.Substring(12, 2));
                     ss = Convert.ToInt16(sIn.Substring(15, 2));
                     DtOut = new DateTime(a, m, g, hh, mm, ss);
-                    IsErr = true;
+                    IsOk = true;
                 }
             }
             catch
             {
-                IsErr = false;
+                IsOk = false;
             }
-            if (IsErr)
+            if (IsOk)
             {
                 Dt = DtOut;
             }
