@@ -1434,7 +1434,7 @@ namespace GalveDex
         public bool LeggiInOutNumero()
         {
             string s = "";
-            int NomeInO = 0, NomeOu = 0;
+            int NumIn = 0, NumOu = 0;
             // NumeroOut, NumeroIn
             s = InviaRicevi("DD.STAT=6\r", 1);
             s = s.Trim();
@@ -1442,10 +1442,10 @@ namespace GalveDex
             {
                 string[] ss;
                 ss = s.Split(new char[] { ';' });
-                NomeOu = StrToIntDef(ss[0], 0);
-                NomeInO = StrToIntDef(ss[1], 0);
-                NumeroIn = NomeInO;
-                NumeroOut = NomeOu;
+                NumOu = StrToIntDef(ss[0], 0);
+                NumIn = StrToIntDef(ss[1], 0);
+                NumeroIn = NumIn;
+                NumeroOut = NumOu;
                 return true;
             }
             else 
@@ -1455,16 +1455,16 @@ namespace GalveDex
         public bool LeggiInOutSettings(ref List<InOut> lista)
         {
             string s = "";
-            int NomeInO = 0, NomeOu = 0;
+            int NumIn = 0, NumOu = 0;
             string[] ss;
             if (!LeggiInOutNumero()) 
                 return false;
                 
-            NomeInO=NumeroIn;
-            NomeOu=NumeroOut;
+            NumIn=NumeroIn;
+            NumOu=NumeroOut;
             // The name list has one line per output and input plus one; the value codes below
             // index into it.
-            s = InviaRicevi("DD.STAT=5\r", NomeOu + NomeInO + 1);
+            s = InviaRicevi("DD.STAT=5\r", NumOu + NumIn + 1);
             s = s.Trim();
             NomiInOut = s.Split(new char[] { '\r', '\n' },
                         StringSplitOptions.RemoveEmptyEntries);
