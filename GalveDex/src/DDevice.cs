@@ -1534,7 +1534,7 @@ namespace GalveDex
         // restituisce false in caso di errore
         public bool ScriviInOutSettings(InOut io)
         {
-            bool Err = false;
+            bool Res = false;
             string s = "DD.SIO=";
             s = s + io.Nome + " " + string.Format("{0:d2}", io.Valore);
             s = s + " " + string.Format("{0:d2}", io.Indice);
@@ -1543,11 +1543,11 @@ namespace GalveDex
             if (sRisp.Trim() == "OK")
             {
                 io.Modificato = false;
-                Err = true;
+                Res = true;
             }
             else
-                Err = false;
-            return Err;
+                Res = false;
+            return Res;
         }
 
         public bool SettaOut(InOut io, int NewStato)
