@@ -1976,7 +1976,7 @@ namespace GalveDex
 
         // esegue soltanto solo quelli modificati o tutti sempre con ID
         public int ScriviListaStruttura(int nStruttura, int indice,
-            ref List<Parametro> lista, bool ScriviTutti)
+            ref List<Parametro> lista, bool SoloModificati)
         {
             int NoImpostati = 0;
             int Risposta = 0;
@@ -1985,9 +1985,9 @@ namespace GalveDex
             {
                 par.Struttura = nStruttura;
                 par.IndiceStruttura = indice;
-                // Despite the name, ScriviTutti=true writes only modified entries and false writes
+                // SoloModificati=true writes only modified entries and false writes
                 // all of them. The return value counts the writes that succeeded.
-                if ((par.Modificato == true) || (ScriviTutti == false))
+                if ((par.Modificato == true) || (SoloModificati == false))
                 {
                     NoImpostati++;
                     if (ScriviParametroStruttura(par)) Risposta++;
