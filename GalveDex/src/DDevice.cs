@@ -1979,7 +1979,7 @@ namespace GalveDex
             ref List<Parametro> lista, bool SoloModificati)
         {
             int NoImpostati = 0;
-            int Risposta = 0;
+            int NoScritti = 0;
 
             foreach (Parametro par in lista)
             {
@@ -1990,10 +1990,10 @@ namespace GalveDex
                 if ((par.Modificato == true) || (SoloModificati == false))
                 {
                     NoImpostati++;
-                    if (ScriviParametroStruttura(par)) Risposta++;
+                    if (ScriviParametroStruttura(par)) NoScritti++;
                 }
             }
-            return Risposta;
+            return NoScritti;
         }
 
         public List<string> LeggiListaNomiStruttura(int strutt)
