@@ -1034,8 +1034,8 @@ namespace GalveDex
                 // The first line is expected to be at least 10 characters, with the model tag at
                 // characters 6-9. Example: "Sw067-WMB " gives "WMB".
                 SwName = ss[0].Substring(0, 10);
-                string VerNo = SwName.Substring(6).TrimEnd();
-                switch (VerNo)
+                string SiglaTipo = SwName.Substring(6).TrimEnd();
+                switch (SiglaTipo)
                 {
                     case "WIDE":
                     case "WBOX":
