@@ -2533,11 +2533,11 @@ namespace GalveDex
                 ListaInOut.Clear();
             }
 
-            public static Bundle GetFromXMLFile(string fineName)
+            public static Bundle GetFromXMLFile(string fileName)
             {
                 Bundle BB = new Bundle();
 
-                TextReader textReader = new StreamReader(fineName);
+                TextReader textReader = new StreamReader(fileName);
                 XmlSerializer serializer = new XmlSerializer(BB.GetType());
                 BB = (Bundle)serializer.Deserialize(textReader);
                 textReader.Close();
