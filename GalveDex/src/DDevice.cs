@@ -577,7 +577,7 @@ namespace GalveDex
             int Semaforo = 0;
 
             int NumCharLetti = 0;
-            int lzi = 0;
+            int NumZeriLetti = 0;
 
             if (ddStream == null) return "";
             if (Semaforo == 1) return "";
@@ -634,7 +634,7 @@ namespace GalveDex
                         // NUL bytes are counted but dropped from the returned text.
                         if (data[0] == 0)
                         {
-                            lzi++;
+                            NumZeriLetti++;
                         }
                         else
                             sb.Append(Encoding.GetEncoding(1252).GetString(data, 0, 1));
