@@ -1133,10 +1133,10 @@ namespace GalveDex
         {
             string SerN, Risposta, s;
             char ch;
-            int x = 0x000C;    // è sempre lungo 12 caratteri
+            int LunghezzaSeriale = 0x000C;    // è sempre lungo 12 caratteri
             
             SerN = "";
-            for (int i = 0; i < x; i++)
+            for (int i = 0; i < LunghezzaSeriale; i++)
             {
                 // The serial number is 12 bytes in EEPROM starting at 0x0A, read one byte per
                 // command; an unparsable reply or a byte of 0xFF ends with "".
@@ -1158,10 +1158,10 @@ namespace GalveDex
         public void ScriviNumeroSeriale(string SerN)
         {
             string Risposta, s;
-            int x = 0x000C;    // è sempre lungo 12 caratteri
+            int LunghezzaSeriale = 0x000C;    // è sempre lungo 12 caratteri
             NumeroSeriale = SerN;
 
-            for (int i = 0; i < x; i++)
+            for (int i = 0; i < LunghezzaSeriale; i++)
             {
                 // Assumes SerN has at least 12 characters; a shorter string throws IndexOutOfRange
                 // after the earlier bytes have already been written. Only the low byte of each
@@ -1174,7 +1174,7 @@ namespace GalveDex
         public void AnnullaNumeroSeriale()
         {
             string Risposta, s;
-            int x = 0x000C;    // è sempre lungo 12 caratteri
+            int LunghezzaSeriale = 0x000C;    // è sempre lungo 12 caratteri
             NumeroSeriale = "";
 
             // Only the first byte is set to 0xFF, which is enough for LeggiNumeroSeriale to report
