@@ -232,11 +232,11 @@ namespace GalveDex {
                         // Four 2-bit fields are packed in one byte, lowest bits first. For 0xB4
                         // (binary 10 11 01 00), Direction is 0, DirectionMan is 1, DirectionLast1
                         // is 3 and DirectionLast2 is 2.
-                        int tmp_dir = Convert.ToInt32(rr[7], 16);
-                        Direction   = (tmp_dir&(3<<0))>>0;
-                        DirectionMan = (tmp_dir & (3<<2))>>2;
-                        DirectionLast1 = (tmp_dir & (3 << 4)) >> 4;
-                        DirectionLast2 = (tmp_dir & (3 << 6)) >> 6;
+                        int direzioni = Convert.ToInt32(rr[7], 16);
+                        Direction   = (direzioni&(3<<0))>>0;
+                        DirectionMan = (direzioni & (3<<2))>>2;
+                        DirectionLast1 = (direzioni & (3 << 4)) >> 4;
+                        DirectionLast2 = (direzioni & (3 << 6)) >> 6;
                     }
                     catch { };
                 }
