@@ -321,7 +321,6 @@ namespace GalveDex
         /// </summary>
         public string EncodeForUSB()
         {
-            string msg = "";
             string converted = this.Valore.ToString();
             System.Text.StringBuilder builder = new StringBuilder(converted, 20);
             // Number formatting follows the current culture, so a decimal comma is turned into a
@@ -330,8 +329,7 @@ namespace GalveDex
             converted = builder.ToString();
             if (this._UnitaMisura == "Text") converted = this._ValoreStringa;
             if (this._UnitaMisura == "Date") converted = this._ValoreStringa;
-            msg = String.Format("*PAR;{0:d2};{1:d3};{2:d3};{3}", this.Struttura, this.IndiceStruttura, this.Numero, converted);
-            return msg;
+            return String.Format("*PAR;{0:d2};{1:d3};{2:d3};{3}", this.Struttura, this.IndiceStruttura, this.Numero, converted);
         }
 
 
