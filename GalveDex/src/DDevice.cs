@@ -263,16 +263,13 @@ namespace GalveDex
                     ddevRis = wb;
                     break;
                 case DDevices.Five:
-                    Five five = new Five();
-                    ddevRis = five;
+                    ddevRis = new Five();
                     break;
                 case DDevices.Next:
-                    Next next = new Next();
-                    ddevRis = next;
+                    ddevRis = new Next();
                     break;
                 case DDevices.Smart:
-                    Smart smart = new Smart();
-                    ddevRis = smart;
+                    ddevRis = new Smart();
                     break;
                 case DDevices.Icon:
                     Icon icon = new Icon();
@@ -299,28 +296,22 @@ namespace GalveDex
                     ddevRis = wbl;
                     break;
                 case DDevices.Hydra:
-                    Hydra hydra = new Hydra();
-                    ddevRis = hydra;
+                    ddevRis = new Hydra();
                     break;
                 case DDevices.HBlock:
-                    HBlock hblock = new HBlock();
-                    ddevRis = hblock;
+                    ddevRis = new HBlock();
                     break;
                 case DDevices.BigBlock:
-                    BigBlock bblock = new BigBlock();
-                    ddevRis = bblock;
+                    ddevRis = new BigBlock();
                     break;
                 case DDevices.XBlock:
-                    XBlock xblock = new XBlock();
-                    ddevRis = xblock;
+                    ddevRis = new XBlock();
                     break;
                 case DDevices.Qu485:
-                    Qu485 qu485 = new Qu485(16);
-                    ddevRis = qu485;
+                    ddevRis = new Qu485(16);
                     break;
                 case DDevices.Hub485:
-                    Qu485 hub485 = new Qu485(4);
-                    ddevRis = hub485;
+                    ddevRis = new Qu485(4);
                     break;
                 case DDevices.EasyTronic:
                 case DDevices.EasyTronic2018:
