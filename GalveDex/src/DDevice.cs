@@ -2223,42 +2223,34 @@ namespace GalveDex
             // A failed read leaves the zeroed buffer, so the typed readers return 0 instead of
             // reporting an error; values are read little-endian.
             byte[] j = new byte[9];
-            float g;
             LeggiEEProm(ref j, Indirizzo, 4);
             MemoryStream ms = new MemoryStream(j, false);
             BinaryReader br = new BinaryReader(ms);
-            g = br.ReadSingle();
-            return g;
+            return br.ReadSingle();
         }
         public double LeggiEEPromDouble(int Indirizzo)
         {
             byte[] j = new byte[17];
-            double g;
             LeggiEEProm(ref j, Indirizzo, 8);
             MemoryStream ms = new MemoryStream(j, false);
             BinaryReader br = new BinaryReader(ms);
-            g = br.ReadDouble();
-            return g;
+            return br.ReadDouble();
         }
         public Int32 LeggiEEPromInt32(int Indirizzo)
         {
             byte[] j = new byte[9];
-            Int32 g;
             LeggiEEProm(ref j, Indirizzo, 4);
             MemoryStream ms = new MemoryStream(j, false);
             BinaryReader br = new BinaryReader(ms);
-            g = br.ReadInt32();
-            return g;
+            return br.ReadInt32();
         }
         public Int16 LeggiEEPromInt16(int Indirizzo)
         {
             byte[] j = new byte[5];
-            Int16 g;
             LeggiEEProm(ref j, Indirizzo, 2);
             MemoryStream ms = new MemoryStream(j, false);
             BinaryReader br = new BinaryReader(ms);
-            g = br.ReadInt16();
-            return g;
+            return br.ReadInt16();
         }
         public byte LeggiEEPromByte(int Indirizzo)
         {
