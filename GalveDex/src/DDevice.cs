@@ -2222,41 +2222,41 @@ namespace GalveDex
         {
             // A failed read leaves the zeroed buffer, so the typed readers return 0 instead of
             // reporting an error; values are read little-endian.
-            byte[] j = new byte[9];
-            LeggiEEProm(ref j, Indirizzo, 4);
-            MemoryStream ms = new MemoryStream(j, false);
+            byte[] buffer = new byte[9];
+            LeggiEEProm(ref buffer, Indirizzo, 4);
+            MemoryStream ms = new MemoryStream(buffer, false);
             BinaryReader br = new BinaryReader(ms);
             return br.ReadSingle();
         }
         public double LeggiEEPromDouble(int Indirizzo)
         {
-            byte[] j = new byte[17];
-            LeggiEEProm(ref j, Indirizzo, 8);
-            MemoryStream ms = new MemoryStream(j, false);
+            byte[] buffer = new byte[17];
+            LeggiEEProm(ref buffer, Indirizzo, 8);
+            MemoryStream ms = new MemoryStream(buffer, false);
             BinaryReader br = new BinaryReader(ms);
             return br.ReadDouble();
         }
         public Int32 LeggiEEPromInt32(int Indirizzo)
         {
-            byte[] j = new byte[9];
-            LeggiEEProm(ref j, Indirizzo, 4);
-            MemoryStream ms = new MemoryStream(j, false);
+            byte[] buffer = new byte[9];
+            LeggiEEProm(ref buffer, Indirizzo, 4);
+            MemoryStream ms = new MemoryStream(buffer, false);
             BinaryReader br = new BinaryReader(ms);
             return br.ReadInt32();
         }
         public Int16 LeggiEEPromInt16(int Indirizzo)
         {
-            byte[] j = new byte[5];
-            LeggiEEProm(ref j, Indirizzo, 2);
-            MemoryStream ms = new MemoryStream(j, false);
+            byte[] buffer = new byte[5];
+            LeggiEEProm(ref buffer, Indirizzo, 2);
+            MemoryStream ms = new MemoryStream(buffer, false);
             BinaryReader br = new BinaryReader(ms);
             return br.ReadInt16();
         }
         public byte LeggiEEPromByte(int Indirizzo)
         {
-            byte[] j = new byte[1];
-            LeggiEEProm(ref j, Indirizzo, 1);
-            return j[0];
+            byte[] buffer = new byte[1];
+            LeggiEEProm(ref buffer, Indirizzo, 1);
+            return buffer[0];
         }
         public bool ScriviEEProm(ref byte[] buffer, int Indirizzo, int NumDati)
         {
