@@ -1811,13 +1811,11 @@ namespace GalveDex
         public bool LeggiParametro(int NumPar, ref Parametro par)
         {
             string s, r;
-            bool Res = false;
             par.Numero = NumPar;
             s = string.Format("DD.RPAR={0:###}\r\n", par.Numero);
             r = InviaRicevi(s, 1);
             r = r.Trim();
-            Res = DecodeParametro(r, ref par);
-            return Res;
+            return DecodeParametro(r, ref par);
         }
 
         // Legge il parametro segnato a destra della relativa scritta,
@@ -1826,15 +1824,13 @@ namespace GalveDex
         public bool LeggiParametro(ref Parametro par)
         {
             string s, r;
-            bool Res = false;
             if (par.ID != "")
                 s = string.Format("DD.RPAR={0}\r\n", par.ID);
             else
                 s = string.Format("DD.RPAR={0:###}\r\n", par.Numero);
             r = InviaRicevi(s, 1);
             r = r.Trim();
-            Res = DecodeParametro(r, ref par);
-            return Res;
+            return DecodeParametro(r, ref par);
         }
 
         public bool LeggiListaParametri(ref List<Parametro> lista)
@@ -1927,15 +1923,13 @@ namespace GalveDex
         public bool LeggiParametroStruttura(ref Parametro par)
         {
             string s, r;
-            bool Res = false;
 
             s = string.Format("DD.RPIND={0:d2} {1:d2} {2:d3}\r\n",
                 par.Struttura, par.IndiceStruttura, par.Numero);
 
             r = InviaRicevi(s, 1);
             r = r.Trim();
-            Res = DecodeParametro(r, ref par);
-            return Res;
+            return DecodeParametro(r, ref par);
         }
 
 
