@@ -1271,7 +1271,7 @@ namespace GalveDex
         public static string FormattaDataOra(DateTime Dt)
         {
             int g, m, a, h, l, s, ms, d;
-            string ris, ss;
+            string ss;
             Boolean IsErr = false;
 
             a = Dt.Year;
@@ -1285,10 +1285,8 @@ namespace GalveDex
             // Day of week is sent as 1 (Monday) to 7 (Sunday) instead of .NET's Sunday = 0.
             if (d == 0) d = 7;
             a = a % 100;
-            ris = String.Format("{0:d2} {1:d2} {2:d2} {3:d2} {4:d2} {5:d2} {6:d2}",
+            return String.Format("{0:d2} {1:d2} {2:d2} {3:d2} {4:d2} {5:d2} {6:d2}",
                 g, m, a, h, l, s, d);
-
-            return ris;
         }
         public bool ImpostaDataOra(DateTime Dt)
         {
