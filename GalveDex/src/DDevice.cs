@@ -263,16 +263,13 @@ namespace GalveDex
                     ddevRis = wb;
                     break;
                 case DDevices.Five:
-                    Five five = new Five();
-                    ddevRis = five;
+                    ddevRis = new Five();
                     break;
                 case DDevices.Next:
-                    Next next = new Next();
-                    ddevRis = next;
+                    ddevRis = new Next();
                     break;
                 case DDevices.Smart:
-                    Smart smart = new Smart();
-                    ddevRis = smart;
+                    ddevRis = new Smart();
                     break;
                 case DDevices.Icon:
                     Icon icon = new Icon();
@@ -299,28 +296,22 @@ namespace GalveDex
                     ddevRis = wbl;
                     break;
                 case DDevices.Hydra:
-                    Hydra hydra = new Hydra();
-                    ddevRis = hydra;
+                    ddevRis = new Hydra();
                     break;
                 case DDevices.HBlock:
-                    HBlock hblock = new HBlock();
-                    ddevRis = hblock;
+                    ddevRis = new HBlock();
                     break;
                 case DDevices.BigBlock:
-                    BigBlock bblock = new BigBlock();
-                    ddevRis = bblock;
+                    ddevRis = new BigBlock();
                     break;
                 case DDevices.XBlock:
-                    XBlock xblock = new XBlock();
-                    ddevRis = xblock;
+                    ddevRis = new XBlock();
                     break;
                 case DDevices.Qu485:
-                    Qu485 qu485 = new Qu485(16);
-                    ddevRis = qu485;
+                    ddevRis = new Qu485(16);
                     break;
                 case DDevices.Hub485:
-                    Qu485 hub485 = new Qu485(4);
-                    ddevRis = hub485;
+                    ddevRis = new Qu485(4);
                     break;
                 case DDevices.EasyTronic:
                 case DDevices.EasyTronic2018:
@@ -577,7 +568,7 @@ namespace GalveDex
             int Semaforo = 0;
 
             int NumCharLetti = 0;
-            int lzi = 0;
+            int NumZeriLetti = 0;
 
             if (ddStream == null) return "";
             if (Semaforo == 1) return "";
@@ -634,7 +625,7 @@ namespace GalveDex
                         // NUL bytes are counted but dropped from the returned text.
                         if (data[0] == 0)
                         {
-                            lzi++;
+                            NumZeriLetti++;
                         }
                         else
                             sb.Append(Encoding.GetEncoding(1252).GetString(data, 0, 1));
@@ -786,9 +777,7 @@ namespace GalveDex
 
         public int ReadByte()
         {
-            int c=stream.ReadByte();
-
-            return c;
+            return stream.ReadByte();
         }
 
         /// <summary>
@@ -1036,8 +1025,8 @@ namespace GalveDex
                 // The first line is expected to be at least 10 characters, with the model tag at
                 // characters 6-9. Example: "Sw067-WMB " gives "WMB".
                 SwName = ss[0].Substring(0, 10);
-                string VerNo = SwName.Substring(6).TrimEnd();
-                switch (VerNo)
+                string SiglaTipo = SwName.Substring(6).TrimEnd();
+                switch (SiglaTipo)
                 {
                     case "WIDE":
                     case "WBOX":
@@ -1135,10 +1124,10 @@ namespace GalveDex
         {
             string SerN, Risposta, s;
             char ch;
-            int x = 0x000C;    // è sempre lungo 12 caratteri
+            int LunghezzaSeriale = 0x000C;    // è sempre lungo 12 caratteri
             
             SerN = "";
-            for (int i = 0; i < x; i++)
+            for (int i = 0; i < LunghezzaSeriale; i++)
             {
                 // The serial number is 12 bytes in EEPROM starting at 0x0A, read one byte per
                 // command; an unparsable reply or a byte of 0xFF ends with "".
@@ -1160,10 +1149,10 @@ namespace GalveDex
         public void ScriviNumeroSeriale(string SerN)
         {
             string Risposta, s;
-            int x = 0x000C;    // è sempre lungo 12 caratteri
+            int LunghezzaSeriale = 0x000C;    // è sempre lungo 12 caratteri
             NumeroSeriale = SerN;
 
-            for (int i = 0; i < x; i++)
+            for (int i = 0; i < LunghezzaSeriale; i++)
             {
                 // Assumes SerN has at least 12 characters; a shorter string throws IndexOutOfRange
                 // after the earlier bytes have already been written. Only the low byte of each
@@ -1176,7 +1165,7 @@ namespace GalveDex
         public void AnnullaNumeroSeriale()
         {
             string Risposta, s;
-            int x = 0x000C;    // è sempre lungo 12 caratteri
+            int LunghezzaSeriale = 0x000C;    // è sempre lungo 12 caratteri
             NumeroSeriale = "";
 
             // Only the first byte is set to 0xFF, which is enough for LeggiNumeroSeriale to report
@@ -1227,7 +1216,7 @@ namespace GalveDex
         {
             Int16 g, m, a, hh, mm, ss;
             DateTime Dt, DtOut;
-            Boolean IsErr = false;
+            Boolean IsOk = false;
             Dt = new DateTime(1900, 1, 1, 0, 0, 0);
             DtOut = Dt;
             try
@@ -1245,14 +1234,14 @@ namespace GalveDex
                     mm = Convert.ToInt16(sIn.Substring(12, 2));
                     ss = Convert.ToInt16(sIn.Substring(15, 2));
                     DtOut = new DateTime(a, m, g, hh, mm, ss);
-                    IsErr = true;
+                    IsOk = true;
                 }
             }
             catch
             {
-                IsErr = false;
+                IsOk = false;
             }
-            if (IsErr)
+            if (IsOk)
             {
                 Dt = DtOut;
             }
@@ -1282,7 +1271,7 @@ namespace GalveDex
         public static string FormattaDataOra(DateTime Dt)
         {
             int g, m, a, h, l, s, ms, d;
-            string ris, ss;
+            string ss;
             Boolean IsErr = false;
 
             a = Dt.Year;
@@ -1296,10 +1285,8 @@ namespace GalveDex
             // Day of week is sent as 1 (Monday) to 7 (Sunday) instead of .NET's Sunday = 0.
             if (d == 0) d = 7;
             a = a % 100;
-            ris = String.Format("{0:d2} {1:d2} {2:d2} {3:d2} {4:d2} {5:d2} {6:d2}",
+            return String.Format("{0:d2} {1:d2} {2:d2} {3:d2} {4:d2} {5:d2} {6:d2}",
                 g, m, a, h, l, s, d);
-
-            return ris;
         }
         public bool ImpostaDataOra(DateTime Dt)
         {
@@ -1436,7 +1423,7 @@ namespace GalveDex
         public bool LeggiInOutNumero()
         {
             string s = "";
-            int NomeInO = 0, NomeOu = 0;
+            int NumIn = 0, NumOu = 0;
             // NumeroOut, NumeroIn
             s = InviaRicevi("DD.STAT=6\r", 1);
             s = s.Trim();
@@ -1444,10 +1431,10 @@ namespace GalveDex
             {
                 string[] ss;
                 ss = s.Split(new char[] { ';' });
-                NomeOu = StrToIntDef(ss[0], 0);
-                NomeInO = StrToIntDef(ss[1], 0);
-                NumeroIn = NomeInO;
-                NumeroOut = NomeOu;
+                NumOu = StrToIntDef(ss[0], 0);
+                NumIn = StrToIntDef(ss[1], 0);
+                NumeroIn = NumIn;
+                NumeroOut = NumOu;
                 return true;
             }
             else 
@@ -1457,16 +1444,16 @@ namespace GalveDex
         public bool LeggiInOutSettings(ref List<InOut> lista)
         {
             string s = "";
-            int NomeInO = 0, NomeOu = 0;
+            int NumIn = 0, NumOu = 0;
             string[] ss;
             if (!LeggiInOutNumero()) 
                 return false;
                 
-            NomeInO=NumeroIn;
-            NomeOu=NumeroOut;
+            NumIn=NumeroIn;
+            NumOu=NumeroOut;
             // The name list has one line per output and input plus one; the value codes below
             // index into it.
-            s = InviaRicevi("DD.STAT=5\r", NomeOu + NomeInO + 1);
+            s = InviaRicevi("DD.STAT=5\r", NumOu + NumIn + 1);
             s = s.Trim();
             NomiInOut = s.Split(new char[] { '\r', '\n' },
                         StringSplitOptions.RemoveEmptyEntries);
@@ -1536,7 +1523,7 @@ namespace GalveDex
         // restituisce false in caso di errore
         public bool ScriviInOutSettings(InOut io)
         {
-            bool Err = false;
+            bool Res = false;
             string s = "DD.SIO=";
             s = s + io.Nome + " " + string.Format("{0:d2}", io.Valore);
             s = s + " " + string.Format("{0:d2}", io.Indice);
@@ -1545,11 +1532,11 @@ namespace GalveDex
             if (sRisp.Trim() == "OK")
             {
                 io.Modificato = false;
-                Err = true;
+                Res = true;
             }
             else
-                Err = false;
-            return Err;
+                Res = false;
+            return Res;
         }
 
         public bool SettaOut(InOut io, int NewStato)
@@ -1822,13 +1809,11 @@ namespace GalveDex
         public bool LeggiParametro(int NumPar, ref Parametro par)
         {
             string s, r;
-            bool Res = false;
             par.Numero = NumPar;
             s = string.Format("DD.RPAR={0:###}\r\n", par.Numero);
             r = InviaRicevi(s, 1);
             r = r.Trim();
-            Res = DecodeParametro(r, ref par);
-            return Res;
+            return DecodeParametro(r, ref par);
         }
 
         // Legge il parametro segnato a destra della relativa scritta,
@@ -1837,15 +1822,13 @@ namespace GalveDex
         public bool LeggiParametro(ref Parametro par)
         {
             string s, r;
-            bool Res = false;
             if (par.ID != "")
                 s = string.Format("DD.RPAR={0}\r\n", par.ID);
             else
                 s = string.Format("DD.RPAR={0:###}\r\n", par.Numero);
             r = InviaRicevi(s, 1);
             r = r.Trim();
-            Res = DecodeParametro(r, ref par);
-            return Res;
+            return DecodeParametro(r, ref par);
         }
 
         public bool LeggiListaParametri(ref List<Parametro> lista)
@@ -1938,15 +1921,13 @@ namespace GalveDex
         public bool LeggiParametroStruttura(ref Parametro par)
         {
             string s, r;
-            bool Res = false;
 
             s = string.Format("DD.RPIND={0:d2} {1:d2} {2:d3}\r\n",
                 par.Struttura, par.IndiceStruttura, par.Numero);
 
             r = InviaRicevi(s, 1);
             r = r.Trim();
-            Res = DecodeParametro(r, ref par);
-            return Res;
+            return DecodeParametro(r, ref par);
         }
 
 
@@ -1978,24 +1959,24 @@ namespace GalveDex
 
         // esegue soltanto solo quelli modificati o tutti sempre con ID
         public int ScriviListaStruttura(int nStruttura, int indice,
-            ref List<Parametro> lista, bool ScriviTutti)
+            ref List<Parametro> lista, bool SoloModificati)
         {
             int NoImpostati = 0;
-            int Risposta = 0;
+            int NoScritti = 0;
 
             foreach (Parametro par in lista)
             {
                 par.Struttura = nStruttura;
                 par.IndiceStruttura = indice;
-                // Despite the name, ScriviTutti=true writes only modified entries and false writes
+                // SoloModificati=true writes only modified entries and false writes
                 // all of them. The return value counts the writes that succeeded.
-                if ((par.Modificato == true) || (ScriviTutti == false))
+                if ((par.Modificato == true) || (SoloModificati == false))
                 {
                     NoImpostati++;
-                    if (ScriviParametroStruttura(par)) Risposta++;
+                    if (ScriviParametroStruttura(par)) NoScritti++;
                 }
             }
-            return Risposta;
+            return NoScritti;
         }
 
         public List<string> LeggiListaNomiStruttura(int strutt)
@@ -2233,50 +2214,41 @@ namespace GalveDex
         {
             // A failed read leaves the zeroed buffer, so the typed readers return 0 instead of
             // reporting an error; values are read little-endian.
-            byte[] j = new byte[9];
-            float g;
-            LeggiEEProm(ref j, Indirizzo, 4);
-            MemoryStream ms = new MemoryStream(j, false);
+            byte[] buffer = new byte[9];
+            LeggiEEProm(ref buffer, Indirizzo, 4);
+            MemoryStream ms = new MemoryStream(buffer, false);
             BinaryReader br = new BinaryReader(ms);
-            g = br.ReadSingle();
-            return g;
+            return br.ReadSingle();
         }
         public double LeggiEEPromDouble(int Indirizzo)
         {
-            byte[] j = new byte[17];
-            double g;
-            LeggiEEProm(ref j, Indirizzo, 8);
-            MemoryStream ms = new MemoryStream(j, false);
+            byte[] buffer = new byte[17];
+            LeggiEEProm(ref buffer, Indirizzo, 8);
+            MemoryStream ms = new MemoryStream(buffer, false);
             BinaryReader br = new BinaryReader(ms);
-            g = br.ReadDouble();
-            return g;
+            return br.ReadDouble();
         }
         public Int32 LeggiEEPromInt32(int Indirizzo)
         {
-            byte[] j = new byte[9];
-            Int32 g;
-            LeggiEEProm(ref j, Indirizzo, 4);
-            MemoryStream ms = new MemoryStream(j, false);
+            byte[] buffer = new byte[9];
+            LeggiEEProm(ref buffer, Indirizzo, 4);
+            MemoryStream ms = new MemoryStream(buffer, false);
             BinaryReader br = new BinaryReader(ms);
-            g = br.ReadInt32();
-            return g;
+            return br.ReadInt32();
         }
         public Int16 LeggiEEPromInt16(int Indirizzo)
         {
-            byte[] j = new byte[5];
-            Int16 g;
-            LeggiEEProm(ref j, Indirizzo, 2);
-            MemoryStream ms = new MemoryStream(j, false);
+            byte[] buffer = new byte[5];
+            LeggiEEProm(ref buffer, Indirizzo, 2);
+            MemoryStream ms = new MemoryStream(buffer, false);
             BinaryReader br = new BinaryReader(ms);
-            g = br.ReadInt16();
-            return g;
+            return br.ReadInt16();
         }
         public byte LeggiEEPromByte(int Indirizzo)
         {
-            byte[] j = new byte[1];
-            LeggiEEProm(ref j, Indirizzo, 1);
-            byte B = j[0];
-            return B;
+            byte[] buffer = new byte[1];
+            LeggiEEProm(ref buffer, Indirizzo, 1);
+            return buffer[0];
         }
         public bool ScriviEEProm(ref byte[] buffer, int Indirizzo, int NumDati)
         {
@@ -2536,11 +2508,11 @@ namespace GalveDex
                 ListaInOut.Clear();
             }
 
-            public static Bundle GetFromXMLFile(string fineName)
+            public static Bundle GetFromXMLFile(string fileName)
             {
                 Bundle BB = new Bundle();
 
-                TextReader textReader = new StreamReader(fineName);
+                TextReader textReader = new StreamReader(fileName);
                 XmlSerializer serializer = new XmlSerializer(BB.GetType());
                 BB = (Bundle)serializer.Deserialize(textReader);
                 textReader.Close();
@@ -2874,8 +2846,7 @@ namespace GalveDex
                                 {
                                     // ProgressKb is UInt16, so progress stays correct up to the 2
                                     // MiB file limit.
-                                    UInt16 k = (UInt16)(lTotLetti >> 10);
-                                    ProgressKb = k;
+                                    ProgressKb = (UInt16)(lTotLetti >> 10);
                                 }
                                 System.Threading.Thread.Sleep(1);
                                 // se File finito esco 
@@ -3028,8 +2999,7 @@ namespace GalveDex
                                 Riga++;
                                 if ((lTotLetti & 1023) == 0)
                                 {
-                                    UInt16 k = (UInt16)(lTotLetti >> 10);
-                                    ProgressKb = k;
+                                    ProgressKb = (UInt16)(lTotLetti >> 10);
                                 }
                                 SendByte(XACK);
                                 System.Threading.Thread.Sleep(1);

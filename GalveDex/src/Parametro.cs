@@ -52,8 +52,8 @@ namespace GalveDex
             this._Valore = 0.0;
             // The default limits span the Int32 range, so any whole value a device can hold passes
             // the check in Valore.
-            this._Minimo = -2.147483648E+09;
-            this._Massimo = 2.147483647E+09;
+            this._Minimo = int.MinValue;
+            this._Massimo = int.MaxValue;
             this._Default = 0.0;
             this._Step = 0.0;
             this._Numero = 0;
@@ -321,7 +321,6 @@ namespace GalveDex
         /// </summary>
         public string EncodeForUSB()
         {
-            string msg = "";
             string converted = this.Valore.ToString();
             System.Text.StringBuilder builder = new StringBuilder(converted, 20);
             // Number formatting follows the current culture, so a decimal comma is turned into a
@@ -330,8 +329,7 @@ namespace GalveDex
             converted = builder.ToString();
             if (this._UnitaMisura == "Text") converted = this._ValoreStringa;
             if (this._UnitaMisura == "Date") converted = this._ValoreStringa;
-            msg = String.Format("*PAR;{0:d2};{1:d3};{2:d3};{3}", this.Struttura, this.IndiceStruttura, this.Numero, converted);
-            return msg;
+            return String.Format("*PAR;{0:d2};{1:d3};{2:d3};{3}", this.Struttura, this.IndiceStruttura, this.Numero, converted);
         }
 
 
