@@ -552,7 +552,7 @@ namespace CalvoVia
                             {
                                 // T3 covers the wait for a CTS after a window ends. It is armed by
                                 // ISOBUS_TP_SendMsg and at each window end.
-                                if (1250 <= Tmr_CalcDiff1ms(ISOBUS_TpT3Cntr))
+                                if (ISOBUS_TP_T3TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_TpT3Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_TpSetTxState(ISOBUS_TP_ABORT); 
@@ -654,7 +654,7 @@ namespace CalvoVia
                             {
                                 // Without an EoMA within the T3 limit, the sender aborts with a
                                 // timeout reason.
-                                if (1250 <= Tmr_CalcDiff1ms(ISOBUS_TpT3Cntr))
+                                if (ISOBUS_TP_T3TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_TpT3Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_TpSetTxState(ISOBUS_TP_ABORT);
@@ -1423,7 +1423,7 @@ namespace CalvoVia
                         //check for T1 timeout, if T1 has timed out, abort
                         if (1 == ISOBUS_TpT2StartSt)
                         {
-                            if (1250 <= Tmr_CalcDiff1ms(ISOBUS_TpT2Cntr))
+                            if (ISOBUS_TP_T2TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_TpT2Cntr))
                             {
                                 // initiate the abort protocal
                                 ISOBUS_TpSetRxState(ISOBUS_TP_RXABORT);
@@ -1805,7 +1805,7 @@ namespace CalvoVia
                             //keep a watch on T3 timer. If it expired, change the state to abort.
                             if (1 == ISOBUS_ETpT3StartSt)
                             {
-                                if (1250 <= Tmr_CalcDiff1ms(ISOBUS_ETpT3Cntr))
+                                if (ISOBUS_TP_T3TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_ETpT3Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_ETpSetTxState(ISOBUS_TP_ABORT);
@@ -1816,9 +1816,7 @@ namespace CalvoVia
 
                             if (1 == ISOBUS_ETpT4StartSt)
                             {
-                                // The T4 limit here is the literal 1050, the same value as
-                                // ISOBUS_TP_T4TIMEOUT.
-                                if (1050 <= Tmr_CalcDiff1ms(ISOBUS_ETpT4Cntr))
+                                if (ISOBUS_TP_T4TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_ETpT4Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_ETpSetTxState(ISOBUS_TP_ABORT);
@@ -1934,7 +1932,7 @@ namespace CalvoVia
                             //keep a watch on T3 timer. If it expired, change the state to abort.
                             if (1 == ISOBUS_ETpT3StartSt)
                             {
-                                if (1250 <= Tmr_CalcDiff1ms(ISOBUS_ETpT3Cntr))
+                                if (ISOBUS_TP_T3TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_ETpT3Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_ETpSetTxState(ISOBUS_TP_ABORT);
@@ -2175,7 +2173,7 @@ namespace CalvoVia
                         //check for T2 timeout, if T2 has timed out, abort
                         if (1 == ISOBUS_ETpT2StartSt)
                         {
-                            if (1250 <= Tmr_CalcDiff1ms(ISOBUS_ETpT2Cntr))
+                            if (ISOBUS_TP_T2TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_ETpT2Cntr))
                             {
                                 // initiate the abort protocal
                                 ISOBUS_ETpSetRxState(ISOBUS_TP_RXABORT);
