@@ -843,7 +843,7 @@ namespace CalvoVia
             TP_MSG_ID = TP_MSG_ID | ISOBUS_TPCM_PGN | (uint)ISOBUS_TpTxMsg.dest_id << 8 | ISOBUS_SOURCE_ADDR;
             ISOBUS_DL_TxMsg.Msg_ID = TP_MSG_ID;
             ISOBUS_DL_TxMsg.LEN = 8;
-            if (0xFF == ISOBUS_TpTxMsg.dest_id)
+            if (ISOBUS_TP_GLOBAL_DEST == ISOBUS_TpTxMsg.dest_id)
             {
                 ISOBUS_DL_TxMsg.DATA[0] = ISOBUS_TP_BAM_CONTROLBYTE;
             }
