@@ -1375,12 +1375,12 @@ namespace CalvoVia
 
                         // ensure CTS packets + overflow < 255.
 
-                        if ((ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt + ISOBUS_TpRxMsg.Conn.pckts_remain) > (byte)ISOBUS_TP_MAXRXPCKTS)
+                        if ((ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt + ISOBUS_TpRxMsg.Conn.pckts_remain) > ISOBUS_TP_MAXRXPCKTS)
                         {
                             //figure out how many packets we can allow to send w/o overflow >256
 
 
-                            ISOBUS_TpRxMsg.Conn.pckts_remain = (byte)((byte)ISOBUS_TP_MAXRXPCKTS - ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt);
+                            ISOBUS_TpRxMsg.Conn.pckts_remain = (byte)(ISOBUS_TP_MAXRXPCKTS - ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt);
                         }
 
                         //determine if this will require more than one CTS message
@@ -1429,7 +1429,7 @@ namespace CalvoVia
                                 ISOBUS_TpSetRxState(ISOBUS_TP_RXABORT);
                                 ISOBUS_TpRxAbortRsn = ISOBUS_TP_TIMEOUT;
                                 ISOBUS_TpT2StartSt = 0; //dont send more message because abort
-                                abort_flag = (byte)TRUE;
+                                abort_flag = TRUE;
                             }
                         }
 
@@ -1441,7 +1441,7 @@ namespace CalvoVia
                                 ISOBUS_TpSetRxState(ISOBUS_TP_RXABORT);
                                 ISOBUS_TpRxAbortRsn = ISOBUS_TP_TIMEOUT;
                                 ISOBUS_TpT1StartSt = 0; //dont send more message because abort
-                                abort_flag = (byte)TRUE;
+                                abort_flag = TRUE;
                             }
                         }
                         // A timeout on this tick takes precedence over a packet that arrived at
@@ -1468,7 +1468,7 @@ namespace CalvoVia
                             else if ((0 == ISOBUS_TpRxMsg.Conn.pckts_remain) || (0 == ISOBUS_TpRxMsg.Conn.cts_count))
                             {
                                 //ensure we send out what is in our buffer and update the user with any data
-                                if (ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt >= (byte)(ISOBUS_TP_MAXRXPCKTS))
+                                if (ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt >= ISOBUS_TP_MAXRXPCKTS)
                                 {
                                     TpRxMsg_num_bytes_local = (ushort)((ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt) * 7);
                                     ISOBUS_TP_ReceiveMsg.Invoke(ISOBUS_TpRxMsg.data_buffer, ISOBUS_TpRxMsg.num_bytes, TpRxMsg_num_bytes_local);
@@ -2044,7 +2044,7 @@ namespace CalvoVia
             }
 
             //first byted indicates the packet number. first packet must be 1,
-            ISOBUS_DL_TxMsg.DATA[0] = (byte)ISOBUS_ETpTxMsg.nxt_pckt_num;
+            ISOBUS_DL_TxMsg.DATA[0] = ISOBUS_ETpTxMsg.nxt_pckt_num;
 
             for (i = 1; i <= byte_count; i++)
             {
@@ -2073,7 +2073,7 @@ namespace CalvoVia
             ISOBUS_DL_TxMsg.LEN = 8;
 
             ISOBUS_DL_TxMsg.DATA[0] = ISOBUS_ETPDPO;
-            ISOBUS_DL_TxMsg.DATA[1] = (byte)(ISOBUS_ETpTxMsg.NoOfPackOff);//Number of packets to which the offset applies.
+            ISOBUS_DL_TxMsg.DATA[1] = ISOBUS_ETpTxMsg.NoOfPackOff;//Number of packets to which the offset applies.
             ISOBUS_DL_TxMsg.DATA[2] = (byte)(ISOBUS_ETpTxMsg.packet_offset & 0xFF);
             ISOBUS_DL_TxMsg.DATA[3] = (byte)((ISOBUS_ETpTxMsg.packet_offset & 0xFF00) >> 8);
             ISOBUS_DL_TxMsg.DATA[4] = (byte)((ISOBUS_ETpTxMsg.packet_offset & 0xFF0000) >> 16);
@@ -2181,7 +2181,7 @@ namespace CalvoVia
                                 // ISOBUS_ETpRxAbortRsn.
                                 ISOBUS_TpRxAbortRsn = ISOBUS_TP_TIMEOUT;
                                 ISOBUS_ETpT2StartSt = 0; //dont send more message because abort
-                                abort_flag = (byte)TRUE;
+                                abort_flag = TRUE;
                             }
                         }
 
@@ -2196,7 +2196,7 @@ namespace CalvoVia
                             ISOBUS_ETpSetRxState(ISOBUS_TP_RXABORT);
                             ISOBUS_TpRxAbortRsn = ISOBUS_TP_SYSTEMRES;
                             ISOBUS_ETpT2StartSt = 0; //dont send more message because abort
-                            abort_flag = (byte)TRUE;
+                            abort_flag = TRUE;
                         }
 
                         break;
@@ -2212,7 +2212,7 @@ namespace CalvoVia
                                 ISOBUS_ETpSetRxState(ISOBUS_TP_RXABORT);
                                 ISOBUS_TpRxAbortRsn = ISOBUS_TP_TIMEOUT;
                                 ISOBUS_ETpT1StartSt = 0; //dont send more message because abort
-                                abort_flag = (byte)TRUE;
+                                abort_flag = TRUE;
                             }
                         }
                         // As in TP receive, a timeout on the same tick overrides a received
@@ -2762,7 +2762,7 @@ namespace CalvoVia
 
         private byte ISOBUS_ETp_GetTransferFinished()
         {
-            byte bRetVal = (byte)FALSE;
+            byte bRetVal = FALSE;
             if (0 < ISOBUS_ETp_TransferFinished)
                 bRetVal = 1;
 
