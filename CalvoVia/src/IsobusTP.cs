@@ -2048,8 +2048,7 @@ namespace CalvoVia
 
             for (i = 1; i <= byte_count; i++)
             {
-                byte loc_byte = ISOBUS_ETpTxMsg.data_buffer[ISOBUS_ETpTxMsg.data_idx];
-                ISOBUS_DL_TxMsg.DATA[i] = (byte)loc_byte;
+                ISOBUS_DL_TxMsg.DATA[i] = ISOBUS_ETpTxMsg.data_buffer[ISOBUS_ETpTxMsg.data_idx];
                 ISOBUS_ETpTxMsg.data_idx++;
             }
 
