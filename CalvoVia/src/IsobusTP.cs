@@ -1653,9 +1653,7 @@ namespace CalvoVia
                     * Return_Var TRUE or FALSE along with index of the queue
                     *
                     * */
-            byte index = FALSE;
-            index = TRUE;
-            return index;
+            return TRUE;
         }
 
         private byte ISOBUS_TpGetTxState()
@@ -2716,9 +2714,7 @@ namespace CalvoVia
                     * Return_Var TRUE or FALSE along with index of the queue
                     *
                     * */
-            byte index = FALSE;
-            index = TRUE;
-            return index;
+            return TRUE;
         }
 
         private byte ISOBUS_ETpGetTxState()
