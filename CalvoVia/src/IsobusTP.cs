@@ -2059,8 +2059,6 @@ namespace CalvoVia
         /// </summary>
         private void ISOBUS_ETpUpdateTxDPO()
         {
-            byte i;
-            byte byte_count;
             uint TP_MSG_ID;
 
             TP_MSG_ID = 7 << 26; // set priority
