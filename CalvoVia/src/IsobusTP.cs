@@ -1225,7 +1225,7 @@ namespace CalvoVia
         private void ISOBUS_TpUpdateRxRTSBAM(ISOBUS_DLink_Msg rec_msg)
         {
             uint rec_pgn = 0;
-            byte msg_type;
+            byte rx_state;
             byte pgn_found;
 
             // parse message
@@ -1235,20 +1235,20 @@ namespace CalvoVia
 
             if (TRUE == ISOBUS_TpFindRxPgn.Invoke(rec_pgn))
             {
-                msg_type = ISOBUS_TpGetRxState();
+                rx_state = ISOBUS_TpGetRxState();
                 // A repeated RTS for the PGN in progress restarts the session. An RTS for another
                 // PGN while busy is ignored, with no reply.
-                if ((ISOBUS_TP_RXIDLE != msg_type) && (ISOBUS_TpRxMsg.pgn == rec_pgn))
+                if ((ISOBUS_TP_RXIDLE != rx_state) && (ISOBUS_TpRxMsg.pgn == rec_pgn))
                 {
                     //If our PGN is what is specified
                     ISOBUS_TpRxInit();
                     pgn_found = TRUE;
                 }
-                else if ((ISOBUS_TP_RXIDLE != msg_type) && (ISOBUS_TpRxMsg.pgn != rec_pgn))
+                else if ((ISOBUS_TP_RXIDLE != rx_state) && (ISOBUS_TpRxMsg.pgn != rec_pgn))
                 {
                     pgn_found = FALSE;
                 }
-                else if (ISOBUS_TP_RXIDLE == msg_type)
+                else if (ISOBUS_TP_RXIDLE == rx_state)
                 {
                     pgn_found = TRUE;
                 }
@@ -2346,7 +2346,7 @@ namespace CalvoVia
         private void ISOBUS_ETpUpdateRxRTS(ISOBUS_DLink_Msg rec_msg)
         {
             uint rec_pgn = 0;
-            byte msg_type;
+            byte rx_state;
             byte pgn_found;
 
             // parse message
@@ -2356,18 +2356,18 @@ namespace CalvoVia
 
             if (TRUE == ISOBUS_TpFindRxPgn.Invoke(rec_pgn))
             {
-                msg_type = ISOBUS_ETpGetRxState();
-                if ((ISOBUS_TP_RXIDLE != msg_type) && (ISOBUS_ETpRxMsg.pgn == rec_pgn))
+                rx_state = ISOBUS_ETpGetRxState();
+                if ((ISOBUS_TP_RXIDLE != rx_state) && (ISOBUS_ETpRxMsg.pgn == rec_pgn))
                 {
                     //If our PGN is what is specified
                     ISOBUS_ETpRxInit();
                     pgn_found = TRUE;
                 }
-                else if ((ISOBUS_TP_RXIDLE != msg_type) && (ISOBUS_ETpRxMsg.pgn != rec_pgn))
+                else if ((ISOBUS_TP_RXIDLE != rx_state) && (ISOBUS_ETpRxMsg.pgn != rec_pgn))
                 {
                     pgn_found = FALSE;
                 }
-                else if (ISOBUS_TP_RXIDLE == msg_type)
+                else if (ISOBUS_TP_RXIDLE == rx_state)
                 {
                     pgn_found = TRUE;
                 }
