@@ -1163,16 +1163,16 @@ namespace CalvoVia
         public void ISOBUS_TP_RxCallback(ISOBUS_DLink_Msg rec_msg)
         {
             uint rec_pgn = 0;
-            byte pri_addr;
+            byte dest_addr;
             byte msg_type;
             //if it is PGN of the connection manager
-            pri_addr = (byte)(rec_msg.Msg_ID >> 8 & 0xFF);
+            dest_addr = (byte)(rec_msg.Msg_ID >> 8 & 0xFF);
             // Only the PF byte is kept, so priority and data page bits do not affect matching.
             rec_pgn = rec_msg.Msg_ID & 0x00FF0000;
 
 
             //When Message is addressed to either my name or a global message
-            if (ISOBUS_SOURCE_ADDR == pri_addr || ISOBUS_TP_GLOBAL_DEST == pri_addr)
+            if (ISOBUS_SOURCE_ADDR == dest_addr || ISOBUS_TP_GLOBAL_DEST == dest_addr)
             {
 
                 //If the PGN is TPCM
@@ -2281,14 +2281,14 @@ namespace CalvoVia
         public void ISOBUS_ETP_RxCallback(ISOBUS_DLink_Msg rec_msg)
         {
             uint rec_pgn = 0;
-            byte pri_addr;
+            byte dest_addr;
             byte msg_type;
             //if it is PGN of the connection manager
-            pri_addr = (byte)(rec_msg.Msg_ID >> 8 & 0xFF);
+            dest_addr = (byte)(rec_msg.Msg_ID >> 8 & 0xFF);
             rec_pgn = rec_msg.Msg_ID & 0x00FF0000;
 
             //When Message is addressed to either my name or a global message
-            if (ISOBUS_SOURCE_ADDR == pri_addr || ISOBUS_TP_GLOBAL_DEST == pri_addr)
+            if (ISOBUS_SOURCE_ADDR == dest_addr || ISOBUS_TP_GLOBAL_DEST == dest_addr)
             {
 
                 //If the PGN is TPCM
