@@ -532,7 +532,7 @@ namespace CalvoVia
                     {
                         // The broadcast pacing counter is held at 0 while idle, so each BAM starts
                         // with a full gap.
-                        BAM_count50ms = 0;
+                        BAM_pacingCount = 0;
 
                     }
                     break;
@@ -542,7 +542,7 @@ namespace CalvoVia
                         // to data as if a CTS had arrived.
                         if (ISOBUS_TpTxMsg.dest_id == ISOBUS_TP_GLOBAL_DEST)
                         {
-                            if (BAM_count50ms++ > 100)
+                            if (BAM_pacingCount++ > 100)
                                 ISOBUS_TpSetTxState(ISOBUS_TP_CTSRECVD);
                         }
                         else
@@ -590,9 +590,9 @@ namespace CalvoVia
                         if (ISOBUS_TpTxMsg.dest_id == ISOBUS_TP_GLOBAL_DEST)
                         {
                             // Broadcast data frames are spaced by 100 ticks each.
-                            if (BAM_count50ms++ < 100)
+                            if (BAM_pacingCount++ < 100)
                                 return;
-                            BAM_count50ms = 0;
+                            BAM_pacingCount = 0;
                         }
                         // Builds the frame from the current Conn.data_idx and nxt_pckt_num, so
                         // these must be updated only after the send.
@@ -2787,7 +2787,7 @@ namespace CalvoVia
         /// <summary>
         /// Pacing counter for broadcast TP frames. It is shared by the CTSWAIT and TXDATA states.
         /// </summary>
-        private ushort BAM_count50ms = 0;
+        private ushort BAM_pacingCount = 0;
         //override functions for clock
         private uint M_TMR_GET1MS = 0;
         private uint Tmr_Get1ms()
