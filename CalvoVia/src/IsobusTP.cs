@@ -2497,7 +2497,7 @@ namespace CalvoVia
             if ((rec_pgn == ISOBUS_ETpTxMsg.pgn) && (Src_ID == ISOBUS_ETpTxMsg.dest_id))
             {
                 // The byte count reported by the receiver is read but not checked.
-                totalMsgbySender = (uint)((uint)(rec_msg.DATA[4] << 24)| (uint)(rec_msg.DATA[3] << 16) | (uint)(rec_msg.DATA[2] << 8) | rec_msg.DATA[1]);
+                totalMsgbySender = (uint)(rec_msg.DATA[4] << 24) | (uint)(rec_msg.DATA[3] << 16) | (uint)(rec_msg.DATA[2] << 8) | rec_msg.DATA[1];
 
                 ISOBUS_ETpT3StartSt = 0;
                 ISOBUS_ETpT3Cntr = M_TMR_GET1MS;
