@@ -294,7 +294,7 @@ namespace CalvoVia {
                             case 0x20: {
                                     UInt32 err = (UInt32)(CANMsg.DATA[2] & 0xFF);
                                     if (err == 0) {
-                                        UInt32 handle = (UInt32)((UInt32)CANMsg.DATA[3] & 0xFF);
+                                        UInt32 handle = (UInt32)CANMsg.DATA[3] & 0xFF;
                                         sCmd = "Open File Resp: OK Handle=" + String.Format("{0}", handle);
                                     } else {
                                         sCmd = "Open File Resp: ERROR " + System.Convert.ToString(err);
@@ -316,7 +316,7 @@ namespace CalvoVia {
                             case 0x24: {
                                     UInt32 err = (UInt32)(CANMsg.DATA[2] & 0xFF);
                                     if (err == 0) {
-                                        UInt32 handle = (UInt32)((UInt32)CANMsg.DATA[3] & 0xFF);
+                                        UInt32 handle = (UInt32)CANMsg.DATA[3] & 0xFF;
                                         sCmd = "Close File Resp: OK Handle=" + String.Format("{0}", handle);
                                     } else {
                                         sCmd = "Close File Resp: ERROR " + System.Convert.ToString(err);
@@ -350,7 +350,7 @@ namespace CalvoVia {
                         case 0x24: {
                                     // In a client request the handle sits one byte earlier than in
                                     // the server response, at byte 2 instead of byte 3.
-                                    UInt32 handle = (UInt32)((UInt32)CANMsg.DATA[2] & 0xFF);
+                                    UInt32 handle = (UInt32)CANMsg.DATA[2] & 0xFF;
                                     sCmd = "Close File Req: Handle=" + String.Format("{0}",  handle);
                                     break;
                                 }
@@ -439,8 +439,8 @@ namespace CalvoVia {
                             case 0x14: {
                                     // RTS size is bytes 1 to 4 and the PGN bytes 5 to 7. For
                                     // example, 14 24 02 00 00 gives size 548.
-                                    UInt32 size = (UInt32)(GetInt32(1));
-                                    UInt32 pgn = (UInt32)(GetInt24(5));
+                                    UInt32 size = GetInt32(1);
+                                    UInt32 pgn = GetInt24(5);
                                     sTmp = String.Format("ETP.CM_RTS size={0} PGN={1:X4}", size, pgn);
                                     break;
                                 }
@@ -448,25 +448,25 @@ namespace CalvoVia {
                                     UInt32 nPack = CANMsg.DATA[1];
                                     // The next packet number is a 24-bit value in bytes 2 to 4.
                                     // This is wider than the single byte TP uses.
-                                    UInt32 next = (UInt32)(GetInt24(2));
-                                    UInt32 pgn = (UInt32)(GetInt24(5));
+                                    UInt32 next = GetInt24(2);
+                                    UInt32 pgn = GetInt24(5);
                                     sTmp = String.Format("ETP.CM_CTS TotPkt={0} next={1} PGN={2:X4}", nPack, next, pgn);
                                     break;
                                 }
                             case 0x16:
                                 {
                                     UInt32 nPack = CANMsg.DATA[1];
-                                    UInt32 next = (UInt32)(GetInt24(2));
-                                    UInt32 pgn = (UInt32)(GetInt24(5));
+                                    UInt32 next = GetInt24(2);
+                                    UInt32 pgn = GetInt24(5);
                                     sTmp = String.Format("ETP.CM_DPO #OffsPkt={0} offs={1} PGN={2:X4}", nPack, next, pgn);
                                     break;
                                 }
                             case 0x17:
                                 {
-                                    UInt32 size = (UInt32)(GetInt32(1));
+                                    UInt32 size = GetInt32(1);
                                     // The value printed as PGN comes from bytes 5 to 7, the same
                                     // place the other ETP codes read their PGN.
-                                    UInt32 nPack = (UInt32)(GetInt24(5));
+                                    UInt32 nPack = GetInt24(5);
                                     sTmp = String.Format("ETP.CM_EndOfMsgACK size={0} PGN={1:X4}", size, nPack);
                                     break;
                                 }
@@ -476,7 +476,7 @@ namespace CalvoVia {
                                     // Byte 1 of an abort holds the reason code. Codes above 4 are
                                     // shown as a number followed by a pointer to the standard.
                                     UInt32 reason = CANMsg.DATA[1];
-                                    UInt32 pgn = (UInt32)(GetInt24(5));
+                                    UInt32 pgn = GetInt24(5);
                                     switch(reason) {
                                         case 1: errmsg = "1-Already IN use"; break;
                                         case 2: errmsg = "2-No sys reosource"; break;
@@ -683,7 +683,7 @@ namespace CalvoVia {
                                     // Speed and distance are printed as raw counts, with no scale
                                     // applied.
                                     speed = (UInt32)(GetInt16(0));
-                                    distance = (UInt32)(GetInt32(2));
+                                    distance = GetInt32(2);
                                     // The low two bits of byte 7 give the direction: 0 forward, 1
                                     // backward, 2 error and 3 not available.
                                     dir = (UInt32)(CANMsg.DATA[7] & 0x3);  //0 forward 1- backwards 2-error 3-N/A
@@ -695,7 +695,7 @@ namespace CalvoVia {
                                     UInt32 speed, distance;
                                     UInt32 dir, key, power, sw, rev;
                                     speed = (UInt32)(GetInt16(0));
-                                    distance = (UInt32)(GetInt32(2));
+                                    distance = GetInt32(2);
                                     power = (UInt32)(CANMsg.DATA[6]);
                                     // Byte 7 packs four 2-bit fields, from bit 7 down: reverse,
                                     // master switch, key switch and direction. For example, 0x55
@@ -1306,7 +1306,7 @@ namespace CalvoVia {
                                     } else if (Errors == 7) {
                                         // For an object pool transfer response, byte 1 is the
                                         // result (0 means OK) and bytes 2 to 5 are the pool size.
-                                        UInt32 size = (UInt32)(GetInt32(2));
+                                        UInt32 size = GetInt32(2);
                                         if(CANMsg.DATA[1] == 0) sCmd = String.Format("OBJPOOL MSG TRANS RESPONSE OK (size={0})", size);
                                         else sCmd = String.Format("OBJPOOL MSG TRANS RESPONSE ERROR !!!!!! (size={0})", size);
                                     } else if (Errors == 8) {
@@ -1364,8 +1364,8 @@ namespace CalvoVia {
                                 // Status byte 4: bit 0 means active, bits 1 and 2 mean NV memory
                                 // busy, and bit 3 means a command is being processed. For bit 3,
                                 // bytes 6 and 5 give the command and the error in hex.
-                                status = (byte)CANMsg.DATA[4];
-                                err = ((byte)CANMsg.DATA[5]).ToString("X2");
+                                status = CANMsg.DATA[4];
+                                err = CANMsg.DATA[5].ToString("X2");
                                 byte cmdRespons = CANMsg.DATA[6];
                                 string cmdRespS = cmdRespons.ToString("X2");
                                 if ((status & 0x01) > 0) sStatus += " ACTIVE "; else sStatus += " OFF ";
@@ -1377,7 +1377,7 @@ namespace CalvoVia {
                                 sCmd = "Client Status";
                                 byte status2;
                                 string sTmp2 = "";
-                                status2 = (byte)CANMsg.DATA[4];
+                                status2 = CANMsg.DATA[4];
                                 if ((status2 & 0x01) > 0) sTmp2 += " ACTIVE "; else sTmp2 += " OFF ";
                                 sCmd = String.Format("Client Status {0}", sTmp2);
 
