@@ -557,7 +557,7 @@ namespace CalvoVia {
                                         break;
                             }
                             }
-                            sTmp = String.Format("ISOTP - {0}", sCmd);;
+                            sTmp = String.Format("ISOTP - {0}", sCmd);
                         break;
                     }
                 case 0xEE:
@@ -909,7 +909,7 @@ namespace CalvoVia {
                                             if (err == 2) sRes = "Unknown";
                                             if (err == 4) sRes = "No mem";
                                             if (err == 8) sRes = "other err";
-                                            sCmd = sCmd = String.Format("Version Load Resp {0}", sRes);
+                                            sCmd = String.Format("Version Load Resp {0}", sRes);
                                             break;
                                         }
                                     case 0:
