@@ -1397,7 +1397,6 @@ namespace CalvoVia {
         /// </summary>
         private string TcValCmdParse(string sIn) {
 
-            string sTmp;
             UInt32 element, ddi, valt;
             // The element number is 12 bits: byte 1 supplies bits 4 to 11 and the high nibble of
             // byte 0 supplies bits 0 to 3. For example, bytes 0x33 0x01 give 0x013, which is 19.
@@ -1407,8 +1406,7 @@ namespace CalvoVia {
             // The value is four bytes, low byte first. It is printed unsigned, so a negative
             // process value shows as a large number.
             valt = (UInt32)(CANMsg.DATA[4] | (((UInt32)CANMsg.DATA[5]) << 8) | (((UInt32)CANMsg.DATA[6]) << 16) | (((UInt32)CANMsg.DATA[7]) << 24));
-            sTmp = sIn + String.Format(": Eln={0} DDI={1} Val={2}    ", element, ddi, valt) + DDI_Dictionary.GetName(ddi);
-            return sTmp;
+            return sIn + String.Format(": Eln={0} DDI={1} Val={2}    ", element, ddi, valt) + DDI_Dictionary.GetName(ddi);
         }
 
         /// <summary>
