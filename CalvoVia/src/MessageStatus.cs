@@ -374,8 +374,8 @@ namespace CalvoVia {
                     // The requested PGN is read from bytes 0 and 1 only. Its third byte (byte 2)
                     // is not shown. PS, the destination address of the request, is printed in
                     // decimal.
-                    UInt32 ps2= (UInt32)(GetInt16(0));
-                    sTmp = String.Format("RQST - Request PGN={0:X4} from {1}", ps2, ps);
+                    UInt32 requestedPgn = (UInt32)(GetInt16(0));
+                    sTmp = String.Format("RQST - Request PGN={0:X4} from {1}", requestedPgn, ps);
                     break;
                 case 0xEB:
                     sTmp = "TP.DT Data";
@@ -456,9 +456,9 @@ namespace CalvoVia {
                             case 0x16:
                                 {
                                     UInt32 nPack = CANMsg.DATA[1];
-                                    UInt32 next = GetInt24(2);
+                                    UInt32 offset = GetInt24(2);
                                     UInt32 pgn = GetInt24(5);
-                                    sTmp = String.Format("ETP.CM_DPO #OffsPkt={0} offs={1} PGN={2:X4}", nPack, next, pgn);
+                                    sTmp = String.Format("ETP.CM_DPO #OffsPkt={0} offs={1} PGN={2:X4}", nPack, offset, pgn);
                                     break;
                                 }
                             case 0x17:
@@ -466,8 +466,8 @@ namespace CalvoVia {
                                     UInt32 size = GetInt32(1);
                                     // The value printed as PGN comes from bytes 5 to 7, the same
                                     // place the other ETP codes read their PGN.
-                                    UInt32 nPack = GetInt24(5);
-                                    sTmp = String.Format("ETP.CM_EndOfMsgACK size={0} PGN={1:X4}", size, nPack);
+                                    UInt32 pgn = GetInt24(5);
+                                    sTmp = String.Format("ETP.CM_EndOfMsgACK size={0} PGN={1:X4}", size, pgn);
                                     break;
                                 }
                             case 0xff:
