@@ -1131,8 +1131,8 @@ namespace CalvoVia {
                                     case 0: {
                                             // The required memory is four bytes, low byte first,
                                             // from byte 2 to byte 5.
-                                            UInt32 responseID = (UInt32)(CANMsg.DATA[2] | (((UInt32)CANMsg.DATA[3]) << 8) | (((UInt32)CANMsg.DATA[4]) << 16) | (((UInt32)CANMsg.DATA[5]) << 24));
-                                            sCmd = String.Format("Get Memory {0}", responseID);
+                                            UInt32 requiredMemory = (UInt32)(CANMsg.DATA[2] | (((UInt32)CANMsg.DATA[3]) << 8) | (((UInt32)CANMsg.DATA[4]) << 16) | (((UInt32)CANMsg.DATA[5]) << 24));
+                                            sCmd = String.Format("Get Memory {0}", requiredMemory);
                                             break;
                                         }
                                     case 1:
