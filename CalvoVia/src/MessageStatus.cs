@@ -768,15 +768,15 @@ namespace CalvoVia {
                     }
                     //VT Server to Client
                 case 0xE6: {
-                        UInt32 Function, Errors, cmdNum, oid, val, valt, valByte, errByte, parent;
+                        UInt32 Function, Group, cmdNum, oid, val, valt, valByte, errByte, parent;
                         string sCmd = "";
 
                         // Byte 0 of a VT message is split into nibbles. The low nibble is Function
-                        // and the high nibble is Errors; the switch below keys on Errors. For
-                        // example, 0xA3 gives Errors 10 and Function 3, and cmdNum shows the whole
+                        // and the high nibble is Group; the switch below keys on Group. For
+                        // example, 0xA3 gives Group 10 and Function 3, and cmdNum shows the whole
                         // byte as A3.
                         Function = (UInt32)(CANMsg.DATA[0] & 0xF);
-                        Errors = (UInt32)(CANMsg.DATA[0] & 0xF0) >> 4;
+                        Group = (UInt32)(CANMsg.DATA[0] & 0xF0) >> 4;
                         cmdNum = CANMsg.DATA[0];
                         oid = (UInt32)(CANMsg.DATA[1] | (((UInt32)CANMsg.DATA[2]) << 8));
                         // valt is bytes 4 to 7, val is bytes 3 and 4, and valByte and errByte are
@@ -787,7 +787,7 @@ namespace CalvoVia {
                         val = (UInt32)(CANMsg.DATA[3] | (((UInt32)CANMsg.DATA[4]) << 8));
                         valByte = (UInt32)CANMsg.DATA[3];
                         errByte = (UInt32)CANMsg.DATA[5];
-                        switch (Errors) {
+                        switch (Group) {
                             case 0:  //Soft Key
                                 {
                                     // In soft key and button activations, the object ID moves to
@@ -1062,11 +1062,11 @@ namespace CalvoVia {
                         //VT Client to server
                 case 0xE7: {
 
-                        UInt32 Function, Errors, cmdNum, oid, valt;
+                        UInt32 Function, Group, cmdNum, oid, valt;
                         string sCmd = "";
 
                         Function = (UInt32)(CANMsg.DATA[0] & 0xF);
-                        Errors = (UInt32)(CANMsg.DATA[0] & 0xF0)>>4;
+                        Group = (UInt32)(CANMsg.DATA[0] & 0xF0)>>4;
                         cmdNum = CANMsg.DATA[0];
                         // On the client side, the object ID is bytes 1 and 2 and the value is
                         // bytes 4 to 7, which covers the command parameters of most Change
@@ -1078,7 +1078,7 @@ namespace CalvoVia {
 
 
 
-                        switch (Errors) {
+                        switch (Group) {
                             case 1:
                                 switch (Function) {
                                     case 2:
@@ -1267,60 +1267,60 @@ namespace CalvoVia {
                     //TC  
                     case 0xCB: {
 
-                        UInt32 Function, Errors, cmdNum;
+                        UInt32 Function, SubCmd, cmdNum;
                         string sCmd = "";
 
                         // In task controller messages, the low nibble of byte 0 is the command and
-                        // the high nibble (named Errors) is the sub-command. For value messages
+                        // the high nibble (named SubCmd) is the sub-command. For value messages
                         // the high nibble is also the low part of the element number.
                         Function = (UInt32)(CANMsg.DATA[0] & 0xF);
-                        Errors = (UInt32)(CANMsg.DATA[0] & 0xF0) >> 4;
+                        SubCmd = (UInt32)(CANMsg.DATA[0] & 0xF0) >> 4;
                         cmdNum = CANMsg.DATA[0];
 
                         switch (Function) {
 
                             case 0://handshake
-                                if (Errors == 0) {
+                                if (SubCmd == 0) {
                                     sCmd = "VER REQ";
-                                } else if (Errors == 1) {
+                                } else if (SubCmd == 1) {
                                     sCmd = "VER RESPONSE";
                                 } else {
                                     sCmd = "Invalid TECH";
                                 }
                                 break;
                             case 1: {//handshake2
-                                    if (Errors == 0) {
+                                    if (SubCmd == 0) {
                                         sCmd = "STRLBL REQ";
-                                    } else if (Errors == 1) {
+                                    } else if (SubCmd == 1) {
                                         sCmd = "STRLBL RESPONSE";
-                                    } else if (Errors == 2) {
+                                    } else if (SubCmd == 2) {
                                         sCmd = "LOCLBL REQ";
-                                    } else if (Errors == 3) {
+                                    } else if (SubCmd == 3) {
                                         sCmd = "LOCLBL RESPONSE";
-                                    } else if (Errors == 4) {
+                                    } else if (SubCmd == 4) {
                                         sCmd = "OBJPOOL TRAN REQ";
-                                    } else if (Errors == 5) {
+                                    } else if (SubCmd == 5) {
                                         sCmd = "OBJPOOL TRAN RESPONSE";
-                                    } else if (Errors == 6) {
+                                    } else if (SubCmd == 6) {
                                         sCmd = "OBJPOOL MSG TRANS";
-                                    } else if (Errors == 7) {
+                                    } else if (SubCmd == 7) {
                                         // For an object pool transfer response, byte 1 is the
                                         // result (0 means OK) and bytes 2 to 5 are the pool size.
                                         UInt32 size = GetInt32(2);
                                         if(CANMsg.DATA[1] == 0) sCmd = String.Format("OBJPOOL MSG TRANS RESPONSE OK (size={0})", size);
                                         else sCmd = String.Format("OBJPOOL MSG TRANS RESPONSE ERROR !!!!!! (size={0})", size);
-                                    } else if (Errors == 8) {
+                                    } else if (SubCmd == 8) {
                                         sCmd = "OBJPOOL ACT REQ";
-                                    } else if (Errors == 9) {
+                                    } else if (SubCmd == 9) {
                                         sCmd = "OBJPOOL ACT RESP";
-                                    } else if (Errors == 10) {
+                                    } else if (SubCmd == 10) {
                                         sCmd = "OBJPOOL DEL REQ";
-                                    } else if (Errors == 11) {
+                                    } else if (SubCmd == 11) {
                                         sCmd = "OBJPOOL DEL RESP";
-                                    } else if (Errors == 12) {
+                                    } else if (SubCmd == 12) {
                                         // Sub-commands 12 and 13 show the same text.
                                         sCmd = "CHG DESG RESP";
-                                    } else if (Errors == 13) {
+                                    } else if (SubCmd == 13) {
                                         sCmd = "CHG DESG RESP";
                                     } else {
                                         sCmd = "invalid";
