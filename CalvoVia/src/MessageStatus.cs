@@ -499,7 +499,6 @@ namespace CalvoVia {
                         //ISO-TP Diag SAEJ1939/81 protocol
                         byte b0;
                         int function,DID;
-                        UInt32 val = 0;
                         int valLen = 0;
                         string sCmd = "";
                         string valStr="";
@@ -509,7 +508,7 @@ namespace CalvoVia {
                          // just the "ISOTP - " prefix with no command text.
                          if ((b0 & 0xf0) == 0) {
                             //One Frame msg
-                             valLen = (int)(b0 & 0xf);
+                             valLen = b0 & 0xf;
                             function = CANMsg.DATA[1];
                             // The DID is big-endian, byte 2 high and byte 3 low, unlike the
                             // little-endian helpers used elsewhere. For example, bytes F1 90 give
