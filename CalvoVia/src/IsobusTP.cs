@@ -532,7 +532,7 @@ namespace CalvoVia
                     {
                         // The broadcast pacing counter is held at 0 while idle, so each BAM starts
                         // with a full gap.
-                        BAM_count50ms = 0;
+                        BAM_pacingCount = 0;
 
                     }
                     break;
@@ -542,7 +542,7 @@ namespace CalvoVia
                         // to data as if a CTS had arrived.
                         if (ISOBUS_TpTxMsg.dest_id == ISOBUS_TP_GLOBAL_DEST)
                         {
-                            if (BAM_count50ms++ > 100)
+                            if (BAM_pacingCount++ > 100)
                                 ISOBUS_TpSetTxState(ISOBUS_TP_CTSRECVD);
                         }
                         else
@@ -552,7 +552,7 @@ namespace CalvoVia
                             {
                                 // T3 covers the wait for a CTS after a window ends. It is armed by
                                 // ISOBUS_TP_SendMsg and at each window end.
-                                if (1250 <= Tmr_CalcDiff1ms(ISOBUS_TpT3Cntr))
+                                if (ISOBUS_TP_T3TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_TpT3Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_TpSetTxState(ISOBUS_TP_ABORT); 
@@ -590,9 +590,9 @@ namespace CalvoVia
                         if (ISOBUS_TpTxMsg.dest_id == ISOBUS_TP_GLOBAL_DEST)
                         {
                             // Broadcast data frames are spaced by 100 ticks each.
-                            if (BAM_count50ms++ < 100)
+                            if (BAM_pacingCount++ < 100)
                                 return;
-                            BAM_count50ms = 0;
+                            BAM_pacingCount = 0;
                         }
                         // Builds the frame from the current Conn.data_idx and nxt_pckt_num, so
                         // these must be updated only after the send.
@@ -654,7 +654,7 @@ namespace CalvoVia
                             {
                                 // Without an EoMA within the T3 limit, the sender aborts with a
                                 // timeout reason.
-                                if (1250 <= Tmr_CalcDiff1ms(ISOBUS_TpT3Cntr))
+                                if (ISOBUS_TP_T3TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_TpT3Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_TpSetTxState(ISOBUS_TP_ABORT);
@@ -843,7 +843,7 @@ namespace CalvoVia
             TP_MSG_ID = TP_MSG_ID | ISOBUS_TPCM_PGN | (uint)ISOBUS_TpTxMsg.dest_id << 8 | ISOBUS_SOURCE_ADDR;
             ISOBUS_DL_TxMsg.Msg_ID = TP_MSG_ID;
             ISOBUS_DL_TxMsg.LEN = 8;
-            if (0xFF == ISOBUS_TpTxMsg.dest_id)
+            if (ISOBUS_TP_GLOBAL_DEST == ISOBUS_TpTxMsg.dest_id)
             {
                 ISOBUS_DL_TxMsg.DATA[0] = ISOBUS_TP_BAM_CONTROLBYTE;
             }
@@ -1163,16 +1163,16 @@ namespace CalvoVia
         public void ISOBUS_TP_RxCallback(ISOBUS_DLink_Msg rec_msg)
         {
             uint rec_pgn = 0;
-            byte pri_addr;
+            byte dest_addr;
             byte msg_type;
             //if it is PGN of the connection manager
-            pri_addr = (byte)(rec_msg.Msg_ID >> 8 & 0xFF);
+            dest_addr = (byte)(rec_msg.Msg_ID >> 8 & 0xFF);
             // Only the PF byte is kept, so priority and data page bits do not affect matching.
             rec_pgn = rec_msg.Msg_ID & 0x00FF0000;
 
 
             //When Message is addressed to either my name or a global message
-            if (ISOBUS_SOURCE_ADDR == pri_addr || ISOBUS_TP_GLOBAL_DEST == pri_addr)
+            if (ISOBUS_SOURCE_ADDR == dest_addr || ISOBUS_TP_GLOBAL_DEST == dest_addr)
             {
 
                 //If the PGN is TPCM
@@ -1225,7 +1225,7 @@ namespace CalvoVia
         private void ISOBUS_TpUpdateRxRTSBAM(ISOBUS_DLink_Msg rec_msg)
         {
             uint rec_pgn = 0;
-            byte msg_type;
+            byte rx_state;
             byte pgn_found;
 
             // parse message
@@ -1235,20 +1235,20 @@ namespace CalvoVia
 
             if (TRUE == ISOBUS_TpFindRxPgn.Invoke(rec_pgn))
             {
-                msg_type = ISOBUS_TpGetRxState();
+                rx_state = ISOBUS_TpGetRxState();
                 // A repeated RTS for the PGN in progress restarts the session. An RTS for another
                 // PGN while busy is ignored, with no reply.
-                if ((ISOBUS_TP_RXIDLE != msg_type) && (ISOBUS_TpRxMsg.pgn == rec_pgn))
+                if ((ISOBUS_TP_RXIDLE != rx_state) && (ISOBUS_TpRxMsg.pgn == rec_pgn))
                 {
                     //If our PGN is what is specified
                     ISOBUS_TpRxInit();
                     pgn_found = TRUE;
                 }
-                else if ((ISOBUS_TP_RXIDLE != msg_type) && (ISOBUS_TpRxMsg.pgn != rec_pgn))
+                else if ((ISOBUS_TP_RXIDLE != rx_state) && (ISOBUS_TpRxMsg.pgn != rec_pgn))
                 {
                     pgn_found = FALSE;
                 }
-                else if (ISOBUS_TP_RXIDLE == msg_type)
+                else if (ISOBUS_TP_RXIDLE == rx_state)
                 {
                     pgn_found = TRUE;
                 }
@@ -1375,12 +1375,12 @@ namespace CalvoVia
 
                         // ensure CTS packets + overflow < 255.
 
-                        if ((ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt + ISOBUS_TpRxMsg.Conn.pckts_remain) > (byte)ISOBUS_TP_MAXRXPCKTS)
+                        if ((ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt + ISOBUS_TpRxMsg.Conn.pckts_remain) > ISOBUS_TP_MAXRXPCKTS)
                         {
                             //figure out how many packets we can allow to send w/o overflow >256
 
 
-                            ISOBUS_TpRxMsg.Conn.pckts_remain = (byte)((byte)ISOBUS_TP_MAXRXPCKTS - ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt);
+                            ISOBUS_TpRxMsg.Conn.pckts_remain = (byte)(ISOBUS_TP_MAXRXPCKTS - ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt);
                         }
 
                         //determine if this will require more than one CTS message
@@ -1423,13 +1423,13 @@ namespace CalvoVia
                         //check for T1 timeout, if T1 has timed out, abort
                         if (1 == ISOBUS_TpT2StartSt)
                         {
-                            if (1250 <= Tmr_CalcDiff1ms(ISOBUS_TpT2Cntr))
+                            if (ISOBUS_TP_T2TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_TpT2Cntr))
                             {
                                 // initiate the abort protocal
                                 ISOBUS_TpSetRxState(ISOBUS_TP_RXABORT);
                                 ISOBUS_TpRxAbortRsn = ISOBUS_TP_TIMEOUT;
                                 ISOBUS_TpT2StartSt = 0; //dont send more message because abort
-                                abort_flag = (byte)TRUE;
+                                abort_flag = TRUE;
                             }
                         }
 
@@ -1441,7 +1441,7 @@ namespace CalvoVia
                                 ISOBUS_TpSetRxState(ISOBUS_TP_RXABORT);
                                 ISOBUS_TpRxAbortRsn = ISOBUS_TP_TIMEOUT;
                                 ISOBUS_TpT1StartSt = 0; //dont send more message because abort
-                                abort_flag = (byte)TRUE;
+                                abort_flag = TRUE;
                             }
                         }
                         // A timeout on this tick takes precedence over a packet that arrived at
@@ -1468,7 +1468,7 @@ namespace CalvoVia
                             else if ((0 == ISOBUS_TpRxMsg.Conn.pckts_remain) || (0 == ISOBUS_TpRxMsg.Conn.cts_count))
                             {
                                 //ensure we send out what is in our buffer and update the user with any data
-                                if (ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt >= (byte)(ISOBUS_TP_MAXRXPCKTS))
+                                if (ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt >= ISOBUS_TP_MAXRXPCKTS)
                                 {
                                     TpRxMsg_num_bytes_local = (ushort)((ISOBUS_TpRxMsg.Conn.buffer_ovrflwcnt) * 7);
                                     ISOBUS_TP_ReceiveMsg.Invoke(ISOBUS_TpRxMsg.data_buffer, ISOBUS_TpRxMsg.num_bytes, TpRxMsg_num_bytes_local);
@@ -1653,9 +1653,7 @@ namespace CalvoVia
                     * Return_Var TRUE or FALSE along with index of the queue
                     *
                     * */
-            byte index = FALSE;
-            index = TRUE;
-            return index;
+            return TRUE;
         }
 
         private byte ISOBUS_TpGetTxState()
@@ -1805,7 +1803,7 @@ namespace CalvoVia
                             //keep a watch on T3 timer. If it expired, change the state to abort.
                             if (1 == ISOBUS_ETpT3StartSt)
                             {
-                                if (1250 <= Tmr_CalcDiff1ms(ISOBUS_ETpT3Cntr))
+                                if (ISOBUS_TP_T3TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_ETpT3Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_ETpSetTxState(ISOBUS_TP_ABORT);
@@ -1816,9 +1814,7 @@ namespace CalvoVia
 
                             if (1 == ISOBUS_ETpT4StartSt)
                             {
-                                // The T4 limit here is the literal 1050, the same value as
-                                // ISOBUS_TP_T4TIMEOUT.
-                                if (1050 <= Tmr_CalcDiff1ms(ISOBUS_ETpT4Cntr))
+                                if (ISOBUS_TP_T4TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_ETpT4Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_ETpSetTxState(ISOBUS_TP_ABORT);
@@ -1934,7 +1930,7 @@ namespace CalvoVia
                             //keep a watch on T3 timer. If it expired, change the state to abort.
                             if (1 == ISOBUS_ETpT3StartSt)
                             {
-                                if (1250 <= Tmr_CalcDiff1ms(ISOBUS_ETpT3Cntr))
+                                if (ISOBUS_TP_T3TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_ETpT3Cntr))
                                 {
                                     // initiate the abort protocal
                                     ISOBUS_ETpSetTxState(ISOBUS_TP_ABORT);
@@ -2046,12 +2042,11 @@ namespace CalvoVia
             }
 
             //first byted indicates the packet number. first packet must be 1,
-            ISOBUS_DL_TxMsg.DATA[0] = (byte)ISOBUS_ETpTxMsg.nxt_pckt_num;
+            ISOBUS_DL_TxMsg.DATA[0] = ISOBUS_ETpTxMsg.nxt_pckt_num;
 
             for (i = 1; i <= byte_count; i++)
             {
-                byte loc_byte = ISOBUS_ETpTxMsg.data_buffer[ISOBUS_ETpTxMsg.data_idx];
-                ISOBUS_DL_TxMsg.DATA[i] = (byte)loc_byte;
+                ISOBUS_DL_TxMsg.DATA[i] = ISOBUS_ETpTxMsg.data_buffer[ISOBUS_ETpTxMsg.data_idx];
                 ISOBUS_ETpTxMsg.data_idx++;
             }
 
@@ -2064,8 +2059,6 @@ namespace CalvoVia
         /// </summary>
         private void ISOBUS_ETpUpdateTxDPO()
         {
-            byte i;
-            byte byte_count;
             uint TP_MSG_ID;
 
             TP_MSG_ID = 7 << 26; // set priority
@@ -2075,7 +2068,7 @@ namespace CalvoVia
             ISOBUS_DL_TxMsg.LEN = 8;
 
             ISOBUS_DL_TxMsg.DATA[0] = ISOBUS_ETPDPO;
-            ISOBUS_DL_TxMsg.DATA[1] = (byte)(ISOBUS_ETpTxMsg.NoOfPackOff);//Number of packets to which the offset applies.
+            ISOBUS_DL_TxMsg.DATA[1] = ISOBUS_ETpTxMsg.NoOfPackOff;//Number of packets to which the offset applies.
             ISOBUS_DL_TxMsg.DATA[2] = (byte)(ISOBUS_ETpTxMsg.packet_offset & 0xFF);
             ISOBUS_DL_TxMsg.DATA[3] = (byte)((ISOBUS_ETpTxMsg.packet_offset & 0xFF00) >> 8);
             ISOBUS_DL_TxMsg.DATA[4] = (byte)((ISOBUS_ETpTxMsg.packet_offset & 0xFF0000) >> 16);
@@ -2175,7 +2168,7 @@ namespace CalvoVia
                         //check for T2 timeout, if T2 has timed out, abort
                         if (1 == ISOBUS_ETpT2StartSt)
                         {
-                            if (1250 <= Tmr_CalcDiff1ms(ISOBUS_ETpT2Cntr))
+                            if (ISOBUS_TP_T2TIMEOUT <= Tmr_CalcDiff1ms(ISOBUS_ETpT2Cntr))
                             {
                                 // initiate the abort protocal
                                 ISOBUS_ETpSetRxState(ISOBUS_TP_RXABORT);
@@ -2183,7 +2176,7 @@ namespace CalvoVia
                                 // ISOBUS_ETpRxAbortRsn.
                                 ISOBUS_TpRxAbortRsn = ISOBUS_TP_TIMEOUT;
                                 ISOBUS_ETpT2StartSt = 0; //dont send more message because abort
-                                abort_flag = (byte)TRUE;
+                                abort_flag = TRUE;
                             }
                         }
 
@@ -2198,7 +2191,7 @@ namespace CalvoVia
                             ISOBUS_ETpSetRxState(ISOBUS_TP_RXABORT);
                             ISOBUS_TpRxAbortRsn = ISOBUS_TP_SYSTEMRES;
                             ISOBUS_ETpT2StartSt = 0; //dont send more message because abort
-                            abort_flag = (byte)TRUE;
+                            abort_flag = TRUE;
                         }
 
                         break;
@@ -2214,7 +2207,7 @@ namespace CalvoVia
                                 ISOBUS_ETpSetRxState(ISOBUS_TP_RXABORT);
                                 ISOBUS_TpRxAbortRsn = ISOBUS_TP_TIMEOUT;
                                 ISOBUS_ETpT1StartSt = 0; //dont send more message because abort
-                                abort_flag = (byte)TRUE;
+                                abort_flag = TRUE;
                             }
                         }
                         // As in TP receive, a timeout on the same tick overrides a received
@@ -2288,14 +2281,14 @@ namespace CalvoVia
         public void ISOBUS_ETP_RxCallback(ISOBUS_DLink_Msg rec_msg)
         {
             uint rec_pgn = 0;
-            byte pri_addr;
+            byte dest_addr;
             byte msg_type;
             //if it is PGN of the connection manager
-            pri_addr = (byte)(rec_msg.Msg_ID >> 8 & 0xFF);
+            dest_addr = (byte)(rec_msg.Msg_ID >> 8 & 0xFF);
             rec_pgn = rec_msg.Msg_ID & 0x00FF0000;
 
             //When Message is addressed to either my name or a global message
-            if (ISOBUS_SOURCE_ADDR == pri_addr || ISOBUS_TP_GLOBAL_DEST == pri_addr)
+            if (ISOBUS_SOURCE_ADDR == dest_addr || ISOBUS_TP_GLOBAL_DEST == dest_addr)
             {
 
                 //If the PGN is TPCM
@@ -2353,7 +2346,7 @@ namespace CalvoVia
         private void ISOBUS_ETpUpdateRxRTS(ISOBUS_DLink_Msg rec_msg)
         {
             uint rec_pgn = 0;
-            byte msg_type;
+            byte rx_state;
             byte pgn_found;
 
             // parse message
@@ -2363,18 +2356,18 @@ namespace CalvoVia
 
             if (TRUE == ISOBUS_TpFindRxPgn.Invoke(rec_pgn))
             {
-                msg_type = ISOBUS_ETpGetRxState();
-                if ((ISOBUS_TP_RXIDLE != msg_type) && (ISOBUS_ETpRxMsg.pgn == rec_pgn))
+                rx_state = ISOBUS_ETpGetRxState();
+                if ((ISOBUS_TP_RXIDLE != rx_state) && (ISOBUS_ETpRxMsg.pgn == rec_pgn))
                 {
                     //If our PGN is what is specified
                     ISOBUS_ETpRxInit();
                     pgn_found = TRUE;
                 }
-                else if ((ISOBUS_TP_RXIDLE != msg_type) && (ISOBUS_ETpRxMsg.pgn != rec_pgn))
+                else if ((ISOBUS_TP_RXIDLE != rx_state) && (ISOBUS_ETpRxMsg.pgn != rec_pgn))
                 {
                     pgn_found = FALSE;
                 }
-                else if (ISOBUS_TP_RXIDLE == msg_type)
+                else if (ISOBUS_TP_RXIDLE == rx_state)
                 {
                     pgn_found = TRUE;
                 }
@@ -2504,7 +2497,7 @@ namespace CalvoVia
             if ((rec_pgn == ISOBUS_ETpTxMsg.pgn) && (Src_ID == ISOBUS_ETpTxMsg.dest_id))
             {
                 // The byte count reported by the receiver is read but not checked.
-                totalMsgbySender = (uint)((uint)(rec_msg.DATA[4] << 24)| (uint)(rec_msg.DATA[3] << 16) | (uint)(rec_msg.DATA[2] << 8) | rec_msg.DATA[1]);
+                totalMsgbySender = (uint)(rec_msg.DATA[4] << 24) | (uint)(rec_msg.DATA[3] << 16) | (uint)(rec_msg.DATA[2] << 8) | rec_msg.DATA[1];
 
                 ISOBUS_ETpT3StartSt = 0;
                 ISOBUS_ETpT3Cntr = M_TMR_GET1MS;
@@ -2719,9 +2712,7 @@ namespace CalvoVia
                     * Return_Var TRUE or FALSE along with index of the queue
                     *
                     * */
-            byte index = FALSE;
-            index = TRUE;
-            return index;
+            return TRUE;
         }
 
         private byte ISOBUS_ETpGetTxState()
@@ -2764,7 +2755,7 @@ namespace CalvoVia
 
         private byte ISOBUS_ETp_GetTransferFinished()
         {
-            byte bRetVal = (byte)FALSE;
+            byte bRetVal = FALSE;
             if (0 < ISOBUS_ETp_TransferFinished)
                 bRetVal = 1;
 
@@ -2796,7 +2787,7 @@ namespace CalvoVia
         /// <summary>
         /// Pacing counter for broadcast TP frames. It is shared by the CTSWAIT and TXDATA states.
         /// </summary>
-        private ushort BAM_count50ms = 0;
+        private ushort BAM_pacingCount = 0;
         //override functions for clock
         private uint M_TMR_GET1MS = 0;
         private uint Tmr_Get1ms()

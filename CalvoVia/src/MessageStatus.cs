@@ -294,7 +294,7 @@ namespace CalvoVia {
                             case 0x20: {
                                     UInt32 err = (UInt32)(CANMsg.DATA[2] & 0xFF);
                                     if (err == 0) {
-                                        UInt32 handle = (UInt32)((UInt32)CANMsg.DATA[3] & 0xFF);
+                                        UInt32 handle = (UInt32)CANMsg.DATA[3] & 0xFF;
                                         sCmd = "Open File Resp: OK Handle=" + String.Format("{0}", handle);
                                     } else {
                                         sCmd = "Open File Resp: ERROR " + System.Convert.ToString(err);
@@ -316,7 +316,7 @@ namespace CalvoVia {
                             case 0x24: {
                                     UInt32 err = (UInt32)(CANMsg.DATA[2] & 0xFF);
                                     if (err == 0) {
-                                        UInt32 handle = (UInt32)((UInt32)CANMsg.DATA[3] & 0xFF);
+                                        UInt32 handle = (UInt32)CANMsg.DATA[3] & 0xFF;
                                         sCmd = "Close File Resp: OK Handle=" + String.Format("{0}", handle);
                                     } else {
                                         sCmd = "Close File Resp: ERROR " + System.Convert.ToString(err);
@@ -350,7 +350,7 @@ namespace CalvoVia {
                         case 0x24: {
                                     // In a client request the handle sits one byte earlier than in
                                     // the server response, at byte 2 instead of byte 3.
-                                    UInt32 handle = (UInt32)((UInt32)CANMsg.DATA[2] & 0xFF);
+                                    UInt32 handle = (UInt32)CANMsg.DATA[2] & 0xFF;
                                     sCmd = "Close File Req: Handle=" + String.Format("{0}",  handle);
                                     break;
                                 }
@@ -374,8 +374,8 @@ namespace CalvoVia {
                     // The requested PGN is read from bytes 0 and 1 only. Its third byte (byte 2)
                     // is not shown. PS, the destination address of the request, is printed in
                     // decimal.
-                    UInt32 ps2= (UInt32)(GetInt16(0));
-                    sTmp = String.Format("RQST - Request PGN={0:X4} from {1}", ps2, ps);
+                    UInt32 requestedPgn = (UInt32)(GetInt16(0));
+                    sTmp = String.Format("RQST - Request PGN={0:X4} from {1}", requestedPgn, ps);
                     break;
                 case 0xEB:
                     sTmp = "TP.DT Data";
@@ -439,8 +439,8 @@ namespace CalvoVia {
                             case 0x14: {
                                     // RTS size is bytes 1 to 4 and the PGN bytes 5 to 7. For
                                     // example, 14 24 02 00 00 gives size 548.
-                                    UInt32 size = (UInt32)(GetInt32(1));
-                                    UInt32 pgn = (UInt32)(GetInt24(5));
+                                    UInt32 size = GetInt32(1);
+                                    UInt32 pgn = GetInt24(5);
                                     sTmp = String.Format("ETP.CM_RTS size={0} PGN={1:X4}", size, pgn);
                                     break;
                                 }
@@ -448,26 +448,26 @@ namespace CalvoVia {
                                     UInt32 nPack = CANMsg.DATA[1];
                                     // The next packet number is a 24-bit value in bytes 2 to 4.
                                     // This is wider than the single byte TP uses.
-                                    UInt32 next = (UInt32)(GetInt24(2));
-                                    UInt32 pgn = (UInt32)(GetInt24(5));
+                                    UInt32 next = GetInt24(2);
+                                    UInt32 pgn = GetInt24(5);
                                     sTmp = String.Format("ETP.CM_CTS TotPkt={0} next={1} PGN={2:X4}", nPack, next, pgn);
                                     break;
                                 }
                             case 0x16:
                                 {
                                     UInt32 nPack = CANMsg.DATA[1];
-                                    UInt32 next = (UInt32)(GetInt24(2));
-                                    UInt32 pgn = (UInt32)(GetInt24(5));
-                                    sTmp = String.Format("ETP.CM_DPO #OffsPkt={0} offs={1} PGN={2:X4}", nPack, next, pgn);
+                                    UInt32 offset = GetInt24(2);
+                                    UInt32 pgn = GetInt24(5);
+                                    sTmp = String.Format("ETP.CM_DPO #OffsPkt={0} offs={1} PGN={2:X4}", nPack, offset, pgn);
                                     break;
                                 }
                             case 0x17:
                                 {
-                                    UInt32 size = (UInt32)(GetInt32(1));
+                                    UInt32 size = GetInt32(1);
                                     // The value printed as PGN comes from bytes 5 to 7, the same
                                     // place the other ETP codes read their PGN.
-                                    UInt32 nPack = (UInt32)(GetInt24(5));
-                                    sTmp = String.Format("ETP.CM_EndOfMsgACK size={0} PGN={1:X4}", size, nPack);
+                                    UInt32 pgn = GetInt24(5);
+                                    sTmp = String.Format("ETP.CM_EndOfMsgACK size={0} PGN={1:X4}", size, pgn);
                                     break;
                                 }
                             case 0xff:
@@ -476,7 +476,7 @@ namespace CalvoVia {
                                     // Byte 1 of an abort holds the reason code. Codes above 4 are
                                     // shown as a number followed by a pointer to the standard.
                                     UInt32 reason = CANMsg.DATA[1];
-                                    UInt32 pgn = (UInt32)(GetInt24(5));
+                                    UInt32 pgn = GetInt24(5);
                                     switch(reason) {
                                         case 1: errmsg = "1-Already IN use"; break;
                                         case 2: errmsg = "2-No sys reosource"; break;
@@ -499,7 +499,6 @@ namespace CalvoVia {
                         //ISO-TP Diag SAEJ1939/81 protocol
                         byte b0;
                         int function,DID;
-                        UInt32 val = 0;
                         int valLen = 0;
                         string sCmd = "";
                         string valStr="";
@@ -509,7 +508,7 @@ namespace CalvoVia {
                          // just the "ISOTP - " prefix with no command text.
                          if ((b0 & 0xf0) == 0) {
                             //One Frame msg
-                             valLen = (int)(b0 & 0xf);
+                             valLen = b0 & 0xf;
                             function = CANMsg.DATA[1];
                             // The DID is big-endian, byte 2 high and byte 3 low, unlike the
                             // little-endian helpers used elsewhere. For example, bytes F1 90 give
@@ -557,7 +556,7 @@ namespace CalvoVia {
                                         break;
                             }
                             }
-                            sTmp = String.Format("ISOTP - {0}", sCmd);;
+                            sTmp = String.Format("ISOTP - {0}", sCmd);
                         break;
                     }
                 case 0xEE:
@@ -683,7 +682,7 @@ namespace CalvoVia {
                                     // Speed and distance are printed as raw counts, with no scale
                                     // applied.
                                     speed = (UInt32)(GetInt16(0));
-                                    distance = (UInt32)(GetInt32(2));
+                                    distance = GetInt32(2);
                                     // The low two bits of byte 7 give the direction: 0 forward, 1
                                     // backward, 2 error and 3 not available.
                                     dir = (UInt32)(CANMsg.DATA[7] & 0x3);  //0 forward 1- backwards 2-error 3-N/A
@@ -695,7 +694,7 @@ namespace CalvoVia {
                                     UInt32 speed, distance;
                                     UInt32 dir, key, power, sw, rev;
                                     speed = (UInt32)(GetInt16(0));
-                                    distance = (UInt32)(GetInt32(2));
+                                    distance = GetInt32(2);
                                     power = (UInt32)(CANMsg.DATA[6]);
                                     // Byte 7 packs four 2-bit fields, from bit 7 down: reverse,
                                     // master switch, key switch and direction. For example, 0x55
@@ -768,15 +767,15 @@ namespace CalvoVia {
                     }
                     //VT Server to Client
                 case 0xE6: {
-                        UInt32 Function, Errors, cmdNum, oid, val, valt, valByte, errByte, parent;
+                        UInt32 Function, Group, cmdNum, oid, val, valt, valByte, errByte, parent;
                         string sCmd = "";
 
                         // Byte 0 of a VT message is split into nibbles. The low nibble is Function
-                        // and the high nibble is Errors; the switch below keys on Errors. For
-                        // example, 0xA3 gives Errors 10 and Function 3, and cmdNum shows the whole
+                        // and the high nibble is Group; the switch below keys on Group. For
+                        // example, 0xA3 gives Group 10 and Function 3, and cmdNum shows the whole
                         // byte as A3.
                         Function = (UInt32)(CANMsg.DATA[0] & 0xF);
-                        Errors = (UInt32)(CANMsg.DATA[0] & 0xF0) >> 4;
+                        Group = (UInt32)(CANMsg.DATA[0] & 0xF0) >> 4;
                         cmdNum = CANMsg.DATA[0];
                         oid = (UInt32)(CANMsg.DATA[1] | (((UInt32)CANMsg.DATA[2]) << 8));
                         // valt is bytes 4 to 7, val is bytes 3 and 4, and valByte and errByte are
@@ -787,7 +786,7 @@ namespace CalvoVia {
                         val = (UInt32)(CANMsg.DATA[3] | (((UInt32)CANMsg.DATA[4]) << 8));
                         valByte = (UInt32)CANMsg.DATA[3];
                         errByte = (UInt32)CANMsg.DATA[5];
-                        switch (Errors) {
+                        switch (Group) {
                             case 0:  //Soft Key
                                 {
                                     // In soft key and button activations, the object ID moves to
@@ -909,7 +908,7 @@ namespace CalvoVia {
                                             if (err == 2) sRes = "Unknown";
                                             if (err == 4) sRes = "No mem";
                                             if (err == 8) sRes = "other err";
-                                            sCmd = sCmd = String.Format("Version Load Resp {0}", sRes);
+                                            sCmd = String.Format("Version Load Resp {0}", sRes);
                                             break;
                                         }
                                     case 0:
@@ -1062,11 +1061,11 @@ namespace CalvoVia {
                         //VT Client to server
                 case 0xE7: {
 
-                        UInt32 Function, Errors, cmdNum, oid, valt;
+                        UInt32 Function, Group, cmdNum, oid, valt;
                         string sCmd = "";
 
                         Function = (UInt32)(CANMsg.DATA[0] & 0xF);
-                        Errors = (UInt32)(CANMsg.DATA[0] & 0xF0)>>4;
+                        Group = (UInt32)(CANMsg.DATA[0] & 0xF0)>>4;
                         cmdNum = CANMsg.DATA[0];
                         // On the client side, the object ID is bytes 1 and 2 and the value is
                         // bytes 4 to 7, which covers the command parameters of most Change
@@ -1078,7 +1077,7 @@ namespace CalvoVia {
 
 
 
-                        switch (Errors) {
+                        switch (Group) {
                             case 1:
                                 switch (Function) {
                                     case 2:
@@ -1131,8 +1130,8 @@ namespace CalvoVia {
                                     case 0: {
                                             // The required memory is four bytes, low byte first,
                                             // from byte 2 to byte 5.
-                                            UInt32 responseID = (UInt32)(CANMsg.DATA[2] | (((UInt32)CANMsg.DATA[3]) << 8) | (((UInt32)CANMsg.DATA[4]) << 16) | (((UInt32)CANMsg.DATA[5]) << 24));
-                                            sCmd = String.Format("Get Memory {0}", responseID);
+                                            UInt32 requiredMemory = (UInt32)(CANMsg.DATA[2] | (((UInt32)CANMsg.DATA[3]) << 8) | (((UInt32)CANMsg.DATA[4]) << 16) | (((UInt32)CANMsg.DATA[5]) << 24));
+                                            sCmd = String.Format("Get Memory {0}", requiredMemory);
                                             break;
                                         }
                                     case 1:
@@ -1267,60 +1266,60 @@ namespace CalvoVia {
                     //TC  
                     case 0xCB: {
 
-                        UInt32 Function, Errors, cmdNum;
+                        UInt32 Function, SubCmd, cmdNum;
                         string sCmd = "";
 
                         // In task controller messages, the low nibble of byte 0 is the command and
-                        // the high nibble (named Errors) is the sub-command. For value messages
+                        // the high nibble (named SubCmd) is the sub-command. For value messages
                         // the high nibble is also the low part of the element number.
                         Function = (UInt32)(CANMsg.DATA[0] & 0xF);
-                        Errors = (UInt32)(CANMsg.DATA[0] & 0xF0) >> 4;
+                        SubCmd = (UInt32)(CANMsg.DATA[0] & 0xF0) >> 4;
                         cmdNum = CANMsg.DATA[0];
 
                         switch (Function) {
 
                             case 0://handshake
-                                if (Errors == 0) {
+                                if (SubCmd == 0) {
                                     sCmd = "VER REQ";
-                                } else if (Errors == 1) {
+                                } else if (SubCmd == 1) {
                                     sCmd = "VER RESPONSE";
                                 } else {
                                     sCmd = "Invalid TECH";
                                 }
                                 break;
                             case 1: {//handshake2
-                                    if (Errors == 0) {
+                                    if (SubCmd == 0) {
                                         sCmd = "STRLBL REQ";
-                                    } else if (Errors == 1) {
+                                    } else if (SubCmd == 1) {
                                         sCmd = "STRLBL RESPONSE";
-                                    } else if (Errors == 2) {
+                                    } else if (SubCmd == 2) {
                                         sCmd = "LOCLBL REQ";
-                                    } else if (Errors == 3) {
+                                    } else if (SubCmd == 3) {
                                         sCmd = "LOCLBL RESPONSE";
-                                    } else if (Errors == 4) {
+                                    } else if (SubCmd == 4) {
                                         sCmd = "OBJPOOL TRAN REQ";
-                                    } else if (Errors == 5) {
+                                    } else if (SubCmd == 5) {
                                         sCmd = "OBJPOOL TRAN RESPONSE";
-                                    } else if (Errors == 6) {
+                                    } else if (SubCmd == 6) {
                                         sCmd = "OBJPOOL MSG TRANS";
-                                    } else if (Errors == 7) {
+                                    } else if (SubCmd == 7) {
                                         // For an object pool transfer response, byte 1 is the
                                         // result (0 means OK) and bytes 2 to 5 are the pool size.
-                                        UInt32 size = (UInt32)(GetInt32(2));
+                                        UInt32 size = GetInt32(2);
                                         if(CANMsg.DATA[1] == 0) sCmd = String.Format("OBJPOOL MSG TRANS RESPONSE OK (size={0})", size);
                                         else sCmd = String.Format("OBJPOOL MSG TRANS RESPONSE ERROR !!!!!! (size={0})", size);
-                                    } else if (Errors == 8) {
+                                    } else if (SubCmd == 8) {
                                         sCmd = "OBJPOOL ACT REQ";
-                                    } else if (Errors == 9) {
+                                    } else if (SubCmd == 9) {
                                         sCmd = "OBJPOOL ACT RESP";
-                                    } else if (Errors == 10) {
+                                    } else if (SubCmd == 10) {
                                         sCmd = "OBJPOOL DEL REQ";
-                                    } else if (Errors == 11) {
+                                    } else if (SubCmd == 11) {
                                         sCmd = "OBJPOOL DEL RESP";
-                                    } else if (Errors == 12) {
+                                    } else if (SubCmd == 12) {
                                         // Sub-commands 12 and 13 show the same text.
                                         sCmd = "CHG DESG RESP";
-                                    } else if (Errors == 13) {
+                                    } else if (SubCmd == 13) {
                                         sCmd = "CHG DESG RESP";
                                     } else {
                                         sCmd = "invalid";
@@ -1364,8 +1363,8 @@ namespace CalvoVia {
                                 // Status byte 4: bit 0 means active, bits 1 and 2 mean NV memory
                                 // busy, and bit 3 means a command is being processed. For bit 3,
                                 // bytes 6 and 5 give the command and the error in hex.
-                                status = (byte)CANMsg.DATA[4];
-                                err = ((byte)CANMsg.DATA[5]).ToString("X2");
+                                status = CANMsg.DATA[4];
+                                err = CANMsg.DATA[5].ToString("X2");
                                 byte cmdRespons = CANMsg.DATA[6];
                                 string cmdRespS = cmdRespons.ToString("X2");
                                 if ((status & 0x01) > 0) sStatus += " ACTIVE "; else sStatus += " OFF ";
@@ -1377,7 +1376,7 @@ namespace CalvoVia {
                                 sCmd = "Client Status";
                                 byte status2;
                                 string sTmp2 = "";
-                                status2 = (byte)CANMsg.DATA[4];
+                                status2 = CANMsg.DATA[4];
                                 if ((status2 & 0x01) > 0) sTmp2 += " ACTIVE "; else sTmp2 += " OFF ";
                                 sCmd = String.Format("Client Status {0}", sTmp2);
 
@@ -1397,7 +1396,6 @@ namespace CalvoVia {
         /// </summary>
         private string TcValCmdParse(string sIn) {
 
-            string sTmp;
             UInt32 element, ddi, valt;
             // The element number is 12 bits: byte 1 supplies bits 4 to 11 and the high nibble of
             // byte 0 supplies bits 0 to 3. For example, bytes 0x33 0x01 give 0x013, which is 19.
@@ -1407,8 +1405,7 @@ namespace CalvoVia {
             // The value is four bytes, low byte first. It is printed unsigned, so a negative
             // process value shows as a large number.
             valt = (UInt32)(CANMsg.DATA[4] | (((UInt32)CANMsg.DATA[5]) << 8) | (((UInt32)CANMsg.DATA[6]) << 16) | (((UInt32)CANMsg.DATA[7]) << 24));
-            sTmp = sIn + String.Format(": Eln={0} DDI={1} Val={2}    ", element, ddi, valt) + DDI_Dictionary.GetName(ddi);
-            return sTmp;
+            return sIn + String.Format(": Eln={0} DDI={1} Val={2}    ", element, ddi, valt) + DDI_Dictionary.GetName(ddi);
         }
 
         /// <summary>
