@@ -424,7 +424,7 @@ namespace CalvoVia
                 if ((msg.DA == SA) || (msg.SA == SA) || (msg.DA == 255))
                 {
                     // Process DiagMwIO message
-                    if (msg.PF == IsoD.ALLETRO_PROPA)
+                    if (msg.PF == IsoD.PF_PROPA)
                     {                        
                         switch(msg.Data[0])
                         {
@@ -523,7 +523,7 @@ namespace CalvoVia
 
             // Priority 7 proprietary A frame to this ECU, sent from the network's debug address;
             // unused bytes are padded with 0xFF.
-            sendFrame.EncodeID(7, IsoD.ALLETRO_PROPA, SA, networkInfo.DebugSA);
+            sendFrame.EncodeID(7, IsoD.PF_PROPA, SA, networkInfo.DebugSA);
             sendFrame.Len = 8;
             sendFrame.Data[0] = 253;
             //Send via CAN!
@@ -567,7 +567,7 @@ namespace CalvoVia
             
             CanMsg sendFrame = new CanMsg();
 
-            sendFrame.EncodeID(7, IsoD.ALLETRO_PROPA, SA, networkInfo.DebugSA);
+            sendFrame.EncodeID(7, IsoD.PF_PROPA, SA, networkInfo.DebugSA);
             sendFrame.Len = 8;
             sendFrame.Data[0] = 242;
             //Send via CAN!
@@ -588,7 +588,7 @@ namespace CalvoVia
         {
             CanMsg sendFrame = new CanMsg();
 
-            sendFrame.EncodeID(7, IsoD.ALLETRO_PROPA, SA, networkInfo.DebugSA);
+            sendFrame.EncodeID(7, IsoD.PF_PROPA, SA, networkInfo.DebugSA);
             sendFrame.Len = 8;            
             sendFrame.Data[0] = 83;
 

@@ -10,7 +10,7 @@ namespace CalvoVia
     {
         public const uint PGN_ECU_SW = 65242;
         public const uint PGN_PRODUCT_IDENT = 64653;
-        public const byte ALLETRO_PROPA = 239;
+        public const byte PF_PROPA = 239;
         public const uint PGN_TS101112_CMD_ADDRESS = 65240;
 
         public static string GetIndustryName(uint ig)
