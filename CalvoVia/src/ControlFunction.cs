@@ -463,7 +463,7 @@ namespace CalvoVia
             if(msg.SA == SA)
             { 
             //Process all physical and global PDU1 Messages
-            if(msg.PF == 239)
+            if(msg.PF == IsoD.PF_PROPA)
             {
                 // Makes sure ddEcu exists before it is used for parsing.
                 TestEcu();

@@ -162,7 +162,7 @@ namespace CalvoVia
         {
             // Only these two PFs are forwarded. A frame whose source and destination both equal
             // one device's SA is delivered to it twice.
-            if ((msg.PF == 239) || (msg.PF == 255)) //PDU2
+            if ((msg.PF == IsoD.PF_PROPA) || (msg.PF == 255)) //PDU2
             {
                 foreach (ControlFunction cf in ControlFunctionList)
                 {

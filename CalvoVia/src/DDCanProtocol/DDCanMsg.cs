@@ -10,7 +10,7 @@ namespace CalvoVia.DDCanProtocol
         {
             // Builds the identifier from the fixed values 7 and 239, the module's SA and the
             // network's debug address, then sends.
-            EncodeID(7, 239, cf.SA, cf.networkInfo.DebugSA);
+            EncodeID(7, IsoD.PF_PROPA, cf.SA, cf.networkInfo.DebugSA);
             cf.networkInfo.CAN_Send(this);
         }
 
