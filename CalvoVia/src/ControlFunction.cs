@@ -84,7 +84,7 @@ namespace CalvoVia
                 DeviceClassInstance = (uint)(name[7] & 0x0F);
 
                 // Device class is the top 7 bits of byte 6; bit 0 is not used here.
-                DeviceClass = (uint)(((uint)name[6]) >> 1);
+                DeviceClass = ((uint)name[6]) >> 1;
                 Function = (uint)(name[5]);
                 FunctionInstance = (uint)((name[4] & 0xF8) >> 3);
                 EcuInstance = (uint)(name[4] & 0x07);
@@ -97,7 +97,7 @@ namespace CalvoVia
                 Ident = (uint)((uint)name[0] | ((uint)name[1] << 8) | ((name[2] & 0x1F) << 16));
 
                 IndustryGroupText = IsoD.GetIndustryName(IndustryGroup);
-                FunctionText = IsoD.GetFunctionName(IndustryGroup, (uint)DeviceClass, Function);
+                FunctionText = IsoD.GetFunctionName(IndustryGroup, DeviceClass, Function);
                 DeviceClassText = IsoD.GetDeviceClassName(IndustryGroup, DeviceClass);
 
 
@@ -339,7 +339,7 @@ namespace CalvoVia
         //Called to send a message via transport protocol to this ECU
         public void SendETP(UInt32 pgn, byte[] data, uint len)
         {
-            myTP.ISOBUS_TP_SendMsg(pgn, (byte)SA, data, len);
+            myTP.ISOBUS_TP_SendMsg(pgn, SA, data, len);
         }
 
         //Called to send BAM message        
