@@ -265,20 +265,20 @@ namespace CalvoVia
             foreach (ControlFunction cf in ControlFunctionList)
             {
                 //check if NAM exist
-                bool newNAM = true;
+                bool sameNAM = true;
 
-                // The loop exits at the first differing byte, so newNAM stays true only when all 8
+                // The loop exits at the first differing byte, so sameNAM stays true only when all 8
                 // bytes are equal.
                 for (int i = 0; i < 8; i++)
                 {
                     if (cf.NAME[i] != ISOBUS_NMReceive_Buffer.Data[i])
                     {
-                        newNAM = false;
+                        sameNAM = false;
                         break;
                     }
                 }
 
-                if (newNAM == true)
+                if (sameNAM == true)
                 {
                     cf.SA = ISOBUS_NMReceive_Buffer.SA;
                     // A device that claims again before the next global request is listed once.
