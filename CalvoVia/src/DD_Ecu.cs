@@ -298,10 +298,10 @@ namespace CalvoVia
                     break;
 
                 case 0x46:  //Out Name
-                    byte MwNOoNo = msg.Data[0];
+                    byte MwOutNo = msg.Data[0];
                     // Same protocol as input names: 0xFF sets the output mapping style and
                     // publishes the collected output names.
-                    if (MwNOoNo == 0xFF)  //Mapping BName Style
+                    if (MwOutNo == 0xFF)  //Mapping BName Style
                     {
                         this.OutNames_Mapping_Style = msg.Data[1];
 
@@ -319,11 +319,11 @@ namespace CalvoVia
                     }
                     else
                     {
-                        if (OutNameList.ContainsKey(MwNOoNo))
+                        if (OutNameList.ContainsKey(MwOutNo))
                         {
-                            this.OutNameList[MwNOoNo].Update(msg);
+                            this.OutNameList[MwOutNo].Update(msg);
                         }
-                        else this.OutNameList.Add(MwNOoNo, new MwIO_Name(msg));
+                        else this.OutNameList.Add(MwOutNo, new MwIO_Name(msg));
                     }
                     break;
 
