@@ -497,17 +497,17 @@ namespace CalvoVia
 
             public string GetName()
             {
-                string GetName;
+                string name;
                 try
                 {
                     // Names come from the board output enum regardless of OutNames_Mapping_Style.
-                    GetName = ((XB_Out_Names)this.OutputNo).ToString();
+                    name = ((XB_Out_Names)this.OutputNo).ToString();
                 }
                 catch
                 {
-                    GetName = "";
+                    name = "";
                 }
-                return GetName;
+                return name;
             }
 
         }
@@ -570,16 +570,16 @@ namespace CalvoVia
 
             public string GetName()
             {
-                string GetName;
+                string name;
                 try
                 {
-                    GetName = this.MotNo.ToString();
+                    name = this.MotNo.ToString();
                 }
                 catch
                 {
-                    GetName = "";
+                    name = "";
                 }
-                return GetName;
+                return name;
             }
         }
 
@@ -811,16 +811,16 @@ namespace CalvoVia
             }
             public string GetName()
             {
-                string GetName;
+                string name;
                 try
                 {
-                    GetName = this.DDI.ToString();
+                    name = this.DDI.ToString();
                 }
                 catch
                 {
-                    GetName = "";
+                    name = "";
                 }
-                return GetName;
+                return name;
             }
         }
 
