@@ -8,7 +8,7 @@ namespace CalvoVia.DDCanProtocol
             SubCmdName = "Set Channel Filter Level";
 
             // Set obligatory fields
-            Data[1] = (byte)1;
+            Data[1] = (byte)CmdId.SetChannelFilterLevel;
             // Unused bytes 4 to 7 are padded with 0xFF.
             Data[4] = 0xFF;
             Data[5] = 0xFF;
