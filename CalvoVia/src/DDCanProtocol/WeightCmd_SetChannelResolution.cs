@@ -26,8 +26,7 @@ namespace CalvoVia.DDCanProtocol
             }
             set
             {
-                byte d = (byte)value;
-                Data[3] = d;
+                Data[3] = (byte)value;
             }
         }
 

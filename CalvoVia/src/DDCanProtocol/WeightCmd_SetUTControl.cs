@@ -55,8 +55,7 @@ namespace CalvoVia.DDCanProtocol
             }
             set
             {
-                byte d = (byte)value;
-                Data[4] = d;
+                Data[4] = (byte)value;
             }
         }
 
