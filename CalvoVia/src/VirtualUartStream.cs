@@ -109,7 +109,7 @@ namespace CalvoVia
                     // The count check and the dequeue share one lock, so the byte taken is the one
                     // the check saw.
                     xl = rxQueue.Count;
-                    if (xl > 0) by = (byte)rxQueue.Dequeue();
+                    if (xl > 0) by = rxQueue.Dequeue();
                 }
                 if (xl > 0)
                 {
