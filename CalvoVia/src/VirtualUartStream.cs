@@ -158,23 +158,22 @@ namespace CalvoVia
             Byte TxSrcAddress = SA_Sender;
             Byte TxDestAddress = cf.SA;
 
-            int xx = count;
-            int xf = xx;
-            int py = 0;
-            while (xf > 0)
+            int remaining = count;
+            int sent = 0;
+            while (remaining > 0)
             {
-                int xs = 6;
-                if (xf < 6) xs = xf;
-                // Only the first xs bytes are refreshed, and xs is passed as the payload length.
-                for (i = 0; i < xs; i++) xTxData[i] = buffer[offset + py + i];
+                int chunkLen = 6;
+                if (remaining < 6) chunkLen = remaining;
+                // Only the first chunkLen bytes are refreshed, and chunkLen is passed as the payload length.
+                for (i = 0; i < chunkLen; i++) xTxData[i] = buffer[offset + sent + i];
 
                 // Each chunk takes the next transaction number; tanTx is a byte, so it wraps from
                 // 255 to 0.
                 cf.networkInfo.CAN_Send(
                     cf.networkInfo.Send_PropA_DDTerminal(
-                        TxSrcAddress, TxDestAddress, xTxData, xs, tanTx++));
-                py += xs;
-                xf -= xs;
+                        TxSrcAddress, TxDestAddress, xTxData, chunkLen, tanTx++));
+                sent += chunkLen;
+                remaining -= chunkLen;
             }
         }
     }
