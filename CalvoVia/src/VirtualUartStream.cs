@@ -96,25 +96,25 @@ namespace CalvoVia
             // Blocks until count bytes arrive, or until no new byte has come for longer than
             // readTimeout. The timer restarts after each byte, so the timeout is measured from the
             // last byte received, not from the call.
-            int x = 0;
+            int received = 0;
 
             stopWatchRx = Stopwatch.StartNew();
-            x = 0;
-            while (x < count)
+            received = 0;
+            while (received < count)
             {
                 byte by = 0;
-                int xl = 0;
+                int queued = 0;
                 lock (rxQueue)
                 {
                     // The count check and the dequeue share one lock, so the byte taken is the one
                     // the check saw.
-                    xl = rxQueue.Count;
-                    if (xl > 0) by = rxQueue.Dequeue();
+                    queued = rxQueue.Count;
+                    if (queued > 0) by = rxQueue.Dequeue();
                 }
-                if (xl > 0)
+                if (queued > 0)
                 {
-                    buffer[x + offset] = by;
-                    x++;
+                    buffer[received + offset] = by;
+                    received++;
                     stopWatchRx.Restart();
                 }    
                 else
@@ -134,7 +134,7 @@ namespace CalvoVia
             stopWatchRx.Stop();
 
             // Can be less than count, and is 0 when nothing arrived before the timeout.
-            return x;
+            return received;
         }
 
         public override long Seek(long offset, SeekOrigin origin)
