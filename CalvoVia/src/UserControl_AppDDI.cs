@@ -38,7 +38,7 @@ namespace CalvoVia
 
 
 
-            m_UpdateControlDelegate = new UpdateControlDelegateHandler(UpdateControlSafeDigital);
+            m_UpdateControlDelegate = new UpdateControlDelegateHandler(UpdateControlSafe);
     }
 
 
@@ -58,7 +58,7 @@ namespace CalvoVia
         /// Runs on the UI thread through BeginInvoke and reads app_DDI when it runs, not when the
         /// update was requested.
         /// </summary>
-        private void UpdateControlSafeDigital()
+        private void UpdateControlSafe()
         {
             // Overwrites the "Producer" caption set in the constructor, so from the first update
             // on this label shows the receive count.
