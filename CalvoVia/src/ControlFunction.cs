@@ -84,7 +84,7 @@ namespace CalvoVia
                 DeviceClassInstance = (uint)(name[7] & 0x0F);
 
                 // Device class is the top 7 bits of byte 6; bit 0 is not used here.
-                DeviceClass = (uint)(((uint)name[6]) >> 1);
+                DeviceClass = ((uint)name[6]) >> 1;
                 Function = (uint)(name[5]);
                 FunctionInstance = (uint)((name[4] & 0xF8) >> 3);
                 EcuInstance = (uint)(name[4] & 0x07);
@@ -97,7 +97,7 @@ namespace CalvoVia
                 Ident = (uint)((uint)name[0] | ((uint)name[1] << 8) | ((name[2] & 0x1F) << 16));
 
                 IndustryGroupText = IsoD.GetIndustryName(IndustryGroup);
-                FunctionText = IsoD.GetFunctionName(IndustryGroup, (uint)DeviceClass, Function);
+                FunctionText = IsoD.GetFunctionName(IndustryGroup, DeviceClass, Function);
                 DeviceClassText = IsoD.GetDeviceClassName(IndustryGroup, DeviceClass);
 
 
@@ -339,7 +339,7 @@ namespace CalvoVia
         //Called to send a message via transport protocol to this ECU
         public void SendETP(UInt32 pgn, byte[] data, uint len)
         {
-            myTP.ISOBUS_TP_SendMsg(pgn, (byte)SA, data, len);
+            myTP.ISOBUS_TP_SendMsg(pgn, SA, data, len);
         }
 
         //Called to send BAM message        
@@ -424,7 +424,7 @@ namespace CalvoVia
                 if ((msg.DA == SA) || (msg.SA == SA) || (msg.DA == 255))
                 {
                     // Process DiagMwIO message
-                    if (msg.PF == IsoD.ALLETRO_PROPA)
+                    if (msg.PF == IsoD.PF_PROPA)
                     {                        
                         switch(msg.Data[0])
                         {
@@ -463,7 +463,7 @@ namespace CalvoVia
             if(msg.SA == SA)
             { 
             //Process all physical and global PDU1 Messages
-            if(msg.PF == 239)
+            if(msg.PF == IsoD.PF_PROPA)
             {
                 // Makes sure ddEcu exists before it is used for parsing.
                 TestEcu();
@@ -523,7 +523,7 @@ namespace CalvoVia
 
             // Priority 7 proprietary A frame to this ECU, sent from the network's debug address;
             // unused bytes are padded with 0xFF.
-            sendFrame.EncodeID(7, IsoD.ALLETRO_PROPA, SA, networkInfo.DebugSA);
+            sendFrame.EncodeID(7, IsoD.PF_PROPA, SA, networkInfo.DebugSA);
             sendFrame.Len = 8;
             sendFrame.Data[0] = 253;
             //Send via CAN!
@@ -567,7 +567,7 @@ namespace CalvoVia
             
             CanMsg sendFrame = new CanMsg();
 
-            sendFrame.EncodeID(7, IsoD.ALLETRO_PROPA, SA, networkInfo.DebugSA);
+            sendFrame.EncodeID(7, IsoD.PF_PROPA, SA, networkInfo.DebugSA);
             sendFrame.Len = 8;
             sendFrame.Data[0] = 242;
             //Send via CAN!
@@ -588,7 +588,7 @@ namespace CalvoVia
         {
             CanMsg sendFrame = new CanMsg();
 
-            sendFrame.EncodeID(7, IsoD.ALLETRO_PROPA, SA, networkInfo.DebugSA);
+            sendFrame.EncodeID(7, IsoD.PF_PROPA, SA, networkInfo.DebugSA);
             sendFrame.Len = 8;            
             sendFrame.Data[0] = 83;
 

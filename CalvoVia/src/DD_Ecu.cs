@@ -298,10 +298,10 @@ namespace CalvoVia
                     break;
 
                 case 0x46:  //Out Name
-                    byte MwNOoNo = msg.Data[0];
+                    byte MwOutNo = msg.Data[0];
                     // Same protocol as input names: 0xFF sets the output mapping style and
                     // publishes the collected output names.
-                    if (MwNOoNo == 0xFF)  //Mapping BName Style
+                    if (MwOutNo == 0xFF)  //Mapping BName Style
                     {
                         this.OutNames_Mapping_Style = msg.Data[1];
 
@@ -319,11 +319,11 @@ namespace CalvoVia
                     }
                     else
                     {
-                        if (OutNameList.ContainsKey(MwNOoNo))
+                        if (OutNameList.ContainsKey(MwOutNo))
                         {
-                            this.OutNameList[MwNOoNo].Update(msg);
+                            this.OutNameList[MwOutNo].Update(msg);
                         }
-                        else this.OutNameList.Add(MwNOoNo, new MwIO_Name(msg));
+                        else this.OutNameList.Add(MwOutNo, new MwIO_Name(msg));
                     }
                     break;
 
@@ -497,17 +497,17 @@ namespace CalvoVia
 
             public string GetName()
             {
-                string GetName;
+                string name;
                 try
                 {
                     // Names come from the board output enum regardless of OutNames_Mapping_Style.
-                    GetName = ((XB_Out_Names)this.OutputNo).ToString();
+                    name = ((XB_Out_Names)this.OutputNo).ToString();
                 }
                 catch
                 {
-                    GetName = "";
+                    name = "";
                 }
-                return GetName;
+                return name;
             }
 
         }
@@ -570,16 +570,16 @@ namespace CalvoVia
 
             public string GetName()
             {
-                string GetName;
+                string name;
                 try
                 {
-                    GetName = this.MotNo.ToString();
+                    name = this.MotNo.ToString();
                 }
                 catch
                 {
-                    GetName = "";
+                    name = "";
                 }
-                return GetName;
+                return name;
             }
         }
 
@@ -811,16 +811,16 @@ namespace CalvoVia
             }
             public string GetName()
             {
-                string GetName;
+                string name;
                 try
                 {
-                    GetName = this.DDI.ToString();
+                    name = this.DDI.ToString();
                 }
                 catch
                 {
-                    GetName = "";
+                    name = "";
                 }
-                return GetName;
+                return name;
             }
         }
 

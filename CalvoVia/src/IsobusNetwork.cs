@@ -162,7 +162,7 @@ namespace CalvoVia
         {
             // Only these two PFs are forwarded. A frame whose source and destination both equal
             // one device's SA is delivered to it twice.
-            if ((msg.PF == 239) || (msg.PF == 255)) //PDU2
+            if ((msg.PF == IsoD.PF_PROPA) || (msg.PF == 255)) //PDU2
             {
                 foreach (ControlFunction cf in ControlFunctionList)
                 {
@@ -265,20 +265,20 @@ namespace CalvoVia
             foreach (ControlFunction cf in ControlFunctionList)
             {
                 //check if NAM exist
-                bool newNAM = true;
+                bool sameNAM = true;
 
-                // The loop exits at the first differing byte, so newNAM stays true only when all 8
+                // The loop exits at the first differing byte, so sameNAM stays true only when all 8
                 // bytes are equal.
                 for (int i = 0; i < 8; i++)
                 {
                     if (cf.NAME[i] != ISOBUS_NMReceive_Buffer.Data[i])
                     {
-                        newNAM = false;
+                        sameNAM = false;
                         break;
                     }
                 }
 
-                if (newNAM == true)
+                if (sameNAM == true)
                 {
                     cf.SA = ISOBUS_NMReceive_Buffer.SA;
                     // A device that claims again before the next global request is listed once.

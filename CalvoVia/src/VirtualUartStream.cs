@@ -96,25 +96,25 @@ namespace CalvoVia
             // Blocks until count bytes arrive, or until no new byte has come for longer than
             // readTimeout. The timer restarts after each byte, so the timeout is measured from the
             // last byte received, not from the call.
-            int x = 0;
+            int received = 0;
 
             stopWatchRx = Stopwatch.StartNew();
-            x = 0;
-            while (x < count)
+            received = 0;
+            while (received < count)
             {
                 byte by = 0;
-                int xl = 0;
+                int queued = 0;
                 lock (rxQueue)
                 {
                     // The count check and the dequeue share one lock, so the byte taken is the one
                     // the check saw.
-                    xl = rxQueue.Count;
-                    if (xl > 0) by = (byte)rxQueue.Dequeue();
+                    queued = rxQueue.Count;
+                    if (queued > 0) by = rxQueue.Dequeue();
                 }
-                if (xl > 0)
+                if (queued > 0)
                 {
-                    buffer[x + offset] = by;
-                    x++;
+                    buffer[received + offset] = by;
+                    received++;
                     stopWatchRx.Restart();
                 }    
                 else
@@ -134,7 +134,7 @@ namespace CalvoVia
             stopWatchRx.Stop();
 
             // Can be less than count, and is 0 when nothing arrived before the timeout.
-            return x;
+            return received;
         }
 
         public override long Seek(long offset, SeekOrigin origin)
@@ -158,23 +158,22 @@ namespace CalvoVia
             Byte TxSrcAddress = SA_Sender;
             Byte TxDestAddress = cf.SA;
 
-            int xx = count;
-            int xf = xx;
-            int py = 0;
-            while (xf > 0)
+            int remaining = count;
+            int sent = 0;
+            while (remaining > 0)
             {
-                int xs = 6;
-                if (xf < 6) xs = xf;
-                // Only the first xs bytes are refreshed, and xs is passed as the payload length.
-                for (i = 0; i < xs; i++) xTxData[i] = buffer[offset + py + i];
+                int chunkLen = 6;
+                if (remaining < 6) chunkLen = remaining;
+                // Only the first chunkLen bytes are refreshed, and chunkLen is passed as the payload length.
+                for (i = 0; i < chunkLen; i++) xTxData[i] = buffer[offset + sent + i];
 
                 // Each chunk takes the next transaction number; tanTx is a byte, so it wraps from
                 // 255 to 0.
                 cf.networkInfo.CAN_Send(
                     cf.networkInfo.Send_PropA_DDTerminal(
-                        TxSrcAddress, TxDestAddress, xTxData, xs, tanTx++));
-                py += xs;
-                xf -= xs;
+                        TxSrcAddress, TxDestAddress, xTxData, chunkLen, tanTx++));
+                sent += chunkLen;
+                remaining -= chunkLen;
             }
         }
     }
