@@ -37,7 +37,6 @@ namespace GalveDex
 			PAR_CELL_SENS_CH0		= 7;
 			PAR_RANGE_AUTO_ZERO_CH0 = 8;
 			PAR_TEMPO_AUTO_ZERO_CH0 = 9;
-			// The feeder mixer is built with hardware version 50, the same value as Icon.HW053_01.
 			feederMixer = new GalveDex.Classes.FeederMixer(this, 50, 40, 20, 40, 20);
 		}
 #pragma warning restore 1591

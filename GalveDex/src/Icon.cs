@@ -43,9 +43,7 @@ namespace GalveDex
 		{
 			FW_ADDR_BASE = 0xF80000;
             ddEasyFiles = new DDEasyFiles(this);
-            // The feeder mixer is always built for hardware version HW053_01, whatever version the
-            // unit later reports.
-            feederMixer = new GalveDex.Classes.FeederMixer(this, HW053_01, 40, 20, 40, 20);
+            feederMixer = new GalveDex.Classes.FeederMixer(this, 50, 40, 20, 40, 20);
             Spreader = null;
 		}
 		#endregion
