@@ -23,7 +23,7 @@ namespace GalveDex
             TabelleSpry = new List<Tabella>();
             // There are 40 tables, one per product (MAX_PRODOTTI), so noProd must be between 0 and
             // 39.
-            for (int i = 0; i < 40; i++)
+            for (int i = 0; i < Tabella.MAX_PRODOTTI; i++)
                 TabelleSpry.Add(new Tabella());
         }
 
@@ -92,7 +92,7 @@ namespace GalveDex
                     tab.PuntiV[indice] = LeggiValoreTabella(noProd, indice);
                     tab.PuntiH[indice] = LeggiValoreTabella(noProd, indice + 50);
                     indice++;
-                    if (indice >= 50)
+                    if (indice >= Tabella.MAXPUNTI)
                         Esci = true;
                 }
                 catch
@@ -122,7 +122,7 @@ namespace GalveDex
                     Esito &= ScriviValoreTabella(noProd, indice, tab.PuntiV[indice]);
                     Esito &= ScriviValoreTabella(noProd, indice+50, tab.PuntiH[indice]);
                     indice++;
-                    if (indice >= 50)
+                    if (indice >= Tabella.MAXPUNTI)
                         Esci = true;
                 }
                 catch
