@@ -1153,7 +1153,7 @@ namespace GalveDex
                     tempBit = prodotto.GetX(indice);
                     // X cells sit 120 after the matching Y cell, the same layout LeggiProdotto
                     // reads.
-                    ok &= ScriviValoreTabella(offset, indice + 1 + 120, tempBit);
+                    ok &= ScriviValoreTabella(offset, indice + 1 + Prodotto.STARTX, tempBit);
                     indice++;
                     if (tempBit >= 1000)
                         result = true;
@@ -1204,8 +1204,7 @@ namespace GalveDex
             address = noJob - 1;
 
             Job job = Jobs[address];
-            // 1 is Job.STRUTT_JOB.
-            Device.ScriviListaStruttura(1, address, ref job.Parametri, false);
+            Device.ScriviListaStruttura(Job.STRUTT_JOB, address, ref job.Parametri, false);
             return ok;
 
         }
@@ -1223,7 +1222,7 @@ namespace GalveDex
             if (addJobs)
             {
                 //Jobs
-                for (j = 0; j < 50; j++)
+                for (j = 0; j < Job.MAX_JOB; j++)
                 {
                     Jobs[j].Numero = j + 1;
                     strWrite.Append(Jobs[j].ToDDString());
@@ -1232,7 +1231,7 @@ namespace GalveDex
             if (addProducts)
             {
                 //Products
-                for (j = 0; j < 40; j++)
+                for (j = 0; j < Prodotto.MAX_PRODOTTI; j++)
                 {
                     Prodotti[j].Numero = j + 1;
                     strWrite.Append(Prodotti[j].ToDDString());
