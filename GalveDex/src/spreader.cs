@@ -1001,7 +1001,7 @@ namespace GalveDex
             bool FineProdotto = false;
             int naddr = 0;
 
-            int precedente = 0, temp = 0;
+            int precedente = 0, passo = 0;
 
             int offset;
 
@@ -1014,8 +1014,8 @@ namespace GalveDex
             prodotto.Parametri.Clear();
             Device.LeggiListaStruttura(Prodotto.STRUTT_PRODOTTO, offset, ref prodotto.Parametri);
             //Calibrazione fatta con passo non scorrimento
-            temp = LeggiValoreTabella(offset, 0);
-            prodotto.StepCalibrazione = temp;
+            passo = LeggiValoreTabella(offset, 0);
+            prodotto.StepCalibrazione = passo;
             prodotto.Numero = noProd;
 
             //punti lista caratteristica
@@ -1025,7 +1025,7 @@ namespace GalveDex
                 {
                     prodotto.SetY(naddr, LeggiValoreTabella(offset, naddr + 1));
                     //calibrazione fatta con passo non scorrimento
-                    if (temp == 0)
+                    if (passo == 0)
                     {
                         precedente = LeggiValoreTabella(offset, naddr + Prodotto.STARTX + 1);
                         prodotto.SetX(naddr, precedente);
@@ -1040,7 +1040,7 @@ namespace GalveDex
                         // and a step that does not land on 1000 reads all 120 cells.
                         if (precedente == 1000 || (precedente == 0 && naddr > 0))
                             FineProdotto = true;
-                        precedente = precedente + temp;
+                        precedente = precedente + passo;
                     }
                     naddr++;
                     if (naddr >= Prodotto.STARTX)
@@ -1139,23 +1139,23 @@ namespace GalveDex
             Prodotto prodotto = Prodotti[offset];
             Device.ScriviListaStruttura(Prodotto.STRUTT_PRODOTTO, offset, ref prodotto.Parametri, false);
 
-            int temp = prodotto.StepCalibrazione;
-            int tempBit;
+            int passo = prodotto.StepCalibrazione;
+            int valoreX;
             // The table is cleared before writing, so cells beyond the new curve's end read as
             // empty.
             ok = CancellaTabellaProdotto(noProd);
-            ScriviValoreTabella(offset, 0, temp);
+            ScriviValoreTabella(offset, 0, passo);
             while (!result)
             {
                 try
                 {
                     ok &= ScriviValoreTabella(offset, indice + 1, prodotto.GetY(indice));
-                    tempBit = prodotto.GetX(indice);
+                    valoreX = prodotto.GetX(indice);
                     // X cells sit 120 after the matching Y cell, the same layout LeggiProdotto
                     // reads.
-                    ok &= ScriviValoreTabella(offset, indice + 1 + Prodotto.STARTX, tempBit);
+                    ok &= ScriviValoreTabella(offset, indice + 1 + Prodotto.STARTX, valoreX);
                     indice++;
-                    if (tempBit >= 1000)
+                    if (valoreX >= 1000)
                         result = true;
                     if (indice >= Prodotto.STARTX)
                         result = true;
