@@ -427,11 +427,9 @@ namespace GalveDex
             {
                 if (x0 == x1)
                     return y0;
-                int val;
                 long ourret = ((long)_x - (long)x0) * ((long)y1 - (long)y0) / ((long)x1 - (long)x0) + (long)y0;
 
-                val = (int)ourret;
-                return val;
+                return (int)ourret;
 
             }
 
