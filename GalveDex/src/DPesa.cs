@@ -171,8 +171,8 @@ namespace GalveDex
 			// All four cell values must be stored before the R command recalculates from them.
 			ScriviParPeso(PAR_CELL_COUNT_CH0 ,NumCanale, NumCelle);
 			ScriviParPeso(PAR_DEC_PESO_CH0, NumCanale, NumDecimali);
-			ScriviParPeso(PAR_CELL_CAP_CH0, NumCanale, (double)Capacita);
-			ScriviParPeso(PAR_CELL_SENS_CH0, NumCanale, (double)Sensibilita);
+			ScriviParPeso(PAR_CELL_CAP_CH0, NumCanale, Capacita);
+			ScriviParPeso(PAR_CELL_SENS_CH0, NumCanale, Sensibilita);
 			
 			Send="DD.CMD=R " + NumCanale.ToString() + "\r";
 			Receive = InviaRicevi(Send,1);
@@ -190,10 +190,10 @@ namespace GalveDex
 			NumDecimali = (int) val;
 
 			LeggiParPeso(PAR_CELL_CAP_CH0, NumCanale, ref val);
-			Capacita = (double) val;
+			Capacita = val;
 
 			LeggiParPeso(PAR_CELL_SENS_CH0, NumCanale, ref val);
-			Sensibilita = (double) val;
+			Sensibilita = val;
 
 			// Returns true whatever the four reads did.
 			return true;
