@@ -153,7 +153,7 @@ namespace GalveDex
 				FormProg frmp = new FormProg("File Upload");
 				frmp.Show();
 				frmp.Testo("Wait please.");
-				frmp.SettaBarra((Int32)(LenFile / 1024) + 1);
+				frmp.SettaBarra((LenFile / 1024) + 1);
 				trd.Start();
 
 				while (xm.bResult == 0)
