@@ -205,16 +205,16 @@ namespace GalveDex
 			ListaFile.Clear();
 
 			// invia comando di lettura lista file
-			string xx = owner.InviaRicevi("DD.FILE=0\r", 8).Trim();
+			string risposta = owner.InviaRicevi("DD.FILE=0\r", 8).Trim();
 			// An empty reply leaves ListaFile empty and returns false.
-			if (xx == "")
+			if (risposta == "")
 			{
 				return false;
 			}
 
 			// An ERROR reply fills in two default slots: file 0 at 0x80000 and file 1 at 0xC0000,
 			// each 0x40000 bytes long.
-			if (xx == "ERROR")
+			if (risposta == "ERROR")
 			{
 				EasyFile ef = new EasyFile();
 
@@ -244,11 +244,11 @@ namespace GalveDex
 			try
 			{
 				// spezza la stringa in tante righe separate da CR
-				string[] strrighe = xx.Split(new char[] { '\r' }, StringSplitOptions.RemoveEmptyEntries);
-				foreach (string herow in strrighe)
+				string[] strrighe = risposta.Split(new char[] { '\r' }, StringSplitOptions.RemoveEmptyEntries);
+				foreach (string strriga in strrighe)
 				{
 					EasyFile ef = new EasyFile();
-					string[] strParti = herow.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+					string[] strParti = strriga.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 					ef.Numero = Convert.ToInt32(strParti[0].Trim());
 					ef.Used = Convert.ToInt32(strParti[1].Trim(), 16);
 					ef.Media = Convert.ToInt32(strParti[2].Trim(), 16);
