@@ -436,7 +436,7 @@ namespace GalveDex
         public bool LeggiPrimoRecord(ref RecordIcon record)
         {
             string record_str = "";
-            bool fidandosi = false;
+            bool letto = false;
 
             if (LeggiRecordDaFile)
             {
@@ -450,11 +450,11 @@ namespace GalveDex
                         if (!streamRederRecord.EndOfStream)
                         {
                             record_str = streamRederRecord.ReadLine();
-                            fidandosi = EncodeRecord(record_str, ref record);
+                            letto = EncodeRecord(record_str, ref record);
                         }
                         else
                         {
-                            fidandosi = false;
+                            letto = false;
                             NomeFileRecord = "";
                             streamRederRecord.Close();
                             streamRederRecord = null;
@@ -465,7 +465,7 @@ namespace GalveDex
                 {
                     streamRederRecord = null;
                     NomeFileRecord = "";
-                    fidandosi = false;
+                    letto = false;
                 }
             }
             else
@@ -477,15 +477,15 @@ namespace GalveDex
                 record_str = record_str.Trim();
                 if (record_str != "" && record_str != "EOF")
                 {
-                    fidandosi = EncodeRecord(record_str, ref record);
+                    letto = EncodeRecord(record_str, ref record);
                     // A record that does not parse is deleted and the next one read, or it would
                     // stay at the head and stop every later drain.
-                    if (!fidandosi && CancellaPrimoRecord())
-                        fidandosi = LeggiPrimoRecord(ref record);
+                    if (!letto && CancellaPrimoRecord())
+                        letto = LeggiPrimoRecord(ref record);
                 }
                 DefaultTimeoutRicevi();                 // ripristina il default  
             }
-            return (fidandosi);
+            return (letto);
         }
 
         /// <summary>
