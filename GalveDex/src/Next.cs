@@ -102,7 +102,7 @@ namespace GalveDex
         public bool ScreenSnapshot(ref NextDisplay display)
         {
             int i;
-            bool TEMP = true;
+            bool ok = true;
             //array di byte dove salvo quello che ricevo 
             byte[] BTemp = new byte[1000];
             try
@@ -162,10 +162,10 @@ namespace GalveDex
             {
                 // Any failure, including a short read, gives false. By then display may already
                 // hold some new values.
-                TEMP = false;
+                ok = false;
             }
             DefaultTimeoutRicevi();
-            return TEMP;
+            return ok;
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace GalveDex
         public bool ScreenSnapshot(ref SmartDisplay display)
         {
             int i;
-            bool okOk = true;
+            bool ok = true;
             byte[] buffer = new byte[25];
             try
             {
@@ -92,10 +92,10 @@ namespace GalveDex
             }
             catch
             {
-                okOk = false;
+                ok = false;
             }
             DefaultTimeoutRicevi();
-            return (okOk);
+            return (ok);
         }
     }
 }

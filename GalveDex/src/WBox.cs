@@ -81,7 +81,7 @@ namespace GalveDex
         {
             int i, j;
             Color pixColor;
-            bool okOk = true;
+            bool ok = true;
             try
             {
                 TimeoutRicevi(3000);
@@ -107,10 +107,10 @@ namespace GalveDex
             }
             catch 
             { 
-                okOk = false; 
+                ok = false; 
             }
             DefaultTimeoutRicevi();
-            return (okOk);
+            return (ok);
         }
 
         /// <summary>
