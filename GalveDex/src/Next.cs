@@ -136,10 +136,10 @@ namespace GalveDex
                 display.Bmp = new System.Drawing.Bitmap(192, 32);
 
                 //riga
-                for(int x=0; x<4; x++)
+                for(int riga=0; riga<4; riga++)
                 {
                     //colonna
-                    for(int y=0; y<192; y++)
+                    for(int colonna=0; colonna<192; colonna++)
                     {
                         //leggio 1 byte
                         byte B = LeggiByteGrezzo();
@@ -153,7 +153,7 @@ namespace GalveDex
                             if(Px != 0)
                                 C = System.Drawing.Color.Black;
 
-                            display.Bmp.SetPixel(y, x * 8 + j, C);
+                            display.Bmp.SetPixel(colonna, riga * 8 + j, C);
                         }
                     }
                 }
