@@ -1032,7 +1032,7 @@ namespace GalveDex
                                                             // to ListaSilo[0]. A NumCompo of 0 or past the end
                                                             // of the list throws and is swallowed, leaving the
                                                             // STS4 name and every silo image cleared.
-                                                            ClasseSilo cs = (ClasseSilo)ListaSilo[statusPRO.NumCompo - 1];
+                                                            ClasseSilo cs = ListaSilo[statusPRO.NumCompo - 1];
                                                             NomeComponente = cs.Nome;    
                                                             cs.IndiceGIF = 1;
                                                         }
@@ -1073,7 +1073,7 @@ namespace GalveDex
                                                             // This uses the same 1-based mapping as in dosing.
                                                             // Here the silo name is shown but its image is
                                                             // switched off.
-                                                            ClasseSilo cs = (ClasseSilo)ListaSilo[statusPRO.NumCompo - 1];
+                                                            ClasseSilo cs = ListaSilo[statusPRO.NumCompo - 1];
                                                             NomeComponente = cs.Nome;    
                                                             cs.IndiceGIF = 0;
                                                         }
