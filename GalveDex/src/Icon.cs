@@ -139,14 +139,14 @@ namespace GalveDex
                             ch = 0;
                             for (int k = 0; k < 8; k++) {
                                 c = bmp.GetPixel(i * 8 + k, j);
-                                byte tmp = 0;
+                                byte bit = 0;
                                 // Only pixels that are exactly opaque black become set bits; every
                                 // other colour is sent as white.
                                 if(c.ToArgb() == Color.Black.ToArgb())
-                                    tmp = 1;
+                                    bit = 1;
                                 else
-                                    tmp = 0;
-                                ch = (byte)(ch | (tmp << (7 -k)));
+                                    bit = 0;
+                                ch = (byte)(ch | (bit << (7 -k)));
                             }
                             buffer[0] = ch;
 						    // Each byte is written as soon as it is built, so a failure in the
