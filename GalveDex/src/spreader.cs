@@ -427,11 +427,9 @@ namespace GalveDex
             {
                 if (x0 == x1)
                     return y0;
-                int val;
                 long ourret = ((long)_x - (long)x0) * ((long)y1 - (long)y0) / ((long)x1 - (long)x0) + (long)y0;
 
-                val = (int)ourret;
-                return val;
+                return (int)ourret;
 
             }
 
@@ -1001,7 +999,7 @@ namespace GalveDex
             bool FineProdotto = false;
             int naddr = 0;
 
-            int precedente = 0, temp = 0;
+            int precedente = 0, passo = 0;
 
             int offset;
 
@@ -1014,8 +1012,8 @@ namespace GalveDex
             prodotto.Parametri.Clear();
             Device.LeggiListaStruttura(Prodotto.STRUTT_PRODOTTO, offset, ref prodotto.Parametri);
             //Calibrazione fatta con passo non scorrimento
-            temp = LeggiValoreTabella(offset, 0);
-            prodotto.StepCalibrazione = temp;
+            passo = LeggiValoreTabella(offset, 0);
+            prodotto.StepCalibrazione = passo;
             prodotto.Numero = noProd;
 
             //punti lista caratteristica
@@ -1025,7 +1023,7 @@ namespace GalveDex
                 {
                     prodotto.SetY(naddr, LeggiValoreTabella(offset, naddr + 1));
                     //calibrazione fatta con passo non scorrimento
-                    if (temp == 0)
+                    if (passo == 0)
                     {
                         precedente = LeggiValoreTabella(offset, naddr + Prodotto.STARTX + 1);
                         prodotto.SetX(naddr, precedente);
@@ -1040,7 +1038,7 @@ namespace GalveDex
                         // and a step that does not land on 1000 reads all 120 cells.
                         if (precedente == 1000 || (precedente == 0 && naddr > 0))
                             FineProdotto = true;
-                        precedente = precedente + temp;
+                        precedente = precedente + passo;
                     }
                     naddr++;
                     if (naddr >= Prodotto.STARTX)
@@ -1139,23 +1137,23 @@ namespace GalveDex
             Prodotto prodotto = Prodotti[offset];
             Device.ScriviListaStruttura(Prodotto.STRUTT_PRODOTTO, offset, ref prodotto.Parametri, false);
 
-            int temp = prodotto.StepCalibrazione;
-            int tempBit;
+            int passo = prodotto.StepCalibrazione;
+            int valoreX;
             // The table is cleared before writing, so cells beyond the new curve's end read as
             // empty.
             ok = CancellaTabellaProdotto(noProd);
-            ScriviValoreTabella(offset, 0, temp);
+            ScriviValoreTabella(offset, 0, passo);
             while (!result)
             {
                 try
                 {
                     ok &= ScriviValoreTabella(offset, indice + 1, prodotto.GetY(indice));
-                    tempBit = prodotto.GetX(indice);
+                    valoreX = prodotto.GetX(indice);
                     // X cells sit 120 after the matching Y cell, the same layout LeggiProdotto
                     // reads.
-                    ok &= ScriviValoreTabella(offset, indice + 1 + 120, tempBit);
+                    ok &= ScriviValoreTabella(offset, indice + 1 + Prodotto.STARTX, valoreX);
                     indice++;
-                    if (tempBit >= 1000)
+                    if (valoreX >= 1000)
                         result = true;
                     if (indice >= Prodotto.STARTX)
                         result = true;
@@ -1204,8 +1202,7 @@ namespace GalveDex
             address = noJob - 1;
 
             Job job = Jobs[address];
-            // 1 is Job.STRUTT_JOB.
-            Device.ScriviListaStruttura(1, address, ref job.Parametri, false);
+            Device.ScriviListaStruttura(Job.STRUTT_JOB, address, ref job.Parametri, false);
             return ok;
 
         }
@@ -1223,7 +1220,7 @@ namespace GalveDex
             if (addJobs)
             {
                 //Jobs
-                for (j = 0; j < 50; j++)
+                for (j = 0; j < Job.MAX_JOB; j++)
                 {
                     Jobs[j].Numero = j + 1;
                     strWrite.Append(Jobs[j].ToDDString());
@@ -1232,7 +1229,7 @@ namespace GalveDex
             if (addProducts)
             {
                 //Products
-                for (j = 0; j < 40; j++)
+                for (j = 0; j < Prodotto.MAX_PRODOTTI; j++)
                 {
                     Prodotti[j].Numero = j + 1;
                     strWrite.Append(Prodotti[j].ToDDString());
